@@ -1,0 +1,86 @@
+using UnityEngine;
+
+public class CombineChildrenV2
+{
+    public CombineChildrenV2()
+    {
+
+
+    }
+
+
+    /// <summary>
+    /// Merges every child mesh that has an enabled renderer into the parent's filter, then hides
+    /// the merged children. The parent's own filter is never merged into itself.
+    /// </summary>
+    public static void combineMeshes(GameObject parent)
+    {
+
+        MeshFilter filter = null;
+        filter = parent.GetComponent<MeshFilter>();
+
+        if (filter == null)
+        {
+            filter = parent.AddComponent<MeshFilter>();
+        }
+
+        MeshRenderer render = null;
+        render = parent.GetComponent<MeshRenderer>();
+
+        if (render == null)
+        {
+            render = parent.AddComponent<MeshRenderer>();
+        }
+
+
+
+        MeshFilter[] meshFilters = parent.GetComponentsInChildren<MeshFilter>();
+        CombineInstance[] combine = new CombineInstance[meshFilters.Length];
+
+
+        int cnt = 0;
+
+        int fistValidMesh = -1;
+
+        for (int i = 0; i < meshFilters.Length; i++)
+        {
+
+            if( meshFilters[i].sharedMesh == null)
+            {
+                continue;
+            }
+
+            if(meshFilters[i].renderer.enabled == false)
+            {
+                continue;
+            }
+
+
+            if(fistValidMesh == -1)
+            {
+                fistValidMesh = i;
+            }
+
+
+
+            if (meshFilters[i].Equals(filter)) continue;
+
+            combine[cnt].mesh = meshFilters[i].sharedMesh;
+            combine[cnt++].transform = meshFilters[i].transform.localToWorldMatrix;
+            meshFilters[i].renderer.enabled = false;
+
+        }
+
+        // Reading filter.mesh gives the parent its own mesh instance, so the combine writes into
+        // that instance.
+        filter.mesh.CombineMeshes(combine);
+
+        // The material comes from the first valid mesh, which may be the parent's own. This needs
+        // at least one valid mesh, since fistValidMesh otherwise stays -1.
+        filter.renderer.material = meshFilters[fistValidMesh].renderer.material;
+
+    }
+
+
+
+}

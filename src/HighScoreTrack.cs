@@ -1,0 +1,5 @@
+/// <summary>
+/// Empty placeholder type with no members yet.
+/// </summary>
+public class HighScoreTrack {
+}

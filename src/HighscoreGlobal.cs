@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty placeholder type with no members yet.
+/// </summary>
+public class HighscoreGlobal
+{
+
+}

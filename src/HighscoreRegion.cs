@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty placeholder type with no members yet.
+/// </summary>
+public class HighscoreRegion
+{
+}

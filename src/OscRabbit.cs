@@ -1,0 +1,68 @@
+using UnityEngine;
+
+/// <summary>
+/// Attaches a trail while the pointer is in range (white, 3 s) or while recording (red, 10 s);
+/// recording overrides range changes.
+/// </summary>
+public class OscRabbit : MonoBehaviour {
+
+    private State state;
+    TrailRenderer trRed;
+
+    private enum State {
+        idle,
+        white,
+        red,
+        record
+    }
+
+	void Awake () {
+        OscControl.OnEnterKinectAreaEvent += onEnterKinectArea;
+        OscControl.OnLeaveKinectAreaEvent += onLeaveKinectArea;
+        VCreate.OnStartRecordingEvent += onStartRecording;
+        VCreate.OnStopRecordingEvent += onStopRecording;
+	}
+	
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+        // The trail is moved by hand instead of being parented, so after returning to idle it
+        // stays put and fades out.
+        if (state != State.idle && trRed != null) trRed.transform.position = transform.position;
+	}
+
+    void onEnterKinectArea() {
+        if (View.viewMode != View.ViewMode.CREATE) return;
+        // Range changes are ignored during recording so the red trail is not replaced.
+        if (state == State.record) return;
+
+        state = State.white;
+        trRed = Instantiate(OscControl.GetTrailWhiteRef()) as TrailRenderer;
+        trRed.startWidth = 4;
+        trRed.autodestruct = true;
+        trRed.time = 3;
+    }
+
+    void onLeaveKinectArea() {
+        if (View.viewMode != View.ViewMode.CREATE) return;
+        if (state == State.record) return;
+        state = State.idle;
+    }
+
+
+    void onStartRecording() {
+        state = State.record;
+        trRed = Instantiate(OscControl.GetTrailRedRef()) as TrailRenderer;
+        trRed.autodestruct = true;
+        trRed.startWidth = 4;
+        trRed.time = 10;
+    }
+
+    void onStopRecording() {
+        state = State.idle;
+    }
+
+}

@@ -1,0 +1,77 @@
+using UnityEngine;
+
+/// <summary>
+/// Message screen shown when no tracks exist: a headline, a copy text below it and a create button,
+/// all centred vertically as one block.
+/// </summary>
+public class PushNoTracksComponent : PushComponent
+{
+	private PushButton createButton;
+
+	private PushLabel headlineNoLogin;
+
+	private PushLabel copyNoLogin;
+
+	private string _hltxt;
+
+	private string _copytxt;
+
+	private float offsetY;
+
+	private int _hltxtID = -1;
+
+	private int _copytxtID = -1;
+
+	private void Start()
+	{
+		headlineNoLogin = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
+		headlineNoLogin.SetFrame(GridControl.GetAbsCellRect(1f, 0.5f, (float)(GridControl.GetNumColumns() - 2), 6f));
+		AddSubComponent(headlineNoLogin);
+		copyNoLogin = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
+		copyNoLogin.SetFrame(GridControl.GetAbsCellRect(1f, 0f, (float)(GridControl.GetNumColumns() - 2), 6f));
+		AddSubComponent(copyNoLogin);
+		createButton = (base.gameObject.AddComponent(typeof(PushButton)) as PushButton);
+		AddSubComponent(createButton);
+		createButton.btnID = 2;
+	}
+
+	public void draw()
+	{
+		// Texts are fetched from the dictionary on every draw, so a language change shows up
+		// without rebuilding the component.
+		_hltxt = Dict.GetHead(194);
+		_copytxt = Dict.GetCopy(193);
+		createButton.alpha = base.a;
+		GUI.BeginGroup(new Rect(0f, offsetY, Screen.width, (float)Screen.height - offsetY));
+		// The copy frame is placed one pattern row below the headline's measured height, so a
+		// headline that wraps pushes the copy down.
+		Rect frame = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width, copyNoLogin.frame.height);
+		headlineNoLogin.DrawLabel(_hltxt, headlineNoLogin.frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.GameHudBig, lightTypo: true, 0f, 0.05f, upperCase: true, 0f, 1, TextAnchor.UpperCenter);
+		copyNoLogin.DrawLabel(_copytxt, frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.Headline, lightTypo: false, 0f, 0f, upperCase: false, 0f, 1, TextAnchor.UpperCenter);
+		Vector2 center = new Vector2(GridControl.GetCenter().x, frame.y + copyNoLogin.GetHeight() + GridControl.GetPatternColumnHeight() * 2);
+		// The vertical centring offset is computed once, on the first draw, and then reused; it is
+		// only recomputed while it stays exactly zero.
+		if (offsetY == 0f)
+		{
+			// Example: screen height 800, button bottom at 500 and a pattern row of 20 give (800 -
+			// 500) / 2 - 20 = 130 px of shift.
+			offsetY = ((float)Screen.height - (center.y + createButton.frame.height)) / 2f - GridControl.GetPatternColumnHeight();
+		}
+		center.y += offsetY;
+		createButton.center = center;
+		GUI.EndGroup();
+	}
+
+	public override void OnGUICustomized()
+	{
+		draw();
+		// Sub-components take input only while visible; at alpha zero they are drawn but not
+		// pushed.
+		if (base.a > 0f)
+		{
+			headlineNoLogin.push();
+			copyNoLogin.push();
+			createButton.push();
+		}
+	}
+}
