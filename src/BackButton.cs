@@ -34,7 +34,7 @@ public class BackButton : PushComponent {
 
         // Pushes the sub-components only in the UP state, so their push animation follows the
         // button's own.
-        if (pushState == PushState.UP) {
+        if (pushState != PushComponentState.IDLE) {
             icon.push();
             butLabel.push();
         }

@@ -486,7 +486,7 @@ public class CameraControl : MonoBehaviour {
 						swipeZVal = 1f;
 						Vector3 focPos = Vector3.zero;
 						camRef.transform.eulerAngles = focPos;
-						camRef.transform.position = previewCamOffset + Vector3.back * OscControl.GetKinectScale ();
+						camRef.transform.position = previewCamOffset + Vector3.back * OscControlNew.GetKinectScale ();
 
 				} else if (camMode == CamMode.heli) {
 						float speedU = playerOne.uspeed;

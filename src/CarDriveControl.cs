@@ -657,12 +657,12 @@ public class CarDriveControl : MonoBehaviour {
             if ( steeringPathPos < steeringPath.Count)
                 target = steeringPath[ steeringPathPos];
 
-            float d = Vector3.Distance(pos, target);
+            float dist = Vector3.Distance(pos, target);
 
             if (speed < 25f)
                 speed += acc * deltaTime;
 
-            if (d < 4f)
+            if (dist < 4f)
             {
                 steeringPathPos++;
             }

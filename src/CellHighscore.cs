@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Leaderboard row: rank, player name, score and profile picture, drawn each frame by Build; the

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using LitJson;
-using P31RestKit;
-using Com.P31.Decibel;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Open challenge row: track, challenger, time to beat, a race-now label with an arrow, and the
@@ -143,7 +140,7 @@ public class CellOpenChallenge : FlexibleCell
         
         // The race-now text is measured so the label rect can be moved left by its width, keeping
         // its right edge 3.3 columns from the row's end.
-        Vector2 d = Graphix.GetDimensions(Dict.GetCopy(314), true, 1, FontSize.HighscoreCell, true);
+        Vector2 d = Graphix.GetDimensions(Dict.GetCopy(314), true, 1, FontSize.HighscoreCell, true, 1f);
         Rect w = Utils.rectInRect(frame, new Rect(GridControl.GetNumColumns() - 3.3f, 0.5f, 4f, 2f));
         raceNow.DrawLabel(	314,
                                 w.clone(-d.x, 0, 0, 0),

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using LitJson;
-using P31RestKit;
-using Com.P31.Decibel;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Finished challenge row: compares the player's time with the challenger's and offers a rematch

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using TouchScript.Gestures;
 
 /// <summary>
 /// Per-track best-time row: rank, player name, time and picture. Unlike CellHighscore, it never

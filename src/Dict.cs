@@ -20,6 +20,30 @@ public class Dict : MonoBehaviour
 	public static string NumberSep                = "##,#";//##.#
 
 	/// <summary>
+	/// Ids of table entries for the challenge and car info views (the same ids VRace uses).
+	/// </summary>
+	public const int	H_CHALLENGES					= 300;
+	public const int	H_CHALLENGES_COMPONENT_LOGIN	= 392;
+	public const int	C_CHALLENGES_COMPONENT_LOGIN	= 391;
+	public const int	H_NO_CHALLENGES_COMPONENT		= 394;
+	public const int	C_NO_CHALLENGES_COMPONENT		= 393;
+	public const int	H_CHALLENGES_WON				= 395;
+	public const int	C_CHALLENGE_WON					= 395;
+	public const int	H_CHALLENGES_LOST				= 396;
+	public const int	C_CHALLENGE_LOST				= 396;
+	public const int	H_DOWNLOAD						= 3017;
+	public const int	H_FB_LOGIN						= 3018;
+	public const int	H_MENU							= 940;
+	public const int	H_MENU_BACK_TO_START			= 943;
+	public const int	H_RACE_READY					= 19;
+	public const int	L_DIST							= 319;
+	public const int	L_YOUR_TIME						= 312;
+	public const int	L_MY_BEST						= 311;
+	public const int	H_CAR_INFO						= 1100;
+	public const int	L_CAR_INFO						= 1101;
+	public const int	URL_APP_STORE					= 1103;
+
+	/// <summary>
 	/// Must run before any Get* call or setLangJSON, otherwise lookups fall back to the raw key
 	/// names and translations find no keys to overwrite.
 	/// </summary>

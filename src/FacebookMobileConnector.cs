@@ -100,8 +100,7 @@ public class FacebookMobileConnector : MonoBehaviour
     }
 
     /// <summary>
-    /// One automatic logout and retry; the counter is never reset, so later failures in the session
-    /// just stop.
+    /// One automatic logout and retry; once that has failed too, the login callback hears false.
     /// </summary>
     private static void loginFailedHandler(P31Error err)
     {
@@ -113,6 +112,8 @@ public class FacebookMobileConnector : MonoBehaviour
             logout();
             login(onLoginSuccess);
         }
+        else if (onLoginSuccess != null)
+            onLoginSuccess(false);
     }
 
 
@@ -211,6 +212,7 @@ public class FacebookMobileConnector : MonoBehaviour
                     postTrackToFeed(-1);
                 }
             });
+            return;
         }
         if (trackID == -1 && postTrackToFeedTrackID != -1)
         {

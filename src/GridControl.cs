@@ -336,7 +336,7 @@ public class GridControl : MonoBehaviour
 		Init();
 	}
 
-	public static event Action OnGridChangeEvent;
+	public static Action OnGridChangeEvent;
 
 	void Init()
 	{

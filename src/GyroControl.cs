@@ -102,14 +102,14 @@ public class GyroControl : MonoBehaviour
 	/// </summary>
 	static public void StartCountdown() {
 		me.state = State.countdown;
-		me.trailOne = Instantiate(OscControl.GetTrailWhiteRef()) as TrailRenderer;
+		me.trailOne = Instantiate(OscControlNew.GetTrailWhiteRef()) as TrailRenderer;
 		// Earlier trails are not kept once the references are replaced; autodestruct lets each one
 		// delete itself after it idles.
 		me.trailOne.autodestruct = true;
 		me.trailOne.startWidth = me.lineIdleStartWidth;
 		me.trailOne.endWidth = me.lineIdleEndWidth;
 		me.trailOne.time = 10.0f;
-		me.trailTwo = Instantiate(OscControl.GetTrailWhiteRef()) as TrailRenderer;
+		me.trailTwo = Instantiate(OscControlNew.GetTrailWhiteRef()) as TrailRenderer;
 		me.trailTwo.autodestruct = true;
 		me.trailTwo.startWidth = me.lineIdleStartWidth;
 		me.trailTwo.endWidth = me.lineIdleEndWidth;
@@ -127,12 +127,12 @@ public class GyroControl : MonoBehaviour
 	/// </summary>
 	static public void StartRecording() {
 		me.state = State.record;
-		me.trailOne = Instantiate(OscControl.GetTrailRedRef()) as TrailRenderer;
+		me.trailOne = Instantiate(OscControlNew.GetTrailRedRef()) as TrailRenderer;
 		me.trailOne.autodestruct = true;
 		me.trailOne.startWidth = me.lineRecordStartWidth;
 		me.trailOne.endWidth = me.lineRecordEndWidth;
 		me.trailOne.time = 10.0f;
-		me.trailTwo = Instantiate(OscControl.GetTrailRedRef()) as TrailRenderer;
+		me.trailTwo = Instantiate(OscControlNew.GetTrailRedRef()) as TrailRenderer;
 		me.trailTwo.autodestruct = true;
 		me.trailTwo.startWidth = me.lineRecordStartWidth;
 		me.trailTwo.endWidth = me.lineRecordEndWidth;

@@ -175,7 +175,7 @@ public class OscControlNew : MonoBehaviour {
             }
 
         } else if (inKinect && isInKinectRange) {
-            inCount = 0;
+            outCount = 0;
         } else if (outKinect && isInKinectRange) {
             outCount++;
             if (outCount >= outCountTimeout) {

@@ -74,7 +74,7 @@ public class OscCursor : MonoBehaviour {
         d.yMax = Mathf.Max(d.yMax, s);
 
         f.yMin = Mathf.Min(f.yMin, h - s);
-        f.yMin = Mathf.Min(f.yMin, h - s);
+        f.yMax = Mathf.Min(f.yMax, h);
 
         Rect g = new Rect(pos2D.x, pos2D.y, 1, 1);      //center dot
 

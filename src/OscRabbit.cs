@@ -17,8 +17,8 @@ public class OscRabbit : MonoBehaviour {
     }
 
 	void Awake () {
-        OscControl.OnEnterKinectAreaEvent += onEnterKinectArea;
-        OscControl.OnLeaveKinectAreaEvent += onLeaveKinectArea;
+        OscControlNew.OnEnterKinectAreaEvent += onEnterKinectArea;
+        OscControlNew.OnLeaveKinectAreaEvent += onLeaveKinectArea;
         VCreate.OnStartRecordingEvent += onStartRecording;
         VCreate.OnStopRecordingEvent += onStopRecording;
 	}
@@ -40,7 +40,7 @@ public class OscRabbit : MonoBehaviour {
         if (state == State.record) return;
 
         state = State.white;
-        trRed = Instantiate(OscControl.GetTrailWhiteRef()) as TrailRenderer;
+        trRed = Instantiate(OscControlNew.GetTrailWhiteRef()) as TrailRenderer;
         trRed.startWidth = 4;
         trRed.autodestruct = true;
         trRed.time = 3;
@@ -55,7 +55,7 @@ public class OscRabbit : MonoBehaviour {
 
     void onStartRecording() {
         state = State.record;
-        trRed = Instantiate(OscControl.GetTrailRedRef()) as TrailRenderer;
+        trRed = Instantiate(OscControlNew.GetTrailRedRef()) as TrailRenderer;
         trRed.autodestruct = true;
         trRed.startWidth = 4;
         trRed.time = 10;

@@ -957,8 +957,7 @@ public class PathCreator : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Unlike buildArrays, this neither reduces the path nor clears the raw rails, and it does not
-	/// raise OnPathCreatedEvent.
+	/// Unlike buildArrays, this neither reduces the path nor clears the raw rails.
 	/// </summary>
 	public static void buildArraysFromKinectData()
 	{
@@ -993,6 +992,8 @@ public class PathCreator : MonoBehaviour
 		{
 			
 		}
+		
+		if(OnPathCreatedEvent != null)OnPathCreatedEvent();
 	}
 
 	/// <summary>

@@ -128,8 +128,8 @@ public class ProExtrude : MonoBehaviour {
 			// Mesher.closeBottom is shared static state; it is set for this call and restored to
 			// true afterwards for other users.
 			Mesher.closeBottom = false;
-			meshCollider.mesh.Clear();
-			meshCollider.mesh = Mesher.CreateMesh(vercolList, numSegmentsX);
+			meshCollider.sharedMesh.Clear();
+			meshCollider.sharedMesh = Mesher.CreateMesh(vercolList, numSegmentsX);
 
 			meshFilter.mesh.Optimize();
 			Mesher.closeBottom = true;

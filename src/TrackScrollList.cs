@@ -227,7 +227,7 @@ public class TrackScrollList : PushComponent
 				return;
 			}
 			lastDif = 0f;
-			if (base.animationState == PushComponentAnimationState.IN && !cellsSetIn)
+			if (base.animationState == PushComponentAnimationState.ENTER && !cellsSetIn)
 			{
 				cellsSetIn = true;
 				cellsSetOut = false;

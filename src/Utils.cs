@@ -1,19 +1,14 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using P31RestKit;
 
-public class Utils : MonoBehaviour
+public static class Utils
 {
-	public Utils ()
-	{
-	}
-
 	/// <summary>
 	/// Square of side height*scale centred in rect, shifted by offset as a fraction of rect size.
 	/// Example: rect (0,0,200,100), scale 0.5, zero offset gives (75,25,50,50).
 	/// </summary>
-	public static Rect centerInRect (Rect rect, float scale, Vector2 offset)
+	public static Rect centerInRect (this Rect rect, float scale, Vector2 offset)
 	{
 		float remainingSize = (rect.height * scale);
 
@@ -74,7 +69,7 @@ public class Utils : MonoBehaviour
 	/// Hundredths are truncated, not rounded. Example: 83456 gives "01.23.45". Minutes above 99
 	/// print more than two digits.
 	/// </summary>
-	public static string formatMS (int ms)
+	public static string formatMS (this int ms)
 	{
 		int min = (int)Mathf.Floor (ms / 60000f);
 		ms -= min * 60000;
@@ -120,7 +115,7 @@ public class Utils : MonoBehaviour
 		return new Color (inverse255 * r, inverse255 * g, inverse255 * b, inverse255 * a);
 	}
 
-	public static Rect clone (Rect source, float offsetX = 0, float offsetY = 0, float offsetWidth = 0, float offsetHeight = 0)
+	public static Rect clone (this Rect source, float offsetX = 0, float offsetY = 0, float offsetWidth = 0, float offsetHeight = 0)
 	{
 		return new Rect (source.x + offsetX, source.y + offsetY, source.width + offsetWidth, source.height + offsetHeight);
 	}

@@ -24,7 +24,7 @@ public class VCreate : View
     public const int CommandSendDataToNexus = 23;
 
 	#region FIELDS
-	public OscControl OscControlRef;
+	public OscControlNew OscControlRef;
 	public bool isKinectTracking = true;
 
 	private ARCompCluster compCluster;
@@ -121,8 +121,8 @@ public class VCreate : View
 
 		ViewControl.RegisterView(me);
         
-        OscControl.OnEnterKinectAreaEvent += onEnterKinectArea;
-        OscControl.OnLeaveKinectAreaEvent += onLeaveKinectArea;
+        OscControlNew.OnEnterKinectAreaEvent += onEnterKinectArea;
+        OscControlNew.OnLeaveKinectAreaEvent += onLeaveKinectArea;
 
 		int numCols = GridControl.GetNumColumns();
 		int numRows = GridControl.GetNumRows();
@@ -540,10 +540,10 @@ public class VCreate : View
                 attitute = Quaternion.Euler		(new Vector3(mouseValY*360f, mouseValX * 360f, 0f));
             }
    
-            Quaternion attitudeKinect	= OscControl.GetAttitude();
-            Vector3 k					= OscControl.GetPosition();
-            Vector3 one					= OscControl.GetRabbitOnePosition();
-            Vector3 two					= OscControl.GetRabbitTwoPosition();
+            Quaternion attitudeKinect	= OscControlNew.GetAttitude();
+            Vector3 k					= OscControlNew.GetPosition();
+            Vector3 one					= OscControlNew.GetRabbitOnePosition();
+            Vector3 two					= OscControlNew.GetRabbitTwoPosition();
             
             // The raw position read above is overwritten here; the recorded point is always the
             // midpoint of the two rabbit positions.
@@ -716,7 +716,7 @@ public class VCreate : View
     /// </summary>
     public static void SendNetworkCommand(int commandID, string commandData)
     {
-		if (OscControl.GetInstance().useOSC)
+		if (OscControlNew.GetInstance().useOSC)
         {
             List<string> args = new List<string>();
             args.Add(commandID.ToString());
@@ -1054,9 +1054,9 @@ public class VCreate : View
 	private void saveHighscore()
 	{
 		Score newScore			= new Score();
-		newScore.trackID		= 12;
+		newScore.trackID		= recordingTrack.trackID;
 		newScore.score			= points;
-		newScore.playerName		= "iaa";
+		newScore.fbid			= Storage.player.facebookID;
 		
 		Storage.SaveScoreAndCall(newScore, onScoreSaved);
 	}

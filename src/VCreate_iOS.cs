@@ -52,7 +52,7 @@ public class VCreate_iOS : View {
 	
 	private static VCreate_iOS me;
 	
-	public OscControl OscControlRef;
+	public OscControlNew OscControlRef;
 	
 	private ARCompCluster compCluster;
 	
@@ -447,8 +447,8 @@ public class VCreate_iOS : View {
  										
 		GUI.skin = DesignFactory.GetGUISkin();
 
-		headlinePublish.DrawLabel( Dict.GetAny(231), headlinePublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
-		copyPublish.DrawLabel( 230, copyPublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
+		headlinePublish.DrawLabel( Dict.GetAny(230), headlinePublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
+		copyPublish.DrawLabel( 231, copyPublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
 
 		headPublishComplete.DrawLabel( Dict.GetAny(250), headPublishComplete.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
 		copyPublishComplete.DrawLabel( 251, copyPublishComplete.frame, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
@@ -541,9 +541,9 @@ public class VCreate_iOS : View {
 				_firstname.Draw(_firstname.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig );
 				_lastname.Draw(_lastname.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig );
 				_email.Draw(_email.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig );
-				_radioTerms.Draw(_radioTerms.frame, Dict.GetLabel(624), Constants.TEXTCOLOR_WHITE, FontSize.Copytext, textAnchor:TextAnchor.MiddleLeft );
-				_radioNews.Draw(_radioNews.frame, Dict.GetLabel(625), Constants.TEXTCOLOR_WHITE, FontSize.Copytext, textAnchor:TextAnchor.MiddleLeft );
-				_radioPrivacy.Draw(_radioPrivacy.frame, Dict.GetLabel(626), Constants.TEXTCOLOR_WHITE, FontSize.Copytext, textAnchor:TextAnchor.MiddleLeft );
+				_radioTerms.Draw(_radioTerms.frame, Dict.GetLabel(624), Constants.TEXTCOLOR_WHITE, FontSize.Copytext, _align:TextAnchor.MiddleLeft );
+				_radioNews.Draw(_radioNews.frame, Dict.GetLabel(625), Constants.TEXTCOLOR_WHITE, FontSize.Copytext, _align:TextAnchor.MiddleLeft );
+				_radioPrivacy.Draw(_radioPrivacy.frame, Dict.GetLabel(626), Constants.TEXTCOLOR_WHITE, FontSize.Copytext, _align:TextAnchor.MiddleLeft );
 				termsHeader.Draw(Dict.GetHead(6002));
 				privacyHeader.Draw(Dict.GetHead(6006));
 				copyTerms.DrawLabel( Dict.GetCopy(8024), copyTerms.frame, Constants.TEXTCOLOR_WHITE, FontSize.Copytext );

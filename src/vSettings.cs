@@ -153,7 +153,7 @@ public class VSettings : View
             CEngineHUD.SetButton12(10001, lang == "en_en");
             CEngineHUD.SetButton13(10007, lang == "it_it");
             CEngineHUD.SetButton14(10004, lang == "pl_pl");
-            CEngineHUD.SetButton15(10002, lang == "at_at");
+            CEngineHUD.SetButton15(10002, lang == "at_de");
             CEngineHUD.SetButton16(10003, lang == "fr_fr");
             CEngineHUD.SetButton17(10006, lang == "nl_nl");
             CEngineHUD.SetButton18(10005, lang == "es_es");

@@ -14,7 +14,7 @@ public class VTerms : View
 	private static VTerms me;
 
 	//============================================================================
-	public OscControl OscControlRef;
+	public OscControlNew OscControlRef;
 
 	/// <summary>
 	/// The terms view moves from open to pleaseRegisterTerms after its fade-in; idle is never set

@@ -31,8 +31,20 @@ public class View : PushComponent
 		CREATE	,
 		CHALLENGE	,
 		TRAILER		,
-		TRANSITION
+		TRANSITION	,
+		PREVIEW
 	}
+	
+	public class Id
+	{
+		public const int VRace			= Def.VIEW_1_RACE;
+	}
+	public const int VIEWID_CHALLENGE	= Def.VIEW_3_CHALLENGE;
+	public const int VIEWID_ABOUT		= Def.VIEW_8_CARINFO;
+	/// <summary>
+	/// GUI.depth for texts drawn over the HUD (a lower depth draws on top).
+	/// </summary>
+	public const int HUD_DEPTH			= -10;
 	
 	//============================================================================
 	///	VIEW

@@ -1,0 +1,9 @@
+/// <summary>
+/// Which ranking a HighscoreInfoBadge shows.
+/// </summary>
+public enum ScoreType
+{
+	Track,
+	National,
+	International
+}
