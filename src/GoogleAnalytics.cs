@@ -34,9 +34,13 @@ public static class GoogleAnalytics {
 			tracker.requestQueue.Enqueue(hit);
 
 			while(tracker.requestQueue.Count > 0) {
+				Hashtable request = tracker.requestQueue.Dequeue();
+				// Keys sorted, as a Hashtable's order changes from run to run.
+				ArrayList keys = new ArrayList(request.Keys);
+				keys.Sort();
 				string query = "";
-				foreach(DictionaryEntry p in tracker.requestQueue.Dequeue()) {
-					query += (query.Length == 0 ? "?" : "&") + p.Key + "=" + Uri.EscapeDataString(p.Value.ToString());
+				foreach(string key in keys) {
+					query += (query.Length == 0 ? "?" : "&") + key + "=" + Uri.EscapeDataString(request[key].ToString());
 				}
 				new WWW("http://www.google-analytics.com/collect" + query);
 			}

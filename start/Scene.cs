@@ -44,7 +44,7 @@ public static class Scene {
 		Add<Engine>("Engine");
 
 		Camera cam = Add<Camera>("Main Camera");
-		cam.tag = "MainCamera";
+		cam.gameObject.tag = "MainCamera";
 		cam.gameObject.AddComponent<AudioListener>();
 		GUITexture blender = Add<GUITexture>("Blender");
 		blender.transform.position = new Vector3(0.5f, 0.5f, 0f);

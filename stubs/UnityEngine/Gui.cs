@@ -83,14 +83,18 @@ namespace UnityEngine {
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static GUISkin skin { get { return current; } set { current = value ?? defaultSkin; } }
 
-		// Called by Host.BeginGuiFrame before the OnGUI pass.
-		internal static void BeginFrame() {
+		// Called by Host before each script's OnGUI: as in Unity, GUI state belongs to one script's OnGUI.
+		internal static void ResetState() {
 			color = Color.white;
 			depth = 0;
 			matrix = Matrix4x4.identity;
 			current = defaultSkin;
 			groups.Clear();
 			offset = Vector2.zero;
+		}
+
+		// Called by Host.BeginGuiFrame before the OnGUI pass.
+		internal static void BeginFrame() {
 			fieldCount = 0;
 			nextName = null;
 			if (Host.frame <= 1) { focusId = -1; focusName = ""; }

@@ -70,7 +70,7 @@ namespace UnityEngine {
 			RunCoroutines();
 			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) Call(b, "LateUpdate");
 			BeginGuiFrame();
-			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) { GuiOwner = b.GetType().Name; Call(b, "OnGUI"); }
+			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) { GuiOwner = b.GetType().Name; GUI.ResetState(); Call(b, "OnGUI"); }
 			GuiOwner = null;
 			inEndOfFrame = true;
 			RunCoroutines();
