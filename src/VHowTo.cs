@@ -85,12 +85,14 @@ public class VHowTo : View {
 		leftBtn.SetFrame(GridControl.GetAbsCellRect(0, numRows/2 - 2, 1 , 4));
 		leftBtn.onClick += previousPage;
 		leftBtn.enabled = true;
+		AddSubComponent(leftBtn);
 
 		rightBtn = gameObject.AddComponent(typeof(PushImage)) as PushImage;
 		rightBtn.SetFrame(GridControl.GetAbsCellRect(GridControl.GetNumColumns()-1, numRows/2 - 2, 1 , 4));
 
 		rightBtn.onClick += nextPage;
 		rightBtn.enabled = true;
+		AddSubComponent(rightBtn);
 		
 		SetHeader(50);
 		viewHeader.lightShadow = true;
@@ -268,6 +270,8 @@ public class VHowTo : View {
 		rightBtn.Draw(23, Equations.BackEaseIn);
 		pager.Draw(currentPage);
 		pager.push();
+		leftBtn.push();
+		rightBtn.push();
 		
 		
 		switch (state) {

@@ -260,6 +260,8 @@ int _limit=4;
 					rightBtn.Draw(23,Equations.BackEaseIn);
 					pager.Draw(currentPage);
 					pager.push();
+					leftBtn.push();
+					rightBtn.push();
 				}
 				
 				switch(state)

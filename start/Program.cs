@@ -35,7 +35,7 @@ public static class Program {
 		string server = Setting(args, "GAME_SERVER", "http://127.0.0.1:5080").TrimEnd('/');
 		Host.RewriteUrl = url => Regex.Replace(url, "^https?://[^/?#]*", server, RegexOptions.IgnoreCase);
 		Host.DeviceLocale = Setting(args, "DEVICE_LOCALE", Host.DeviceLocale);
-		Host.AbsoluteURL = Setting(args, "PAGE_URL", "");
+		Host.AbsoluteURL = Setting(args, "PAGE_URL", Host.AbsoluteURL);
 		Host.DataPath = Setting(args, "DATA_DIR", Host.DataPath);
 		Directory.CreateDirectory(Host.DataPath);
 		Prime31.FacebookStandIn.User = Setting(args, "FB_USER", null);

@@ -36,8 +36,6 @@ public static class Scene {
 		Add<NaviControl>("NaviControl");
 		Add<Settings>("Settings");
 		Light sun = Add<Light>("Sun");
-		sun.type = LightType.Directional;
-		sun.transform.rotation = Quaternion.Euler(50f, -30f, 0f);
 		Add<CEngineHUD>("CEngineHUD");
 		Add<GridControl>("GridControl");
 		Add<DesignFactory>("DesignFactory").guiSkin = new GUISkin();
@@ -45,11 +43,8 @@ public static class Scene {
 
 		Camera cam = Add<Camera>("Main Camera");
 		cam.gameObject.tag = "MainCamera";
-		cam.gameObject.AddComponent<AudioListener>();
-		GUITexture blender = Add<GUITexture>("Blender");
-		blender.transform.position = new Vector3(0.5f, 0.5f, 0f);
 		CameraControl camControl = Add<CameraControl>("CameraControl");
-		camControl.blender = blender;
+		camControl.blender = Add<GUITexture>("Blender");
 		camControl.sun = sun.transform;
 
 		CarDriveControl car = Car();

@@ -17,6 +17,7 @@ namespace UnityEngine {
 		public Transform parent {
 			get { return parentT; }
 			set {
+				for (Transform t = value; t != null; t = t.parentT) if (t == this) return;	// Unity refuses a parent that would make a cycle
 				Vector3 pos = position, scale = lossyScale;
 				Quaternion rot = rotation;
 				bool was = gameObject.activeInHierarchy;
