@@ -55,7 +55,7 @@ public class FlexibleScrollList : PushComponent
 	{
 		//refresh after 2 seconds deactivation
         print("checkRefresh START ENTER " + celltype + " (time since last refresh : " + (Time.time - lastRefresh) + ") " + celltype);
-	    if((Time.time - lastRefresh) > 2.0)
+	    if(datalist != null && (Time.time - lastRefresh) > 2.0)
 	    {
 	        refresh();
 	    }

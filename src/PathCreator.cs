@@ -808,17 +808,17 @@ public class PathCreator : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Keeps references to the caller's lists rather than copies, so the insertions below also
-	/// change the Track's own attiList. Needs at least one attitude sample, since attiList[0] is
-	/// read before anything else.
+	/// Works on copies of the caller's lists, so the insertions below and CleanUp leave the Track's
+	/// own lists as recorded. Needs at least one attitude sample, since attiList[0] is read before
+	/// anything else.
 	/// </summary>
 	public void CalcData(List<Vector3> _gyroList, List<Vector3> _acceList, List<Quaternion> _attiList, List<Vector3> _gravList)
 	{
 		
-		gyroList = _gyroList;
-		acceList = _acceList;
-		attiList = _attiList;
-		gravList = _gravList;
+		gyroList = new List<Vector3>(_gyroList);
+		acceList = new List<Vector3>(_acceList);
+		attiList = new List<Quaternion>(_attiList);
+		gravList = new List<Vector3>(_gravList);
 		
 		
 		
@@ -1227,9 +1227,8 @@ public class PathCreator : MonoBehaviour
 
 
 	/// <summary>
-	/// Doubles every rail. The second half is the first half in reverse, shifted so the last
-	/// forward point sits at the origin and then negated, which is a point reflection through that
-	/// last point. Index 2n-1 therefore equals -(p[n-1] - p[n-1]), which is zero.
+	/// Doubles every rail. The second half is the first half in reverse, point-reflected so that
+	/// index n equals p[n-1] and index 2n-1 equals p[0]: q = p[n-1] + p[0] - p.
 	/// </summary>
 	private static void attachReversedRails()
 	{
@@ -1249,9 +1248,9 @@ public class PathCreator : MonoBehaviour
 		me.mDown_rail.CopyTo(down, 0);
 		me.mUp_rail.CopyTo(up, 0);
 
-		// The added term is Vector3.right * 0, which is zero, so the offset equals lastPos.
+		// A fresh recording starts at GyroControl's position, not at the origin.
 		Vector3 lastPos = me.mForward_rail[lenF - 1];
-		Vector3 offset = lastPos + Vector3.right * 0;
+		Vector3 offset = lastPos + me.mForward_rail[0];
 
 		for (int i = 0; i < lenF; ++i)
 		{

@@ -218,6 +218,7 @@ public class VCreate : View
 		if (state == CreateState.publishScoreComplete) return;
 
 		if (state == CreateState.prepare) startIdleMode();
+		if (state == CreateState.countdown) stopCountdown();
 
 		SoundFactory.LeaveKinect();
 		create01.show();

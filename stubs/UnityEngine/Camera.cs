@@ -2,13 +2,17 @@
 namespace UnityEngine {
 	public class Camera : Behaviour {
 		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+		// Every camera made (AddComponent or Instantiate), so Camera.main need not walk all objects.
+		internal static readonly System.Collections.Generic.List<Camera> all = new System.Collections.Generic.List<Camera>();
+		public Camera() { all.Add(this); }
 
 		// The enabled camera on an active GameObject tagged MainCamera, else the first enabled one.
 		public static Camera main {
 			get {
 				Camera first = null;
-				foreach (Camera c in Object.FindObjectsOfType(typeof(Camera))) {
-					if (!c.enabled || !c.gameObject.activeInHierarchy) continue;
+				all.RemoveAll(c => c.destroyed);
+				foreach (Camera c in all) {
+					if (c == null || !c.enabled || !c.gameObject.activeInHierarchy) continue;
 					if (c.gameObject.tag == "MainCamera") return c;
 					if (first == null) first = c;
 				}

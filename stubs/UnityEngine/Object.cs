@@ -88,6 +88,8 @@ namespace UnityEngine {
 				Component k = (Component)c.MemberwiseClone();
 				k.id = ++lastId;
 				k.go = g;
+				if (k is MeshCollider) MeshCollider.all.Add((MeshCollider)k);
+				if (k is Camera) Camera.all.Add((Camera)k);
 				MonoBehaviour b = k as MonoBehaviour;
 				if (b != null) { b.awoken = false; b.started = false; Host.behaviours.Add(b); }
 				g.components.Add(k);

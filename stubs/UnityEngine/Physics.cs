@@ -6,6 +6,9 @@ namespace UnityEngine {
 
 	public class MeshCollider : Collider {
 		public Mesh sharedMesh;
+		// Every collider made (AddComponent or Instantiate), so a raycast need not walk all objects.
+		internal static readonly System.Collections.Generic.List<MeshCollider> all = new System.Collections.Generic.List<MeshCollider>();
+		public MeshCollider() { all.Add(this); }
 	}
 
 	public struct RaycastHit {
@@ -18,6 +21,43 @@ namespace UnityEngine {
 
 	public static class Physics {
 		public const int DefaultRaycastLayers = ~(1 << 2);
+
+		// Bounds of each run of GroupSize triangles, so a ray skips the runs it cannot reach; rebuilt when the mesh's arrays change.
+		class Groups { public Vector3[] v, min, max; public int[] tri; }
+		const int GroupSize = 32;
+		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Mesh, Groups> groups = new System.Runtime.CompilerServices.ConditionalWeakTable<Mesh, Groups>();
+
+		static Groups GroupsOf(Mesh m) {
+			Groups g;
+			if (groups.TryGetValue(m, out g) && g.v == m.RawVertices && g.tri == m.RawTriangles) return g;
+			g = new Groups { v = m.RawVertices, tri = m.RawTriangles };
+			int n = (g.tri.Length / 3 + GroupSize - 1) / GroupSize;
+			g.min = new Vector3[n]; g.max = new Vector3[n];
+			for (int k = 0; k < n; k++) {
+				Vector3 lo = Vector3.one * float.MaxValue, hi = Vector3.one * float.MinValue;
+				for (int i = k * GroupSize * 3; i < (k + 1) * GroupSize * 3 && i + 2 < g.tri.Length; i++) {
+					Vector3 p = g.v[g.tri[i]];
+					lo = new Vector3(Mathf.Min(lo.x, p.x), Mathf.Min(lo.y, p.y), Mathf.Min(lo.z, p.z));
+					hi = new Vector3(Mathf.Max(hi.x, p.x), Mathf.Max(hi.y, p.y), Mathf.Max(hi.z, p.z));
+				}
+				Vector3 pad = Vector3.one * (1e-3f + 1e-4f * (hi - lo).magnitude);
+				g.min[k] = lo - pad; g.max[k] = hi + pad;
+			}
+			groups.AddOrUpdate(m, g);
+			return g;
+		}
+
+		// Slab test: does the ray o + t d, 0 <= t <= best, meet the box?
+		static bool Reaches(Vector3 o, Vector3 d, Vector3 lo, Vector3 hi, float best) {
+			float t0 = 0f, t1 = best * 1.001f + 1e-3f;
+			for (int a = 0; a < 3; a++) {
+				if (Mathf.Abs(d[a]) < 1e-12f) { if (o[a] < lo[a] || o[a] > hi[a]) return false; continue; }
+				float ta = (lo[a] - o[a]) / d[a], tb = (hi[a] - o[a]) / d[a];
+				t0 = Mathf.Max(t0, Mathf.Min(ta, tb)); t1 = Mathf.Min(t1, Mathf.Max(ta, tb));
+				if (t0 > t1) return false;
+			}
+			return true;
+		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) {
 			RaycastHit hit;
@@ -38,13 +78,16 @@ namespace UnityEngine {
 			if (direction == Vector3.zero) return false;
 			float best = distance;
 			bool found = false;
-			foreach (MeshCollider mc in Object.FindObjectsOfType(typeof(MeshCollider))) {
-				if (!mc.enabled || !mc.gameObject.activeInHierarchy || mc.sharedMesh == null || (layerMask & (1 << mc.gameObject.layer)) == 0) continue;
+			MeshCollider.all.RemoveAll(c => c.destroyed);
+			foreach (MeshCollider mc in MeshCollider.all) {
+				if (mc == null || !mc.enabled || !mc.gameObject.activeInHierarchy || mc.sharedMesh == null || (layerMask & (1 << mc.gameObject.layer)) == 0) continue;
 				Matrix4x4 toLocal = mc.transform.worldToLocalMatrix;
 				Vector3 o = toLocal.MultiplyPoint3x4(origin), d = toLocal.MultiplyVector(direction);
-				Vector3[] v = mc.sharedMesh.RawVertices;
-				int[] tri = mc.sharedMesh.RawTriangles;
+				Groups g = GroupsOf(mc.sharedMesh);
+				Vector3[] v = g.v;
+				int[] tri = g.tri;
 				for (int i = 0; i + 2 < tri.Length; i += 3) {
+					if (i % (3 * GroupSize) == 0 && !Reaches(o, d, g.min[i / (3 * GroupSize)], g.max[i / (3 * GroupSize)], best)) { i += 3 * GroupSize - 3; continue; }
 					Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a;
 					Vector3 p = Vector3.Cross(d, e2);
 					float det = Vector3.Dot(e1, p);

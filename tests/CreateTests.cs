@@ -1,0 +1,83 @@
+// Job 13 from the start (create a track on the phone: record the gyro, build the road, test drive, save, upload) and the rules it rests on.
+using System.Linq;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class CreateTests {
+	const string Anna = "101;Anna;Berger;anna@example.org";
+	// The phone's attitude in the three phases of the recording: level, turned 20° right, turned 20° left and 5° up.
+	static readonly Quaternion Level = new Quaternion(-0.5f, -0.5f, 0.5f, 0.5f), Right = new Quaternion(-0.5792f, -0.4056f, 0.4056f, 0.5792f),
+		LeftUp = new Quaternion(-0.4305f, -0.5610f, 0.5964f, 0.3799f);
+
+	// Home: Create (2); the phone held level, CREATE (22): 3 s countdown, then 10 s recording while the phone turns; the road is built.
+	const string Record = "waits 6\nclick 468 714\nwaits 3\ngyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nclick 447 714\nwaits 6\n"
+		+ "gyro -0.5792 -0.4056 0.4056 0.5792\ntilt 0.34 -0.94 0\ngravity 0.34 -0.94 0\nrate 0 0.3 0\nuseracc 0.02 0 0\nwaits 3\n"
+		+ "gyro -0.4305 -0.5610 0.5964 0.3799\ntilt -0.34 -0.93 0.09\ngravity -0.34 -0.93 0.09\nrate 0 -0.3 0.05\nuseracc -0.02 0 0\nwaits 2\n"
+		+ "gyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nrate 0 0 0\nuseracc 0 0 0\nwaits 5\nscreen\n";
+	// RACE THIS TRACK (23) and the test drive to the finish.
+	const string TestDrive = "click 574 714\nwaits 60\nscreen\n";
+
+	// GyroControl's pose: its parent turned (90,90,0) times the phone's attitude times the fix (0,0,1,0), the world rotation the road follows.
+	static Quaternion Pose(Quaternion phone) { return Quaternion.Euler(90f, 90f, 0f) * phone * new Quaternion(0f, 0f, 1f, 0f); }
+
+	static int Near(Quaternion[] samples, Quaternion q) { return samples.Count(s => Quaternion.Angle(s, q) < 0.5f); }
+
+	// Logged in and registered through the sweepstake's form, the recording is saved with its score and screenshot, then listed under my tracks
+	// and loaded back: 300 samples (one a frame for 10 s) of the phone's pose, between the 20 lead-in and 47 lead-out samples the road added.
+	[Fact]
+	public void ARecordedTrackIsBuiltSavedWithItsPictureAndListedUnderMyTracks() {
+		using (Server server = new Server()) {
+			string output = Play.Run(server, Record + TestDrive + "click 701 714\nwaits 2\nclick 500 439\nwaits 3\nscreen\nclick 307 433\nwait 3\nclick 307 506\nwait 3\n"
+				+ "click 574 714\nwaits 5\nscreen\nclick 701 714\nwaits 5\nscreen\nclick 342 200\nwaits 5\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
+			string[] s = output.Split("--- screen ---");
+			Assert.Contains("label \"YOUR TRACK IS READY\"", s[1]);
+			Assert.Contains("textfield \"Anna\"", s[3]);
+			Assert.Contains("io saveTCandN market=fr_fr fbid=101", server.Log);
+			Assert.Matches("io saveTrack fbid=101 name=Berger .* => 1\\n", server.Log);
+			Assert.Contains("io saveScore fbid=101 accesstoken=standin;" + Anna + " score=", server.Log);
+			Assert.Matches("io saveTrackImage trackID=1 ck=\\d+ fileUpload=\\[\\d+ bytes\\] => OK", server.Log);
+			Assert.Contains("label \"YOUR TRACK IS NOW PUBLIC\"", s[4]);
+			Assert.Contains("io loadTrackListByUser start=0 count=100 fbid=101", server.Log);
+			Assert.Contains("texture http://game-server.example/connect/tracks/1.jpg", s[5]);
+			Assert.Contains("label \"BERGER\"", s[6]);
+			using (HttpClient http = new HttpClient()) {
+				byte[] png = http.GetByteArrayAsync(server.Url + "/connect/tracks/1.jpg").Result;
+				Assert.Equal(320, png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19]);
+				Assert.Equal(214, png[20] << 24 | png[21] << 16 | png[22] << 8 | png[23]);
+			}
+			Track track = new Track();
+			track.setAttiList(Regex.Match(output, "\"atti\":\"([^\"]*)\"").Groups[1].Value);
+			Quaternion[] recorded = track.attiList.Skip(20).Take(track.attiList.Count - 67).ToArray();
+			Assert.Equal(300, recorded.Length);
+			Assert.InRange(Near(recorded, Pose(Level)), 147, 150);
+			Assert.InRange(Near(recorded, Pose(Right)), 89, 90);
+			Assert.InRange(Near(recorded, Pose(LeftUp)), 58, 60);
+		}
+	}
+
+	// Logged out (no Facebook user): SAVE TRACK asks for the login first; the login fails, the panel stays and nothing is saved.
+	[Fact]
+	public void SavingLoggedOutAsksForTheLoginAndSavesNothingWhenItFails() {
+		using (Server server = new Server()) {
+			string[] s = Play.Run(server, Record + TestDrive + "click 701 714\nwaits 2\nscreen\nclick 500 439\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR").Split("--- screen ---");
+			Assert.Contains("label \"LOG-IN WITH FACEBOOK\"", s[3]);
+			Assert.Contains("label \"LOG-IN WITH FACEBOOK\"", s[4]);
+			Assert.DoesNotContain("saveTrack", server.Log);
+		}
+	}
+
+	// The saved and loaded sample string: "(x, y, z, w);" per sample as G5 writes it (exponents too); a sample with fewer than four numbers
+	// and the text after the last ';' are skipped.
+	[Fact]
+	public void SavedAttitudeStringsParseBackToTheirSamples() {
+		Track track = new Track();
+		track.setAttiList("(0.1736, 0, 0.9848, 0);(3.4331E-08, 1.5006E-15, 1, -4.3711E-08);(1, 2, 3);(0, 0, 0, 1)");
+		Assert.Equal(2, track.attiList.Count);
+		Assert.Equal(0.1736f, track.attiList[0].x);
+		Assert.Equal(0.9848f, track.attiList[0].z);
+		Assert.Equal(3.4331E-08f, track.attiList[1].x);
+		Assert.Equal(-4.3711E-08f, track.attiList[1].w);
+	}
+}
