@@ -159,6 +159,7 @@ public class MainControl : MonoBehaviour {
 			// This builds a track that has only its ID set and opens the engine with it.
 			View.currentTrack = new Track();
 			View.currentTrack.trackID = 152;
+			View.viewMode = View.ViewMode.PREVIEW;
 			print(View.currentTrack.trackName);
 			ViewControl.ShowView(Def.VIEW_ENGINE);
 			break;

@@ -741,6 +741,7 @@ public class VRace : View
 				CEngineHUD.SetTrackName (Dict.GetLabel(319)+" "+  CarDriveControl.GetBoostSpeedString(), CarDriveControl.GetSpeed().ToString("0.0") + " KM/H");
 				CEngineHUD.SetYourTime (Dict.GetLabel(312), CarDriveControl.GetRaceTimeFormated());
 				CEngineHUD.SetPauseButton(917);
+				CEngineHUD.SetGameSteerButtons();
 
 				progRace.setP (Engine.GetRaceProgress ());
 				

@@ -74,10 +74,8 @@ public static class Scene {
 		Add<VTerms>("VTerms");
 		Add<VSettings>("VSettings");
 		Add<VIdle>("VIdle");
-		// The attract mode plays its "idleMode_01" animation; the clip is a blank placeholder.
 		Animation ani = Add<Animation>("VPauseMode");
-		AnimationClip clip = new AnimationClip();
-		clip.name = "idleMode_01";
+		AnimationClip clip = IdleClip();
 		ani.AddClip(clip, clip.name);
 		ani.clip = clip;
 		ani.gameObject.AddComponent<VPauseMode>();
@@ -87,6 +85,27 @@ public static class Scene {
 		else Add<VCreate_iOS>("VCreate_iOS");
 
 		foreach (GameObject g in roots) g.SetActive(true);
+	}
+
+	/// <summary>
+	/// The attract mode's looping "idleMode_01" animation: only its events matter, the A* methods of VPauseMode.
+	/// Intro, titles, camera cuts and an insert clip, the jump to the finish, again every 45 s.
+	/// </summary>
+	static AnimationClip IdleClip() {
+		AnimationClip clip = new AnimationClip();
+		clip.name = "idleMode_01";
+		clip.length = 45f;
+		clip.wrapMode = WrapMode.Loop;
+		object[] events = {
+			0f, "ASetIntroSequence", 0, 0.5f, "ASetTextChart", VPauseMode.TextChart.gtride1, 2f, "ASetTextChart", VPauseMode.TextChart.starring,
+			3.5f, "ASetTextChart", VPauseMode.TextChart.theproceedgt, 5f, "ASetRandomCam", 0, 12f, "ASetRandomCam", 0,
+			19f, "ASetTextChart", VPauseMode.TextChart.create, 20f, "AShowClip", 0, 24f, "AStopClip", 0, 24.5f, "ASetTextChart", VPauseMode.TextChart.yourtrack,
+			26f, "ASetRandomCam", 0, 33f, "ASetTextChart", VPauseMode.TextChart.race, 34.5f, "ASetRandomCam", 0, 36f, "ASetFinishSequence", 0,
+			42f, "ASetTextChart", VPauseMode.TextChart.tryitnow
+		};
+		for (int i = 0; i < events.Length; i += 3)
+			clip.AddEvent(new AnimationEvent { time = (float)events[i], functionName = (string)events[i + 1], intParameter = (int)events[i + 2] });
+		return clip;
 	}
 
 	static GameObject Add(string name, Transform parent = null) {

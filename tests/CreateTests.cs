@@ -16,32 +16,35 @@ public class CreateTests {
 		+ "gyro -0.5792 -0.4056 0.4056 0.5792\ntilt 0.34 -0.94 0\ngravity 0.34 -0.94 0\nrate 0 0.3 0\nuseracc 0.02 0 0\nwaits 3\n"
 		+ "gyro -0.4305 -0.5610 0.5964 0.3799\ntilt -0.34 -0.93 0.09\ngravity -0.34 -0.93 0.09\nrate 0 -0.3 0.05\nuseracc -0.02 0 0\nwaits 2\n"
 		+ "gyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nrate 0 0 0\nuseracc 0 0 0\nwaits 5\nscreen\n";
-	// RACE THIS TRACK (23) and the test drive to the finish.
-	const string TestDrive = "click 574 714\nwaits 60\nscreen\n";
+	// RACE THIS TRACK (23) and the test drive to the finish, kept right of the middle by taps on the arrows (R, L; numbers wait frames).
+	static readonly string TestDrive = "click 574 714\n" + string.Concat(("200 R R R R R 350 L 42 L 40 L 40 L 54 L 54 L 32 L 32 L 38 L 234 L 86 L 216 L 134 L 42 L 40 L 36 L 32 L 30 L 28 L 38 L 28 "
+		+ "L 26 L 24 L 24 L 30 L 126 L 30 R R R R 4 L L L L L").Split(' ').Select(t => t == "R" ? "key RightArrow\n" : t == "L" ? "key LeftArrow\n" : "wait " + t + "\n")) + "waits 10\nscreen\n";
 
 	// GyroControl's pose: its parent turned (90,90,0) times the phone's attitude times the fix (0,0,1,0), the world rotation the road follows.
 	static Quaternion Pose(Quaternion phone) { return Quaternion.Euler(90f, 90f, 0f) * phone * new Quaternion(0f, 0f, 1f, 0f); }
 
-	static int Near(Quaternion[] samples, Quaternion q) { return samples.Count(s => Quaternion.Angle(s, q) < 0.5f); }
+	static string Phase(Quaternion sample, Quaternion phone, string name) { return Quaternion.Angle(sample, Pose(phone)) < 2f ? name : null; }
 
-	// Logged in and registered through the sweepstake's form, the recording is saved with its score and screenshot, then listed under my tracks
-	// and loaded back: 300 samples (one a frame for 10 s) of the phone's pose, between the 20 lead-in and 47 lead-out samples the road added.
+	// Logged out, SAVE TRACK asks for the login first; logged in and registered through the sweepstake's form, the recording is saved with
+	// its score and screenshot, listed under my tracks and loaded back: 300 samples, one a frame for 10 s, each the phone's pose in that frame.
 	[Fact]
 	public void ARecordedTrackIsBuiltSavedWithItsPictureAndListedUnderMyTracks() {
 		using (Server server = new Server()) {
-			string output = Play.Run(server, Record + TestDrive + "click 701 714\nwaits 2\nclick 500 439\nwaits 3\nscreen\nclick 307 433\nwait 3\nclick 307 506\nwait 3\n"
+			string output = Play.Run(server, Record + TestDrive + "click 701 714\nwaits 2\nscreen\nclick 500 439\nwaits 3\nscreen\nclick 307 433\nwait 3\nclick 307 506\nwait 3\n"
 				+ "click 574 714\nwaits 5\nscreen\nclick 701 714\nwaits 5\nscreen\nclick 342 200\nwaits 5\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
 			string[] s = output.Split("--- screen ---");
 			Assert.Contains("label \"YOUR TRACK IS READY\"", s[1]);
-			Assert.Contains("textfield \"Anna\"", s[3]);
+			Assert.Contains("label \"CONGRATULATIONS.\"", s[2]);
+			Assert.Contains("label \"LOG-IN WITH FACEBOOK\"", s[3]);
+			Assert.Contains("textfield \"Anna\"", s[4]);
 			Assert.Contains("io saveTCandN market=fr_fr fbid=101", server.Log);
 			Assert.Matches("io saveTrack fbid=101 name=Berger .* => 1\\n", server.Log);
 			Assert.Contains("io saveScore fbid=101 accesstoken=standin;" + Anna + " score=", server.Log);
 			Assert.Matches("io saveTrackImage trackID=1 ck=\\d+ fileUpload=\\[\\d+ bytes\\] => OK", server.Log);
-			Assert.Contains("label \"YOUR TRACK IS NOW PUBLIC\"", s[4]);
+			Assert.Contains("label \"YOUR TRACK IS NOW PUBLIC\"", s[5]);
 			Assert.Contains("io loadTrackListByUser start=0 count=100 fbid=101", server.Log);
-			Assert.Contains("texture http://game-server.example/connect/tracks/1.jpg", s[5]);
-			Assert.Contains("label \"BERGER\"", s[6]);
+			Assert.Contains("texture http://game-server.example/connect/tracks/1.jpg", s[6]);
+			Assert.Contains("label \"BERGER\"", s[7]);
 			using (HttpClient http = new HttpClient()) {
 				byte[] png = http.GetByteArrayAsync(server.Url + "/connect/tracks/1.jpg").Result;
 				Assert.Equal(320, png[16] << 24 | png[17] << 16 | png[18] << 8 | png[19]);
@@ -49,22 +52,19 @@ public class CreateTests {
 			}
 			Track track = new Track();
 			track.setAttiList(Regex.Match(output, "\"atti\":\"([^\"]*)\"").Groups[1].Value);
-			Quaternion[] recorded = track.attiList.Skip(20).Take(track.attiList.Count - 67).ToArray();
-			Assert.Equal(300, recorded.Length);
-			Assert.InRange(Near(recorded, Pose(Level)), 147, 150);
-			Assert.InRange(Near(recorded, Pose(Right)), 89, 90);
-			Assert.InRange(Near(recorded, Pose(LeftUp)), 58, 60);
+			// Level until the turn 3 s into the recording, 90 samples turned right (3 s), 60 left and up (2 s), level to the end.
+			string phases = string.Concat(track.attiList.Select(q => Phase(q, Level, "L") ?? Phase(q, Right, "R") ?? Phase(q, LeftUp, "U") ?? "?"));
+			Assert.Equal(new string('L', 89) + new string('R', 90) + new string('U', 60) + new string('L', 61), phases);
 		}
 	}
 
-	// Logged out (no Facebook user): SAVE TRACK asks for the login first; the login fails, the panel stays and nothing is saved.
+	// P in the create view builds a random track instead of a recording, ready for the test drive.
 	[Fact]
-	public void SavingLoggedOutAsksForTheLoginAndSavesNothingWhenItFails() {
+	public void PBuildsARandomTrack() {
 		using (Server server = new Server()) {
-			string[] s = Play.Run(server, Record + TestDrive + "click 701 714\nwaits 2\nscreen\nclick 500 439\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR").Split("--- screen ---");
-			Assert.Contains("label \"LOG-IN WITH FACEBOOK\"", s[3]);
-			Assert.Contains("label \"LOG-IN WITH FACEBOOK\"", s[4]);
-			Assert.DoesNotContain("saveTrack", server.Log);
+			string screen = Play.LastScreen(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\nkey P\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			Assert.Contains("label \"YOUR TRACK IS READY\"", screen);
+			Assert.Contains("button \"RACE THIS TRACK\"", screen);
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's plain components (Light, AudioSource, AudioListener, LensFlare, Animation, GUITexture, GUIText) and clips: they keep their values, nothing is lit, heard or animated.
+// Stand-in for Unity's plain components (Light, AudioSource, AudioListener, LensFlare, GUITexture, GUIText) and audio clips: they keep their values, nothing is lit, heard or animated.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -36,23 +36,6 @@ namespace UnityEngine {
 	public class LensFlare : Behaviour {
 		public float brightness = 1f;
 		public Color color = Color.white;
-	}
-
-	public class AnimationClip : Object {
-		public float length;
-	}
-
-	public class Animation : Behaviour {
-		Dictionary<string, AnimationClip> clips = new Dictionary<string, AnimationClip>();
-		public AnimationClip clip;
-		public bool isPlaying { get; private set; }
-
-		public void AddClip(AnimationClip c, string name) { clips[name] = c; }
-		public AnimationClip GetClip(string name) { AnimationClip c; return clips.TryGetValue(name, out c) ? c : null; }
-		public bool Play() { isPlaying = true; return true; }
-		public bool Play(string name) { isPlaying = true; return true; }
-		public void Stop() { isPlaying = false; }
-		public void Rewind() { }
 	}
 
 	public class GUITexture : Behaviour {
