@@ -1,0 +1,137 @@
+// Jobs 9-12 from the start (track gallery, preview, race, registration after the race) and the rules they rest on.
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+public class RaceTests {
+	const string Anna = "101;Anna;Berger;anna@example.org", NoMail = "101;Anna;Berger;", Marc = "standin;202;Marc;Dupont;marc@example.org";
+	// Home: Race (1); the first track of the gallery; its preview.
+	const string Preview = "waits 6\nclick 550 700\nwaits 4\nscreen\nclick 342 200\nwaits 8\nscreen\n";
+	// The taps that keep the car between x 4.5 and 7.5 (no slow-down stripe there) on the demo track from the start line to the finish:
+	// "82L" is `wait 82` then `key LeftArrow`.
+	const string Taps = "R R R R R R R 82R 72L 22L 18L 16L 6L 122L 24L 66L 36L 50L 26L 18L 12L 30L 18L 36L 52L 88L 182L 64L 40L 24L 22L 20L 18L 18L 30L 52L 24L "
+		+ "16L 12L 12L 12L 14L 14L 20L 52L 20L 10L 6L 6L 8L 6L 8L 6L 6L 4L 4L 6L 4L 4L 6L 6L 6L 4L 6L 8L 8L 10L 26L 26L 10L 8L 6L 14L 6L 6L 8L 6L 6L 10L 14L 8L 8L 2L 2L";
+
+	static string Drive() {
+		return string.Concat(Taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
+	}
+
+	// A command to the server stand-in as IOc sends it (form field c = IOc.doStuff(json)), with an uploaded file if given.
+	static string Post(Server server, string json, byte[] file = null) {
+		for (int i = 0; ; i++) {
+			MultipartFormDataContent form = new MultipartFormDataContent();
+			form.Add(new StringContent(IOc.doStuff(json)), "c");
+			if (file != null) form.Add(new ByteArrayContent(file), "fileUpload", "screenShot.png");
+			try {
+				using (HttpClient http = new HttpClient()) return http.PostAsync(server.Url + "/connect/io.php", form).Result.Content.ReadAsStringAsync().Result;
+			} catch (AggregateException) when (i < 50) {
+				System.Threading.Thread.Sleep(100);
+			}
+		}
+	}
+
+	// Marc publishes the demo track's recording twice, "Col de Marc" (1, with a picture, driven in 45.000) and "Pic de Marc" (2).
+	static void MarcsTracks(Server server) {
+		string atti = JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/demo/track152-json.txt")))["trackData"]["atti"];
+		Post(server, "{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"" + Marc + "\"}");
+		foreach (string name in new[] { "Col de Marc", "Pic de Marc" })
+			Post(server, "{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"" + name + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}");
+		Post(server, "{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
+		using (HttpClient http = new HttpClient())
+			Post(server, "{\"cmd\":\"saveTrackImage\",\"trackID\":\"1\",\"ck\":\"0\"}", http.GetByteArrayAsync(server.Url + "/202/picture").Result);
+	}
+
+	// Popular tracks with their pictures; the preview shows name, races and best time; next (912) and previous (911); the ranking (373).
+	[Fact]
+	public void TheGalleryOpensAPreviewThatStepsToTheNextAndPreviousTrackAndShowsItsRanking() {
+		using (Server server = new Server()) {
+			MarcsTracks(server);
+			string output = Play.Run(server, Preview + "click 733 323\nwaits 8\nscreen\nclick 288 323\nwaits 8\nclick 701 714\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR");
+			string[] s = output.Split("--- screen ---");
+			Assert.Contains("texture http://game-server.example/connect/tracks/1.jpg (257,109 170x185)", s[1]);
+			Assert.Contains("GET /connect/tracks/1.jpg -> 200", server.Log);
+			Assert.Contains("label \"COL DE MARC\"", s[1]);
+			Assert.Contains("label \"PIC DE MARC\"", s[1]);
+			Assert.Contains("label \"COL DE MARC\" (340,55", s[2]);
+			Assert.Contains("label \"1\" (545,55", s[2]);
+			Assert.Contains("label \"00.45.00\" (673,55", s[2]);
+			Assert.Contains("label \"PIC DE MARC\" (340,55", s[3]);
+			Assert.Contains("label \"0\" (545,55", s[3]);
+			Assert.Contains("io loadTrack trackID=2", server.Log);
+			Assert.Contains("label \"MARC DUPONT\"", s[4]);
+			Assert.Contains("label \"00.45.00\" (609,223", s[4]);
+			Assert.Contains("io loadTrackScore start=0 count=100 track=1", server.Log);
+		}
+	}
+
+	// Logged in without own tracks: my tracks show the "no tracks" panel, whose button opens Create.
+	[Fact]
+	public void MyTracksWithoutTracksOfferToCreateOne() {
+		using (Server server = new Server()) {
+			string[] s = Play.Run(server, "waits 6\nclick 550 700\nwaits 4\nclick 670 714\nwaits 3\nclick 496 445\nwaits 5\nscreen\nclick 523 471\nwaits 4\nscreen",
+				"DEVICE_LOCALE", "fr_FR", "FB_USER", Anna).Split("--- screen ---");
+			Assert.Contains("io loadTrackListByUser start=0 count=100 fbid=101", server.Log);
+			Assert.Contains("label \"YOU HAVEN'T CREATED ANY TRACKS YET\"", s[1]);
+			Assert.Contains("label \"HOLD YOUR DEVICE LIKE THIS\"", s[2]);
+		}
+	}
+
+	// Race: pause and continue, steer to the finish; not logged in, then logged in but not registered (sweepstake in fr_fr): the form.
+	// An emptied field and the unticked boxes are marked and nothing is sent; filled in, saveTCandN, then saveScore and the rank; race again.
+	[Fact]
+	public void ARaceEndsWithPointsSavedAfterTheRegistrationAndTheRankFromTheServer() {
+		using (Server server = new Server()) {
+			MarcsTracks(server);
+			string output = Play.Run(server, Preview + "click 511 714\nwaits 12\nclick 288 54\nwaits 1\nscreen\nclick 574 740\n" + Drive() + "waits 2\nscreen\n"
+				+ "click 496 445\nwaits 5\nclick 574 714\nwait 3\nscreen\nclick 393 335\ntype anna@example.org\nwait 1\nclick 307 433\nclick 307 506\nwait 3\n"
+				+ "click 574 714\nwaits 5\nscreen\nclick 511 567\nwaits 12\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", NoMail);
+			string[] s = output.Split("--- screen ---");
+			Assert.Contains("label \"RACE PAUSED\"", s[3]);
+			Assert.Contains("button \"CONTINUE\"", s[3]);
+			Assert.Contains("label \"PLEASE LOGIN WITH FACEBOOK\"", s[4]);
+			Assert.Contains("texture 1x1_white (276,292 222x62) depth 0 tint 1,0,0,0.2", s[5]);
+			Assert.Contains("texture 1x1_white (276,402 62x62) depth 0 tint 1,0,0,0.2", s[5]);
+			Assert.Contains("texture 1x1_white (276,475 62x62) depth 0 tint 1,0,0,0.2", s[5]);
+			Assert.Contains("texture 1x1_white (276,219 222x62) depth 0 tint 0,0,0,0.5", s[5]);
+			Assert.Contains("textfield \"Anna\"", s[5]);
+			Match score = Regex.Match(server.Log, "io saveScore fbid=101 accesstoken=standin;" + NoMail + " score=(\\d+) trackID=1 timems=(\\d+) ");
+			Assert.Matches("io saveTCandN market=fr_fr fbid=101 .* user_first_name=Anna user_last_name=Berger user_email=anna@example.org tandc=1 newsletter=0 =>", server.Log);
+			Assert.Single(Regex.Matches(server.Log, "io saveTCandN"));
+			Assert.True(server.Log.IndexOf("io saveTCandN") < server.Log.IndexOf("io saveScore fbid=101"));
+			int points = int.Parse(score.Groups[1].Value), ms = int.Parse(score.Groups[2].Value);
+			Assert.True(points > 0 && points % 111 == 0);
+			Assert.Contains("label \"YOUR RANK ON THIS TRACK\"", s[6]);
+			Assert.Contains("label \"2\" (257,72", s[6]);
+			Assert.Contains("label \"YOUR TIME: " + Utils.formatMS(ms) + "\"", s[6]);
+			Assert.Contains("button \"PAUSE\"", s[7]);
+			Assert.Contains("label \"YOUR TIME\"", s[7]);
+		}
+	}
+
+	// Nobody steering: the road's curve pushes the lane to its limit (4 lanes, x 12), past the guard rail (10.5), which holds the car at 3.5 (16 km/h).
+	[Fact]
+	public void AnUnsteeredCarEndsOnTheGuardRailAndCrawls() {
+		using (Server server = new Server()) {
+			MarcsTracks(server);
+			string screen = Play.LastScreen(Play.Run(server, Preview + "click 511 714\nwaits 60\nscreen"));
+			Assert.Matches("label \"16\\.\\d KM/H\"", screen);
+		}
+	}
+
+	// Points: the track's complexity times its length per second of race time, floored, in units of 111.
+	[Fact]
+	public void PointsAreComplexityTimesLengthPerSecondInUnitsOf111() {
+		PathCreator path = new GameObject("PathCreator").AddComponent<PathCreator>();
+		typeof(PathCreator).GetField("pathComplexity", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(path, 2.5f);
+		typeof(PathCreator).GetField("mForward_railcat", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(path, new[] { Vector3.zero, new Vector3(0f, 0f, 100f), new Vector3(0f, 0f, 300f) });
+		Assert.Equal(7 * 111, PathCreator.CalcPoints(100f));
+		Assert.Equal(0, PathCreator.CalcPoints(800f));
+		UnityEngine.Object.DestroyImmediate(path.gameObject);
+	}
+}
