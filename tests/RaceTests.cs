@@ -17,13 +17,15 @@ public class RaceTests {
 	// "82L" is `wait 82` then `key LeftArrow`.
 	const string Taps = "R R R R R R R 82R 72L 22L 18L 16L 6L 122L 24L 66L 36L 50L 26L 18L 12L 30L 18L 36L 52L 88L 182L 64L 40L 24L 22L 20L 18L 18L 30L 52L 24L "
 		+ "16L 12L 12L 12L 14L 14L 20L 52L 20L 10L 6L 6L 8L 6L 8L 6L 6L 4L 4L 6L 4L 4L 6L 6L 6L 4L 6L 8L 8L 10L 26L 26L 10L 8L 6L 14L 6L 6L 8L 6L 6L 10L 14L 8L 8L 2L 2L";
+	// The same for the test drive of a fresh recording made with the phone held still (a straight road).
+	const string TestDriveTaps = "200R R R R R 198L 92L 130L 298L 228L 30L 16L 24L 24L 100L 180L 144L 120L 86L 66L 54L 42L 34L 28L 24L 12L L L 4R R R R R R";
 
-	static string Drive() {
-		return string.Concat(Taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
+	static string Drive(string taps = Taps) {
+		return string.Concat(taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
 	}
 
 	// A command to the server stand-in as IOc sends it (form field c = IOc.doStuff(json)), with an uploaded file if given.
-	static string Post(Server server, string json, byte[] file = null) {
+	internal static string Post(Server server, string json, byte[] file = null) {
 		for (int i = 0; ; i++) {
 			MultipartFormDataContent form = new MultipartFormDataContent();
 			form.Add(new StringContent(IOc.doStuff(json)), "c");
@@ -121,6 +123,16 @@ public class RaceTests {
 			MarcsTracks(server);
 			string screen = Play.LastScreen(Play.Run(server, Preview + "click 511 714\nwaits 60\nscreen"));
 			Assert.Matches("label \"16\\.\\d KM/H\"", screen);
+		}
+	}
+
+	// A fresh recording starts where GyroControl was when the recording began, not at the origin: its test drive passes the half-way join,
+	// where the mirrored half of the road starts, and reaches the finish.
+	[Fact]
+	public void AFreshRecordingIsTestDrivenPastTheHalfWayJoinToTheFinish() {
+		using (Server server = new Server()) {
+			string screen = Play.LastScreen(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\nclick 447 714\nwaits 20\nclick 574 714\n" + Drive(TestDriveTaps) + "waits 8\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			Assert.Contains("button \"SAVE TRACK\"", screen);
 		}
 	}
 

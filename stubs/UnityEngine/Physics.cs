@@ -22,8 +22,9 @@ namespace UnityEngine {
 	public static class Physics {
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		// Bounds of each run of GroupSize triangles, so a ray skips the runs it cannot reach; rebuilt when the mesh's arrays change.
-		class Groups { public Vector3[] v, min, max; public int[] tri; }
+		// Bounds of each run of GroupSize triangles and of each run of GroupSize such runs, so a ray skips the runs it cannot reach;
+		// rebuilt when the mesh's arrays change.
+		class Groups { public Vector3[] v, min, max, min2, max2; public int[] tri; }
 		const int GroupSize = 32;
 		static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Mesh, Groups> groups = new System.Runtime.CompilerServices.ConditionalWeakTable<Mesh, Groups>();
 
@@ -42,6 +43,13 @@ namespace UnityEngine {
 				}
 				Vector3 pad = Vector3.one * (1e-3f + 1e-4f * (hi - lo).magnitude);
 				g.min[k] = lo - pad; g.max[k] = hi + pad;
+			}
+			int n2 = (n + GroupSize - 1) / GroupSize;
+			g.min2 = new Vector3[n2]; g.max2 = new Vector3[n2];
+			for (int k = 0; k < n; k++) {
+				Vector3 lo = k % GroupSize == 0 ? g.min[k] : g.min2[k / GroupSize], hi = k % GroupSize == 0 ? g.max[k] : g.max2[k / GroupSize];
+				g.min2[k / GroupSize] = new Vector3(Mathf.Min(lo.x, g.min[k].x), Mathf.Min(lo.y, g.min[k].y), Mathf.Min(lo.z, g.min[k].z));
+				g.max2[k / GroupSize] = new Vector3(Mathf.Max(hi.x, g.max[k].x), Mathf.Max(hi.y, g.max[k].y), Mathf.Max(hi.z, g.max[k].z));
 			}
 			groups.AddOrUpdate(m, g);
 			return g;
@@ -87,6 +95,8 @@ namespace UnityEngine {
 				Vector3[] v = g.v;
 				int[] tri = g.tri;
 				for (int i = 0; i + 2 < tri.Length; i += 3) {
+					const int run2 = 3 * GroupSize * GroupSize;
+					if (i % run2 == 0 && !Reaches(o, d, g.min2[i / run2], g.max2[i / run2], best)) { i += run2 - 3; continue; }
 					if (i % (3 * GroupSize) == 0 && !Reaches(o, d, g.min[i / (3 * GroupSize)], g.max[i / (3 * GroupSize)], best)) { i += 3 * GroupSize - 3; continue; }
 					Vector3 a = v[tri[i]], e1 = v[tri[i + 1]] - a, e2 = v[tri[i + 2]] - a;
 					Vector3 p = Vector3.Cross(d, e2);

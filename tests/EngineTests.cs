@@ -1,0 +1,97 @@
+// Jobs 15-17 from the start (attract mode, debug engine, engine starts).
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+public class EngineTests {
+	// The attract mode plays the demo track and its looping animation: titles, camera cuts, the jump to the finish, then the intro again 45 s later.
+	[Fact]
+	public void TheAttractModeRacesTheDemoTrackAgainAndAgainWithCameraCuts() {
+		using (Server server = new Server()) {
+			string output = Play.Run(server, "waits 8.7\nscreen\nwaits 45\nscreen", "START", "Demo");
+			string[] s = output.Split("--- screen ---");
+			Assert.Single(Regex.Matches(output, "Storage.LoadDemoTrack.152\n"));
+			Assert.Contains("Parser.ParseTrack: Name: Demo Track ID: 152", output);
+			Assert.Contains("texture demo/Messe_trailer_0003_04 starring", s[1]);
+			Assert.Contains("texture demo/Messe_trailer_0003_04 starring", s[2]);
+			Assert.Equal(4, Regex.Matches(output, "ASetRandomCam").Count);
+			Assert.Contains("AShowClip01.0", output);
+		}
+	}
+
+	// At the fair a second station clicks over OSC (RemoteBtnClick to port 9017): random tracks (62), skip (913: the race ends and the next
+	// random track follows), the set track (61).
+	[Fact]
+	public void RemoteClicksSwitchTheAttractModeToRandomTracksSkipAndBack() {
+		using (Server server = new Server()) {
+			Process p = Play.Start("Start.dll", "", "SETUP", "Real", "START", "Demo", "OSC_HOST", "127.0.0.1", "GAME_SERVER", server.Url,
+				"DATA_DIR", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+			StringBuilder output = new StringBuilder();
+			int mark = 0;
+			Action<string> run = commands => {
+				string end = "send: no object MARK" + ++mark, line;
+				p.StandardInput.Write(commands + "\nsend MARK" + mark + " x\n");
+				p.StandardInput.Flush();
+				while ((line = p.StandardOutput.ReadLine()) != null && line != end) output.AppendLine(line);
+				output.AppendLine(end);
+			};
+			using (UdpClient osc = new UdpClient()) {
+				run("waits 15");
+				foreach (int id in new[] { 62, 913, 61 }) {
+					byte[] packet = Encoding.ASCII.GetBytes("RemoteBtnClick\0\0,i\0\0").Concat(BitConverter.GetBytes(id).Reverse()).ToArray();
+					osc.Send(packet, packet.Length, "127.0.0.1", 9017);
+					Thread.Sleep(100);
+					run("waits " + (id == 913 ? 12 : 8));
+				}
+			}
+			p.StandardInput.Write("quit\n");
+			p.WaitForExit();
+			string[] step = output.ToString().Split("send: no object MARK");
+			Assert.Matches("VPauseMode.onNaviClick.62\n(.*\n)*Storage.LoadDemoTrack.(?!152\n)\\d+\n", step[1]);
+			Assert.Matches("VPauseMode.onNaviClick.913\n(.*\n)*Storage.LoadDemoTrack.\\d+\n", step[2]);
+			Assert.Matches("VPauseMode.onNaviClick.61\n(.*\n)*Storage.LoadDemoTrack.152\n", step[3]);
+		}
+	}
+
+	// Debug engine: the auto-steered race with debug values on the HUD, the pause menu's quality buttons (the one in use is filled), skip, the outro.
+	[Fact]
+	public void TheDebugEngineRacesWithDebugValuesPausesForQualityAndEndsWithTheOutro() {
+		using (Server server = new Server()) {
+			string output = Play.Run(server, "waits 20\nscreen\nclick 574 714\nwaits 3\nscreen\nclick 351 714\nwait 2\nscreen\nclick 574 714\nwaits 2\nclick 447 714\nwaits 15\nscreen",
+				"START", "Engine");
+			string[] s = output.Split("--- screen ---");
+			Assert.Contains("Storage.LoadDemoTrack.152", output);
+			Assert.Contains("label \"MOUNTAINVAL\"", s[1]);
+			Assert.Matches("label \"DEBUG\\.-?\\d+\\.\\d+\"", s[1]);
+			Assert.Contains("button \"SKIP\"", s[1]);
+			Assert.Contains("texture 1x1_white (384,659 63x110) depth -10 tint 0,0,0,0.5\nbutton \"Q.MED\"", s[2]);
+			Assert.Contains("VDebugEngine.onNaviClick.1111131", output);
+			Assert.Contains("texture 1x1_white (320,659 63x110) depth -10 tint 0,0,0,0.5\nbutton \"Q.LOW\"", s[3]);
+			Assert.Contains("VDebugEngine.onNaviClick.913", output);
+			Assert.Contains("label \"YOUR SCORE\"", s[4]);
+			Assert.Matches("label \"\\d+ POINTS\"", s[4]);
+			Assert.Contains("button \"RACE AGAIN\"", s[4]);
+		}
+	}
+
+	// QuickStart previews track 152 from the server; Keyvisual the track from the C4D path's hundred children.
+	[Fact]
+	public void TheEngineStartsPreviewTrack152FromTheServerAndTheC4DPath() {
+		using (Server server = new Server()) {
+			for (int i = 1; i <= 152; i++)
+				RaceTests.Post(server, "{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Track " + i + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"(0, 0, 0, 1);(0, 0.1, 0, 1);\",\"kinectRawSList\":\"\"}");
+			string output = Play.Run(server, "waits 12", "START", "QuickStart");
+			Assert.Contains("io loadTrack trackID=152 fbid=-1 => {\"trackData\"", server.Log);
+			Assert.Contains("VEngine.onTrackDataLoaded.Track 152", output);
+			output = Play.Run(server, "waits 12", "START", "Keyvisual");
+			Assert.Contains("99 : (", output);
+			Assert.Contains("VEngine.onOpenComplete", output);
+		}
+	}
+}
