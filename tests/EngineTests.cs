@@ -85,7 +85,7 @@ public class EngineTests {
 	public void TheEngineStartsPreviewTrack152FromTheServerAndTheC4DPath() {
 		using (Server server = new Server()) {
 			for (int i = 1; i <= 152; i++)
-				RaceTests.Post(server, "{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Track " + i + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"(0, 0, 0, 1);(0, 0.1, 0, 1);\",\"kinectRawSList\":\"\"}");
+				server.Post("{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Track " + i + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"(0, 0, 0, 1);(0, 0.1, 0, 1);\",\"kinectRawSList\":\"\"}");
 			string output = Play.Run(server, "waits 12", "START", "QuickStart");
 			Assert.Contains("io loadTrack trackID=152 fbid=-1 => {\"trackData\"", server.Log);
 			Assert.Contains("VEngine.onTrackDataLoaded.Track 152", output);

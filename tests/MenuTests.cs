@@ -24,13 +24,6 @@ public class MenuTests {
 		return sb.ToString();
 	}
 
-	// The server stand-in logs its first line before it listens.
-	static void WaitListening(int port) {
-		for (int i = 0; i < 50; i++) {
-			try { new TcpClient("127.0.0.1", port).Dispose(); return; } catch (SocketException) { System.Threading.Thread.Sleep(100); }
-		}
-	}
-
 	[Fact]
 	public void BootWithTheServerDownShowsProgressThenTheFailureDialogAndRetrySucceedsOnceItIsUp() {
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
@@ -47,7 +40,6 @@ public class MenuTests {
 		Assert.Contains("button \"CANCEL\"", down[2]);
 		Process server = Play.Start("GameServer.dll", "--port " + port);
 		server.StandardOutput.ReadLine();
-		WaitListening(port);
 		// Retry (3022).
 		game.StandardInput.Write("click 574 716\nwaits 3\nscreen\nquit\n");
 		game.StandardInput.Close();
@@ -121,12 +113,8 @@ public class MenuTests {
 	public void SettingsShowPlayerAndRegistrationLoginUnregisterLogoutAndTheLanguagePanel() {
 		using (Server server = new Server()) {
 			// Anna has accepted the terms on the server.
-			WaitListening(new System.Uri(server.Url).Port);
-			foreach (string json in new string[] { "{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;" + Anna + "\"}", "{\"cmd\":\"saveTCandN\",\"fbid\":\"101\",\"tandc\":\"1\",\"newsletter\":\"0\"}" }) {
-				MultipartFormDataContent form = new MultipartFormDataContent();
-				form.Add(new StringContent(IOc.doStuff(json)), "c");
-				using (HttpClient http = new HttpClient()) http.PostAsync(server.Url + "/connect/io.php", form).Wait();
-			}
+			server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;" + Anna + "\"}");
+			server.Post("{\"cmd\":\"saveTCandN\",\"fbid\":\"101\",\"tandc\":\"1\",\"newsletter\":\"0\"}");
 			// The debug engine's outro button (665) opens the settings: 366, 370, 367, then language 9, AT 10002, EN 10001.
 			string[] s = Screens(Play.Run(server, "waits 12\nclick 447 714\nwaits 3\nclick 320 714\nwaits 3\nscreen\nclick 415 714\nwaits 2\nscreen\nclick 478 714\nwaits 2\nscreen\nclick 415 714\nwaits 2\nscreen\nclick 574 714\nwaits 2\nclick 542 714\nwaits 2\nscreen\nclick 352 714\nwaits 2\nscreen", "START", "Engine", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
 			Assert.Contains("label \"NOPLAYER\\nREGISTERED: FALSE\"", s[1]);

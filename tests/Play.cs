@@ -3,6 +3,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using Xunit;
@@ -28,6 +29,14 @@ public sealed class Server : IDisposable {
 
 	// What the server logged so far, one request a line.
 	public string Log { get { System.Threading.Thread.Sleep(100); lock (log) return log.ToString(); } }
+
+	// A command as IOc sends it (form field c = IOc.doStuff(json)), with an uploaded file if given; returns the reply.
+	public string Post(string json, byte[] file = null) {
+		MultipartFormDataContent form = new MultipartFormDataContent();
+		form.Add(new StringContent(IOc.doStuff(json)), "c");
+		if (file != null) form.Add(new ByteArrayContent(file), "fileUpload", "screenShot.png");
+		using (HttpClient http = new HttpClient()) return http.PostAsync(Url + "/connect/io.php", form).Result.Content.ReadAsStringAsync().Result;
+	}
 
 	public void Dispose() { process.Kill(); process.WaitForExit(); }
 }

@@ -24,29 +24,15 @@ public class RaceTests {
 		return string.Concat(taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
 	}
 
-	// A command to the server stand-in as IOc sends it (form field c = IOc.doStuff(json)), with an uploaded file if given.
-	internal static string Post(Server server, string json, byte[] file = null) {
-		for (int i = 0; ; i++) {
-			MultipartFormDataContent form = new MultipartFormDataContent();
-			form.Add(new StringContent(IOc.doStuff(json)), "c");
-			if (file != null) form.Add(new ByteArrayContent(file), "fileUpload", "screenShot.png");
-			try {
-				using (HttpClient http = new HttpClient()) return http.PostAsync(server.Url + "/connect/io.php", form).Result.Content.ReadAsStringAsync().Result;
-			} catch (AggregateException) when (i < 50) {
-				System.Threading.Thread.Sleep(100);
-			}
-		}
-	}
-
 	// Marc publishes the demo track's recording twice, "Col de Marc" (1, with a picture, driven in 45.000) and "Pic de Marc" (2).
 	static void MarcsTracks(Server server) {
 		string atti = JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/demo/track152-json.txt")))["trackData"]["atti"];
-		Post(server, "{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"" + Marc + "\"}");
+		server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"" + Marc + "\"}");
 		foreach (string name in new[] { "Col de Marc", "Pic de Marc" })
-			Post(server, "{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"" + name + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}");
-		Post(server, "{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
+			server.Post("{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"" + name + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}");
+		server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
 		using (HttpClient http = new HttpClient())
-			Post(server, "{\"cmd\":\"saveTrackImage\",\"trackID\":\"1\",\"ck\":\"0\"}", http.GetByteArrayAsync(server.Url + "/202/picture").Result);
+			server.Post("{\"cmd\":\"saveTrackImage\",\"trackID\":\"1\",\"ck\":\"0\"}", http.GetByteArrayAsync(server.Url + "/202/picture").Result);
 	}
 
 	// Popular tracks with their pictures; the preview shows name, races and best time; next (912) and previous (911); the ranking (373).

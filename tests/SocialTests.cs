@@ -12,26 +12,12 @@ public class SocialTests {
 	// Home: Challenges (3), then the login panel's button (366).
 	const string ChallengesLogin = "waits 6\nclick 638 714\nwaits 3\nclick 496 445\nwaits 3\n";
 
-	// A command to the server stand-in as IOc sends it: form field c = IOc.doStuff(json).
-	// Retried while the server, which logs its first line before it listens, is still starting.
-	static string Post(Server server, string json) {
-		for (int i = 0; ; i++) {
-			MultipartFormDataContent form = new MultipartFormDataContent();
-			form.Add(new StringContent(IOc.doStuff(json)), "c");
-			try {
-				using (HttpClient http = new HttpClient()) return http.PostAsync(server.Url + "/connect/io.php", form).Result.Content.ReadAsStringAsync().Result;
-			} catch (System.AggregateException) when (i < 50) {
-				System.Threading.Thread.Sleep(100);
-			}
-		}
-	}
-
 	// Marc (market at_de) publishes track 1, the demo track's recording, and drives it in 45.000: a challenge for everyone else.
 	static void MarcsTrack(Server server) {
 		string atti = JSON.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources/demo/track152-json.txt")))["trackData"]["atti"];
-		Post(server, "{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"standin;" + Marc + "\"}");
-		Assert.Equal("1", Post(server, "{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Col de Marc\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}"));
-		Post(server, "{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"standin;" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
+		server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"standin;" + Marc + "\"}");
+		Assert.Equal("1", server.Post("{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Col de Marc\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}"));
+		server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"standin;" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
 	}
 
 	static string[] Screens(string output) { return output.Split("--- screen ---"); }
@@ -41,8 +27,8 @@ public class SocialTests {
 	public void AChallengeIsPickedRacedWonAndSharedThenLeavesTheOpenList() {
 		using (Server server = new Server()) {
 			MarcsTrack(server);
-			Post(server, "{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;404;Paul;Morel;paul@example.org\"}");
-			Post(server, "{\"cmd\":\"saveScore\",\"fbid\":\"404\",\"score\":\"100\",\"trackID\":\"1\",\"timems\":\"300000\",\"uni\":\"5\"}");
+			server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;404;Paul;Morel;paul@example.org\"}");
+			server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"404\",\"score\":\"100\",\"trackID\":\"1\",\"timems\":\"300000\",\"uni\":\"5\"}");
 			string output = Play.Run(server, "waits 6\nclick 638 714\nwaits 3\nscreen\nclick 496 445\nwaits 3\nscreen\nclick 600 280\nwaits 6\nscreen\nclick 511 714\nwaits 7.5\n"
 				+ "click 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 3\nscreen\nclick 574 714\nwaits 1\nclick 447 714\nwaits 4\nscreen\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
 			string[] s = Screens(output);
