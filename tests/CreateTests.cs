@@ -32,7 +32,7 @@ public class CreateTests {
 		using (Server server = new Server()) {
 			string output = Play.Run(server, Record + TestDrive + "click 701 714\nwaits 2\nscreen\nclick 500 439\nwaits 3\nscreen\nclick 307 433\nwait 3\nclick 307 506\nwait 3\n"
 				+ "click 574 714\nwaits 5\nscreen\nclick 701 714\nwaits 5\nscreen\nclick 342 200\nwaits 5\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
-			string[] s = output.Split("--- screen ---");
+			string[] s = Play.Screens(output);
 			Assert.Contains("label \"YOUR TRACK IS READY\"", s[1]);
 			Assert.Contains("label \"CONGRATULATIONS.\"", s[2]);
 			Assert.Contains("label \"LOG-IN WITH FACEBOOK\"", s[3]);

@@ -15,7 +15,7 @@ public class EngineTests {
 	public void TheAttractModeRacesTheDemoTrackAgainAndAgainWithCameraCuts() {
 		using (Server server = new Server()) {
 			string output = Play.Run(server, "waits 8.7\nscreen\nwaits 45\nscreen", "START", "Demo");
-			string[] s = output.Split("--- screen ---");
+			string[] s = Play.Screens(output);
 			Assert.Single(Regex.Matches(output, "Storage.LoadDemoTrack.152\n"));
 			Assert.Contains("Parser.ParseTrack: Name: Demo Track ID: 152", output);
 			Assert.Contains("texture demo/Messe_trailer_0003_04 starring", s[1]);
@@ -65,7 +65,7 @@ public class EngineTests {
 		using (Server server = new Server()) {
 			string output = Play.Run(server, "waits 20\nscreen\nclick 574 714\nwaits 3\nscreen\nclick 351 714\nwait 2\nscreen\nclick 574 714\nwaits 2\nclick 447 714\nwaits 15\nscreen",
 				"START", "Engine");
-			string[] s = output.Split("--- screen ---");
+			string[] s = Play.Screens(output);
 			Assert.Contains("Storage.LoadDemoTrack.152", output);
 			Assert.Contains("label \"MOUNTAINVAL\"", s[1]);
 			Assert.Matches("label \"DEBUG\\.-?\\d+\\.\\d+\"", s[1]);

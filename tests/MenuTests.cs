@@ -11,8 +11,6 @@ using Xunit;
 public class MenuTests {
 	const string Anna = "101;Anna;Berger;anna@example.org";
 
-	static string[] Screens(string output) { return output.Split("--- screen ---"); }
-
 	// Reads the start's output until it has printed n screens.
 	static string ReadScreens(Process game, int n) {
 		StringBuilder sb = new StringBuilder();
@@ -34,7 +32,7 @@ public class MenuTests {
 		// Progress two frames into the language load; then Race tracks (1) asks the server for its list.
 		game.StandardInput.Write("waits 2\nwait 2\nscreen\nwaits 4\nclick 511 714\nwaits 3\nscreen\n");
 		game.StandardInput.Flush();
-		string[] down = Screens(ReadScreens(game, 2));
+		string[] down = Play.Screens(ReadScreens(game, 2));
 		Assert.Contains("label \"CONNECTING TO SERVER\"", down[1]);
 		Assert.Contains("label \"SERVER CONNECTION FAILED. PLEASE TRY AGAIN.\"", down[2]);
 		Assert.Contains("button \"CANCEL\"", down[2]);
@@ -54,7 +52,7 @@ public class MenuTests {
 	[Fact]
 	public void HomeShowsItsButtonsAndChallengesOpensItsViewAndHomeReturns() {
 		using (Server server = new Server()) {
-			string[] s = Screens(Play.Run(server, "waits 6\nscreen\nclick 638 714\nwaits 3\nscreen\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nscreen\nclick 638 714\nwaits 3\nscreen\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			foreach (string b in new string[] { "COMMENT JOUER", "PRIX", "CRÉER DES CIRCUITS", "COURIR DES CIRCUITS", "DÉFIS", "MEILLEURS SCORES" }) Assert.Contains("button \"" + b + "\"", s[1]);
 			Assert.Contains("label \"CONDITIONS GÉNÉRALES\"", s[1]);
 			Assert.Contains("label \"CHALLENGES\"", s[2]);
@@ -66,7 +64,7 @@ public class MenuTests {
 	public void HowToMovesBySwipeArrowsAndPagerDots() {
 		using (Server server = new Server()) {
 			// Swipe left, right arrow, pager dots (next), left arrow.
-			string[] s = Screens(Play.Run(server, "waits 6\nclick 299 714\nwaits 3\npress 800 400\nwait 2\nmove 600 400\nwait 2\nmove 400 400\nwait 2\nrelease\nwaits 2\nscreen\nclick 733 365\nwaits 2\nscreen\nclick 500 702\nwaits 2\nscreen\nclick 288 365\nwaits 2\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 299 714\nwaits 3\npress 800 400\nwait 2\nmove 600 400\nwait 2\nmove 400 400\nwait 2\nrelease\nwaits 2\nscreen\nclick 733 365\nwaits 2\nscreen\nclick 500 702\nwaits 2\nscreen\nclick 288 365\nwaits 2\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			Assert.Contains("\"HOW TO CREATE A TRACK (2/2)\"", s[1]);
 			Assert.Contains("\"RACING A TRACK\"", s[2]);
 			Assert.Contains("\"CHALLENGING FRIENDS.\"", s[3]);
@@ -78,7 +76,7 @@ public class MenuTests {
 	[Fact]
 	public void PrizesShowTheSweepstakePagesAndTheirTermsLinkComesBackToThem() {
 		using (Server server = new Server()) {
-			string[] s = Screens(Play.Run(server, "waits 6\nclick 383 714\nwaits 3\nscreen\nclick 733 365\nwaits 2\nscreen\nclick 701 714\nwaits 3\nclick 288 50\nwaits 3\nscreen", "DEVICE_LOCALE", "de_AT"));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 383 714\nwaits 3\nscreen\nclick 733 365\nwaits 2\nscreen\nclick 701 714\nwaits 3\nclick 288 50\nwaits 3\nscreen", "DEVICE_LOCALE", "de_AT"));
 			Assert.Contains("label \"1. PREIS\"", s[1]);
 			Assert.Contains("label \"EIN WOCHENENDE AUF DER RENNSTRECKE\"", s[1]);
 			Assert.Contains("label \"2. PREISE\"", s[2]);
@@ -101,7 +99,7 @@ public class MenuTests {
 	[Fact]
 	public void TermsShowTheResourceTextScrollWhileDraggedAndBackReturnsHome() {
 		using (Server server = new Server()) {
-			string[] s = Screens(Play.Run(server, "waits 6\nclick 670 28\nwaits 3\nscreen\npress 500 300\nwait 2\nmove 500 250\nwait 2\nmove 500 150\nwait 2\nscreen\nrelease\nclick 288 50\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 670 28\nwaits 3\nscreen\npress 500 300\nwait 2\nmove 500 250\nwait 2\nmove 500 150\nwait 2\nscreen\nrelease\nclick 288 50\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			Assert.Contains("label \"Terms & Conditions (placeholder)", s[1]);
 			Assert.Contains(" (339,145 371x", s[1]);
 			Assert.Contains(" (339,31 371x", s[2]);
@@ -116,7 +114,7 @@ public class MenuTests {
 			server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;" + Anna + "\"}");
 			server.Post("{\"cmd\":\"saveTCandN\",\"fbid\":\"101\",\"tandc\":\"1\",\"newsletter\":\"0\"}");
 			// The debug engine's outro button (665) opens the settings: 366, 370, 367, then language 9, AT 10002, EN 10001.
-			string[] s = Screens(Play.Run(server, "waits 12\nclick 447 714\nwaits 3\nclick 320 714\nwaits 3\nscreen\nclick 415 714\nwaits 2\nscreen\nclick 478 714\nwaits 2\nscreen\nclick 415 714\nwaits 2\nscreen\nclick 574 714\nwaits 2\nclick 542 714\nwaits 2\nscreen\nclick 352 714\nwaits 2\nscreen", "START", "Engine", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
+			string[] s = Play.Screens(Play.Run(server, "waits 12\nclick 447 714\nwaits 3\nclick 320 714\nwaits 3\nscreen\nclick 415 714\nwaits 2\nscreen\nclick 478 714\nwaits 2\nscreen\nclick 415 714\nwaits 2\nscreen\nclick 574 714\nwaits 2\nclick 542 714\nwaits 2\nscreen\nclick 352 714\nwaits 2\nscreen", "START", "Engine", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
 			Assert.Contains("label \"NOPLAYER\\nREGISTERED: FALSE\"", s[1]);
 			Assert.Contains("label \"ANNA BERGER\\nREGISTERED: TRUE\"", s[2]);
 			Assert.Contains("button \"FB LOGOUT\"", s[2]);
@@ -132,7 +130,7 @@ public class MenuTests {
 	[Fact]
 	public void ThePagesPauseCallOpensIdleAndHomeLeavesIt() {
 		using (Server server = new Server()) {
-			string[] s = Screens(Play.Run(server, "waits 6\nsend FacebookMobileConnector js_pause_player true\nwaits 3\nscreen\nclick 320 714\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nsend FacebookMobileConnector js_pause_player true\nwaits 3\nscreen\nclick 320 714\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			Assert.DoesNotContain("button \"PRIX\"", s[1]);
 			Assert.Contains("button \"ACCUEIL\"", s[1]);
 			Assert.Contains("button \"PRIX\"", s[2]);
@@ -143,7 +141,7 @@ public class MenuTests {
 	public void TheDeviceLocaleWinsOverThePageAddressAndALaterCodeReloadsTheTexts() {
 		using (Server server = new Server()) {
 			// de_DE is not mapped (only the country "at" is): English, without a sweepstake.
-			string[] s = Screens(Play.Run(server, "waits 6\nscreen\nsend MainControl SetLocaleXCode at\nwaits 2\nscreen", "DEVICE_LOCALE", "de_DE", "PAGE_URL", "http://game.example/play?country=pl_pl"));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nscreen\nsend MainControl SetLocaleXCode at\nwaits 2\nscreen", "DEVICE_LOCALE", "de_DE", "PAGE_URL", "http://game.example/play?country=pl_pl"));
 			Assert.Contains("button \"RACE TRACKS\"", s[1]);
 			Assert.DoesNotContain("PRIZES", s[1]);
 			Assert.Contains("button \"STRECKEN FAHREN\"", s[2]);

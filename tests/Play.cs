@@ -66,6 +66,9 @@ public static class Play {
 		return output;
 	}
 
+	// The output cut at each `--- screen ---`: [1] is the first screen.
+	public static string[] Screens(string output) { return output.Split("--- screen ---"); }
+
 	// The text between the last `--- screen ---` and its `--- end ---`.
 	public static string LastScreen(string output) {
 		int i = output.LastIndexOf("--- screen ---");

@@ -41,7 +41,7 @@ public class RaceTests {
 		using (Server server = new Server()) {
 			MarcsTracks(server);
 			string output = Play.Run(server, Preview + "click 733 323\nwaits 8\nscreen\nclick 288 323\nwaits 8\nclick 701 714\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR");
-			string[] s = output.Split("--- screen ---");
+			string[] s = Play.Screens(output);
 			Assert.Contains("texture http://game-server.example/connect/tracks/1.jpg (257,109 170x185)", s[1]);
 			Assert.Contains("GET /connect/tracks/1.jpg -> 200", server.Log);
 			Assert.Contains("label \"COL DE MARC\"", s[1]);
@@ -62,8 +62,8 @@ public class RaceTests {
 	[Fact]
 	public void MyTracksWithoutTracksOfferToCreateOne() {
 		using (Server server = new Server()) {
-			string[] s = Play.Run(server, "waits 6\nclick 550 700\nwaits 4\nclick 670 714\nwaits 3\nclick 496 445\nwaits 5\nscreen\nclick 523 471\nwaits 4\nscreen",
-				"DEVICE_LOCALE", "fr_FR", "FB_USER", Anna).Split("--- screen ---");
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 550 700\nwaits 4\nclick 670 714\nwaits 3\nclick 496 445\nwaits 5\nscreen\nclick 523 471\nwaits 4\nscreen",
+				"DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
 			Assert.Contains("io loadTrackListByUser start=0 count=100 fbid=101", server.Log);
 			Assert.Contains("label \"YOU HAVEN'T CREATED ANY TRACKS YET\"", s[1]);
 			Assert.Contains("label \"HOLD YOUR DEVICE LIKE THIS\"", s[2]);
@@ -79,7 +79,7 @@ public class RaceTests {
 			string output = Play.Run(server, Preview + "click 511 714\nwaits 12\nclick 288 54\nwaits 1\nscreen\nclick 574 740\n" + Drive() + "waits 2\nscreen\n"
 				+ "click 496 445\nwaits 5\nclick 574 714\nwait 3\nscreen\nclick 393 335\ntype anna@example.org\nwait 1\nclick 307 433\nclick 307 506\nwait 3\n"
 				+ "click 574 714\nwaits 5\nscreen\nclick 511 567\nwaits 12\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", NoMail);
-			string[] s = output.Split("--- screen ---");
+			string[] s = Play.Screens(output);
 			Assert.Contains("label \"RACE PAUSED\"", s[3]);
 			Assert.Contains("button \"CONTINUE\"", s[3]);
 			Assert.Contains("label \"PLEASE LOGIN WITH FACEBOOK\"", s[4]);

@@ -20,8 +20,6 @@ public class SocialTests {
 		server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"standin;" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
 	}
 
-	static string[] Screens(string output) { return output.Split("--- screen ---"); }
-
 	// Logged out: the login panel; then the open list; Paul's 5:00 is beaten (quit, confirm: placed before the finish), the score saved and the win shared.
 	[Fact]
 	public void AChallengeIsPickedRacedWonAndSharedThenLeavesTheOpenList() {
@@ -31,7 +29,7 @@ public class SocialTests {
 			server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"404\",\"score\":\"100\",\"trackID\":\"1\",\"timems\":\"300000\",\"uni\":\"5\"}");
 			string output = Play.Run(server, "waits 6\nclick 638 714\nwaits 3\nscreen\nclick 496 445\nwaits 3\nscreen\nclick 600 280\nwaits 6\nscreen\nclick 511 714\nwaits 7.5\n"
 				+ "click 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 3\nscreen\nclick 574 714\nwaits 1\nclick 447 714\nwaits 4\nscreen\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
-			string[] s = Screens(output);
+			string[] s = Play.Screens(output);
 			Assert.Contains("label \"PLEASE LOGIN WITH FACEBOOK\"", s[1]);
 			Assert.Contains("io loadChallenges fbid=101 start=0 count=100 type=open", server.Log);
 			Assert.Contains("label \"MARC DUPONT\"", s[2]);
@@ -53,7 +51,7 @@ public class SocialTests {
 	public void RankingListsNationalByMarketAndInternationalWithTheRankBadge() {
 		using (Server server = new Server()) {
 			MarcsTrack(server);
-			string[] s = Screens(Play.Run(server, "waits 6\nclick 723 714\nwaits 4\nclick 701 714\nwaits 3\nclick 496 445\nwaits 4\nscreen\nclick 574 714\nwaits 4\nscreen\nclick 447 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 723 714\nwaits 4\nclick 701 714\nwaits 3\nclick 496 445\nwaits 4\nscreen\nclick 574 714\nwaits 4\nscreen\nclick 447 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
 			Assert.Contains("label \"YOUR INTERNATIONAL RANK\"", s[1]);
 			Assert.Contains("io loadScore start=0 count=100 type=fr_fr", server.Log);
 			Assert.Contains("io loadScore start=0 count=100 type=international", server.Log);
@@ -72,7 +70,7 @@ public class SocialTests {
 			string output = Play.Run(server, ChallengesLogin + "screen\nclick 497 454\nwait 2", "DEVICE_LOCALE", "fr_FR", "FB_USER", "303;Lea;Roux;lea@example.org");
 			Assert.Contains("io savePlayerByToken market=fr_fr accesstoken=standin;303;Lea;Roux;lea@example.org", server.Log);
 			Assert.Contains("onPlayerSaved(): Lea Roux fbid: 303", output);
-			Assert.Contains("label \"YOU HAVE NO OPEN CHALLENGES YET.\"", Screens(output)[1]);
+			Assert.Contains("label \"YOU HAVE NO OPEN CHALLENGES YET.\"", Play.Screens(output)[1]);
 			Assert.Contains("Facebook stand-in: dialog apprequests {\"title\":\"Invite your friends to a challenge.\",\"message\":\"Lea Roux challenges you", output);
 		}
 	}
