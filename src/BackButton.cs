@@ -32,7 +32,7 @@ public class BackButton : PushComponent {
         icon.Draw(22, Equations.BackEaseIn);
         butLabel.DrawLabel(0, frame, Constants.TEXTCOLOR_WHITE, FontSize.MainButton, true, 0, 0, true, 0, 1, TextAnchor.LowerCenter);
 
-        // Pushes the sub-components only in the UP state, so their push animation follows the
+        // Pushes the sub-components in every state but IDLE, so their push animation follows the
         // button's own.
         if (pushState != PushComponentState.IDLE) {
             icon.push();

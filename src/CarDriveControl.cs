@@ -478,6 +478,9 @@ public class CarDriveControl : MonoBehaviour {
         isSuperSlomo = false;
 		autoSpeed = true;
         autoSteer = false;
+        stopBoost();
+        targetLane = 0f;
+        currentLane = 0f;
 	}
 
 

@@ -106,7 +106,7 @@ public class CarSoundControl : MonoBehaviour
 
         iTween.AudioTo(idleMode.gameObject, iTween.Hash(
             "audiosource", idleMode,
-            "volume",   (isMuted == false && state == State.idle) ? uSoundVolume : 0.0f,
+            "volume",   (isMuted == false && state == State.accelDown) ? uSoundVolume : 0.0f,
             "time", 0.5f));
 
   }

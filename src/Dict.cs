@@ -204,6 +204,8 @@ public class Dict : MonoBehaviour
 		
 		
 		
+		buttonDictEN.Add("head"+201,"Step into the marked area.");
+		buttonDictEN.Add("head"+202,"Move your hand into the circle to start.");
 		buttonDictEN.Add("head"+207,"Create in");
 		buttonDictEN.Add("copy"+207,"Move your device through the air to create your track.");
 		buttonDictEN.Add("head"+208,"You're in creation mode.");
@@ -224,6 +226,10 @@ public class Dict : MonoBehaviour
 		
 		buttonDictEN.Add("head"+250,"Your track is now public");
 		buttonDictEN.Add("copy"+251,"Create more tracks or invite friends to your track to earn more points.");
+		buttonDictEN.Add("head"+2400,"Publish your track");
+		buttonDictEN.Add("copy"+2401,"Give your track a name and publish it.");
+		buttonDictEN.Add("btn"+2403,"Save without name");
+		buttonDictEN.Add("btn"+2404,"Publish");
 		
 		/*          SECTION*/
 		buttonDictEN.Add("section"+section++,"Race Tracks");
@@ -512,6 +518,7 @@ public class Dict : MonoBehaviour
 		buttonDictEN.Add("btn"+10005,"ES");
 		buttonDictEN.Add("btn"+10007,"IT");
 		
+		buttonDictEN.Add("btn"+665,"Settings");
 		buttonDictEN.Add("btn"+367,"FB Logout");
 		buttonDictEN.Add("btn"+370,"Unregister");
 		buttonDictEN.Add("btn"+9,"Localization");

@@ -44,7 +44,6 @@ public static class GoogleAnalytics {
 				}
 				new WWW("http://www.google-analytics.com/collect" + query);
 			}
-			Debug.Log("GA page hit " + tracker.propertyID + " " + page);
 		}
 	}
 }

@@ -781,6 +781,10 @@ public class ARDialog : ARComponent {
 	Texture2D uniTex;
 	ARCompCluster compCluster;
 	ARFormItem field0;
+	// The nested texts and buttons draw only while pushed, so the shown dialog pushes them each draw.
+	ARText head, copy;
+	ARButton btn1, btn2;
+	int btnID1, btnID2;
 
 	void Awake() {
 		orgPos = Vector3.zero;
@@ -797,7 +801,8 @@ public class ARDialog : ARComponent {
 		Color orgCol = GUI.color;
 		absCellRect = GridControl.GetAbsCellRect (grid);
 		guiCellRect = GridControl.GetGuiCellRect (grid);
-		GUI.color = new Color(0,0,0,0.5f);
+		alpha = transform.position.z;
+		GUI.color = new Color(0,0,0,0.5f*alpha);
 		// The backdrop grows by one eighth of a column height on each side. With a column height
 		// of 80 that is 10 px, and integer division truncates. The same margin is pushed to every
 		// nested component on each draw.
@@ -811,6 +816,33 @@ public class ARDialog : ARComponent {
 		compCluster.setMargin (margin);
 		compCluster.OnGUICustomized ();
 		GUI.color = Color.white;
+		if (state == State.locked) return;
+		head.pushData (string.Empty);
+		copy.pushData (string.Empty);
+		btn1.pushData (string.Empty, btnID1);
+		btn2.pushData (string.Empty, btnID2);
+	}
+
+	public override void show() {
+		drawGUI = true;
+		state = State.norm;
+		field0.drawGUI = true;
+		compCluster.open ();
+		iTween.Stop (gameObject);
+		iTween.MoveTo (gameObject, iTween.Hash ("delay", delayIN, "time", easeTimeIn, "position", orgPos, "easetype", easeTypeIn));
+	}
+
+	public override void hide() {
+		state = State.locked;
+		compCluster.close ();
+		iTween.Stop (gameObject);
+		iTween.MoveTo (gameObject, iTween.Hash ("delay", delayOUT, "time", easeTimeOut, "position", outPos, "easetype", easeTypeOut,
+			"oncompletetarget", gameObject, "oncomplete", "onFadeOutComplete"));
+	}
+
+	void onFadeOutComplete() {
+		drawGUI = false;
+		field0.drawGUI = false;
 	}
 
 	/// <summary>
@@ -821,23 +853,23 @@ public class ARDialog : ARComponent {
 	public void initAsPublishTrack(Rect _grid, string _txtID) {
 		grid = _grid; 
 		compCluster = gameObject.AddComponent(typeof(ARCompCluster)) as ARCompCluster;
-		compCluster.addSubheadline (new Rect (grid.x, grid.y, grid.width, 1), 2400);
-		compCluster.addCopytext (new Rect (grid.x, grid.y+1, grid.width, 2), 2401);
+		head = compCluster.addSubheadline (new Rect (grid.x, grid.y, grid.width, 1), 2400);
+		copy = compCluster.addCopytext (new Rect (grid.x, grid.y+1, grid.width, 2), 2401);
 		field0 = compCluster.addFormTextField (new Rect (grid.x, grid.y+3, grid.width, 1), 2502);
 		field0.type = ARFormItem.Type.TextField;
-		compCluster.addButton (new Rect (grid.x, grid.y+grid.height-2, 2, 2), 2403).type = ARButton.Type.Form;
-		compCluster.addButton (new Rect (grid.x+grid.width-2, grid.y+grid.height-2, 2, 2), 2404).type = ARButton.Type.Form;
+		(btn1 = compCluster.addButton (new Rect (grid.x, grid.y+grid.height-2, 2, 2), btnID1 = 2403)).type = ARButton.Type.Form;
+		(btn2 = compCluster.addButton (new Rect (grid.x+grid.width-2, grid.y+grid.height-2, 2, 2), btnID2 = 2404)).type = ARButton.Type.Form;
 	}
 
 	public void initAsPublishScore(Rect _grid, string _txtID) {
 		grid = _grid; 
 		compCluster = gameObject.AddComponent(typeof(ARCompCluster)) as ARCompCluster;
-		compCluster.addSubheadline (new Rect (grid.x, grid.y, grid.width, 1), 2500);
-		compCluster.addCopytext (new Rect (grid.x, grid.y+1, grid.width, 2), 2501);
+		head = compCluster.addSubheadline (new Rect (grid.x, grid.y, grid.width, 1), 2500);
+		copy = compCluster.addCopytext (new Rect (grid.x, grid.y+1, grid.width, 2), 2501);
 		field0 = compCluster.addFormTextField (new Rect (grid.x, grid.y+3, grid.width, 1), 2502);
 		field0.type = ARFormItem.Type.TextField;
-		compCluster.addButton (new Rect (grid.x, grid.y+grid.height-2, 2, 2), 2503).type = ARButton.Type.Form;
-		compCluster.addButton (new Rect (grid.x+grid.width-2, grid.y+grid.height-2, 2, 2), 2504).type = ARButton.Type.Form;
+		(btn1 = compCluster.addButton (new Rect (grid.x, grid.y+grid.height-2, 2, 2), btnID1 = 2503)).type = ARButton.Type.Form;
+		(btn2 = compCluster.addButton (new Rect (grid.x+grid.width-2, grid.y+grid.height-2, 2, 2), btnID2 = 2504)).type = ARButton.Type.Form;
 	}
 
 	/// <summary>

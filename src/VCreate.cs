@@ -1055,9 +1055,9 @@ public class VCreate : View
 	private void saveHighscore()
 	{
 		Score newScore			= new Score();
-		newScore.trackID		= recordingTrack.trackID;
+		newScore.trackID		= 12;
 		newScore.score			= points;
-		newScore.fbid			= Storage.player.facebookID;
+		newScore.playerName		= "iaa";
 		
 		Storage.SaveScoreAndCall(newScore, onScoreSaved);
 	}

@@ -447,8 +447,8 @@ public class VCreate_iOS : View {
  										
 		GUI.skin = DesignFactory.GetGUISkin();
 
-		headlinePublish.DrawLabel( Dict.GetAny(230), headlinePublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
-		copyPublish.DrawLabel( 231, copyPublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
+		headlinePublish.DrawLabel( Dict.GetAny(231), headlinePublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
+		copyPublish.DrawLabel( 230, copyPublish.frame, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
 
 		headPublishComplete.DrawLabel( Dict.GetAny(250), headPublishComplete.frame, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );
 		copyPublishComplete.DrawLabel( 251, copyPublishComplete.frame, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, true, 0f, 1, TextAnchor.UpperCenter );

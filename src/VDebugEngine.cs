@@ -215,13 +215,11 @@ public class VDebugEngine : View
 		
 		if(createPerlinTrack)
 		{
-			// A generated track is handed over directly, skipping Storage and the autoSteer line
-			// below.
+			// A generated track is handed over directly, skipping Storage; its race is not
+			// auto-steered (OnEngineIntroFinished).
 			onTrackDataLoaded(Storage.CreateRandomTrack());
 			return;
 		}
-		
-		CarDriveControl.GetInstance().autoSteer	= true;
 		
 		//load
 		Storage.OnTrackLoadedEvent += onTrackDataLoaded;
@@ -281,6 +279,8 @@ public class VDebugEngine : View
 	{
 		if(isActive == false)	return;
 		state			= State.race;
+		// Set after startIntro, which clears it for every race.
+		if(createPerlinTrack == false) CarDriveControl.GetInstance().autoSteer	= true;
 	}
 	
 	public void OnEngineOutroFinished()

@@ -335,7 +335,11 @@ public class VPauseMode : View {
 		int id;
 		
 		if (isRandomPausemode) {
-			id = Storage.GetRandomTrack().trackID;
+			// A newly randomized track comes with its data; a listed one is loaded from the server.
+			Track randomTrack = Storage.GetRandomTrack();
+			if (randomTrack.hasData()) onTrackDataLoaded(randomTrack);
+			else Storage.LoadTrack(randomTrack.trackID);
+			return;
 		} else {
 			id = pauseModeTrackID;
 		}

@@ -68,7 +68,7 @@ public static class Program {
 				case "gyro": Host.GyroAttitude = new Quaternion(F(w[1]), F(w[2]), F(w[3]), F(w[4])); break;
 				case "gravity": Host.GyroGravity = V(w); break;
 				case "rate": Host.GyroRotationRate = V(w); break;
-				case "useracc": Host.GyroUserAcceleration = V(w); break;
+				case "wheel": Action tab = w[1] == "left" ? NaviControl.OnWheelLeftTabEvent : w[1] == "right" ? NaviControl.OnWheelRightTabEvent : NaviControl.OnWheelDoubleTabEvent; if (tab != null) tab(); break;
 				case "type": Host.TypeText(rest.Replace("\\b", "\b").Replace("\\n", "\n")); break;
 				case "send": Send(line.Split(new char[] { ' ', '\t' }, 4, StringSplitOptions.RemoveEmptyEntries)); break;
 				case "wait": Host.Run(int.Parse(w[1])); break;

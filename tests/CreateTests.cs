@@ -4,18 +4,18 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class CreateTests {
-	const string Anna = "101;Anna;Berger;anna@example.org";
 	// The phone's attitude in the three phases of the recording: level, turned 20° right, turned 20° left and 5° up.
 	static readonly Quaternion Level = new Quaternion(-0.5f, -0.5f, 0.5f, 0.5f), Right = new Quaternion(-0.5792f, -0.4056f, 0.4056f, 0.5792f),
 		LeftUp = new Quaternion(-0.4305f, -0.5610f, 0.5964f, 0.3799f);
 
 	// Home: Create (2); the phone held level, CREATE (22): 3 s countdown, then 10 s recording while the phone turns; the road is built.
 	const string Record = "waits 6\nclick 468 714\nwaits 3\ngyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nclick 447 714\nwaits 6\n"
-		+ "gyro -0.5792 -0.4056 0.4056 0.5792\ntilt 0.34 -0.94 0\ngravity 0.34 -0.94 0\nrate 0 0.3 0\nuseracc 0.02 0 0\nwaits 3\n"
-		+ "gyro -0.4305 -0.5610 0.5964 0.3799\ntilt -0.34 -0.93 0.09\ngravity -0.34 -0.93 0.09\nrate 0 -0.3 0.05\nuseracc -0.02 0 0\nwaits 2\n"
-		+ "gyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nrate 0 0 0\nuseracc 0 0 0\nwaits 5\nscreen\n";
+		+ "gyro -0.5792 -0.4056 0.4056 0.5792\ntilt 0.34 -0.94 0\ngravity 0.34 -0.94 0\nrate 0 0.3 0\nwaits 3\n"
+		+ "gyro -0.4305 -0.5610 0.5964 0.3799\ntilt -0.34 -0.93 0.09\ngravity -0.34 -0.93 0.09\nrate 0 -0.3 0.05\nwaits 2\n"
+		+ "gyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nrate 0 0 0\nwaits 5\nscreen\n";
 	// RACE THIS TRACK (23) and the test drive to the finish, kept right of the middle by taps on the arrows (R, L; numbers wait frames).
 	static readonly string TestDrive = "click 574 714\n" + string.Concat(("200 R R R R R 350 L 42 L 40 L 40 L 54 L 54 L 32 L 32 L 38 L 234 L 86 L 216 L 134 L 42 L 40 L 36 L 32 L 30 L 28 L 38 L 28 "
 		+ "L 26 L 24 L 24 L 30 L 126 L 30 R R R R 4 L L L L L").Split(' ').Select(t => t == "R" ? "key RightArrow\n" : t == "L" ? "key LeftArrow\n" : "wait " + t + "\n")) + "waits 10\nscreen\n";

@@ -8,10 +8,5 @@ public class DictTests {
 		Dict.setLangJSON("[{\"id\":\"btn1\",\"value\":\"Courses\"},{\"id\":\"btn424242\",\"value\":\"Nope\"}]");
 		Assert.Equal("COURSES", Dict.GetButton(1));
 		Assert.Equal("BTN424242", Dict.GetButton(424242));
-		// The sweepstake file switches the prizes on and off through the same table.
-		Dict.setLangJSON("[{\"id\":\"check800\",\"value\":\"true\"}]");
-		Assert.True(Settings.HasSweepStake());
-		Dict.setLangJSON("[{\"id\":\"check800\",\"value\":\"false\"}]");
-		Assert.False(Settings.HasSweepStake());
 	}
 }

@@ -29,32 +29,18 @@ public class EngineTests {
 	// random track follows), the set track (61).
 	[Fact]
 	public void RemoteClicksSwitchTheAttractModeToRandomTracksSkipAndBack() {
-		using (Server server = new Server()) {
-			Process p = Play.Start("Start.dll", "", "SETUP", "Real", "START", "Demo", "OSC_HOST", "127.0.0.1", "GAME_SERVER", server.Url,
-				"DATA_DIR", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
-			StringBuilder output = new StringBuilder();
-			int mark = 0;
-			Action<string> run = commands => {
-				string end = "send: no object MARK" + ++mark, line;
-				p.StandardInput.Write(commands + "\nsend MARK" + mark + " x\n");
-				p.StandardInput.Flush();
-				while ((line = p.StandardOutput.ReadLine()) != null && line != end) output.AppendLine(line);
-				output.AppendLine(end);
-			};
-			using (UdpClient osc = new UdpClient()) {
-				run("waits 15");
-				foreach (int id in new[] { 62, 913, 61 }) {
-					byte[] packet = Encoding.ASCII.GetBytes("RemoteBtnClick\0\0,i\0\0").Concat(BitConverter.GetBytes(id).Reverse()).ToArray();
-					osc.Send(packet, packet.Length, "127.0.0.1", 9017);
-					Thread.Sleep(100);
-					run("waits " + (id == 913 ? 12 : 8));
-				}
+		using (Server server = new Server())
+		using (Session start = new Session(server, "SETUP", "Real", "START", "Demo", "OSC_HOST", "127.0.0.1")) {
+			string[] step = new string[4];
+			step[0] = start.Do("waits 15");
+			int k = 0;
+			foreach (int id in new[] { 62, 913, 61 }) {
+				Play.Osc("RemoteBtnClick", id);
+				step[++k] = start.Do("waits " + (id == 913 ? 12 : 8));
 			}
-			p.StandardInput.Write("quit\n");
-			p.WaitForExit();
-			string[] step = output.ToString().Split("send: no object MARK");
-			Assert.Matches("VPauseMode.onNaviClick.62\n(.*\n)*Storage.LoadDemoTrack.(?!152\n)\\d+\n", step[1]);
-			Assert.Matches("VPauseMode.onNaviClick.913\n(.*\n)*Storage.LoadDemoTrack.\\d+\n", step[2]);
+			// Random mode races newly randomized tracks (no list is loaded here), not the demo track again.
+			Assert.DoesNotContain("Storage.LoadDemoTrack", step[1] + step[2]);
+			Assert.Contains("ASetRandomCam", step[1]);
 			Assert.Matches("VPauseMode.onNaviClick.61\n(.*\n)*Storage.LoadDemoTrack.152\n", step[3]);
 		}
 	}
@@ -63,11 +49,13 @@ public class EngineTests {
 	[Fact]
 	public void TheDebugEngineRacesWithDebugValuesPausesForQualityAndEndsWithTheOutro() {
 		using (Server server = new Server()) {
-			string output = Play.Run(server, "waits 20\nscreen\nclick 574 714\nwaits 3\nscreen\nclick 351 714\nwait 2\nscreen\nclick 574 714\nwaits 2\nclick 447 714\nwaits 15\nscreen",
+			string output = Play.Run(server, "waits 60\nscreen\nclick 574 714\nwaits 3\nscreen\nclick 351 714\nwait 2\nscreen\nclick 574 714\nwaits 2\nclick 447 714\nwaits 15\nscreen",
 				"START", "Engine");
 			string[] s = Play.Screens(output);
 			Assert.Contains("Storage.LoadDemoTrack.152", output);
 			Assert.Contains("label \"MOUNTAINVAL\"", s[1]);
+			// Auto-steered, the car is still on the road after 60 s (unsteered it sticks at the guard rail).
+			Assert.Contains("label \"ROAD\"", s[1]);
 			Assert.Matches("label \"DEBUG\\.-?\\d+\\.\\d+\"", s[1]);
 			Assert.Contains("button \"SKIP\"", s[1]);
 			Assert.Contains("texture 1x1_white (384,659 63x110) depth -10 tint 0,0,0,0.5\nbutton \"Q.MED\"", s[2]);
@@ -80,15 +68,15 @@ public class EngineTests {
 		}
 	}
 
-	// QuickStart previews track 152 from the server; Keyvisual the track from the C4D path's hundred children.
+	// QuickStart previews the demo track 152 that the server holds from the start (its samples build the road, none are made up);
+	// Keyvisual the track from the C4D path's hundred children.
 	[Fact]
 	public void TheEngineStartsPreviewTrack152FromTheServerAndTheC4DPath() {
 		using (Server server = new Server()) {
-			for (int i = 1; i <= 152; i++)
-				server.Post("{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Track " + i + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"(0, 0, 0, 1);(0, 0.1, 0, 1);\",\"kinectRawSList\":\"\"}");
 			string output = Play.Run(server, "waits 12", "START", "QuickStart");
-			Assert.Contains("io loadTrack trackID=152 fbid=-1 => {\"trackData\"", server.Log);
-			Assert.Contains("VEngine.onTrackDataLoaded.Track 152", output);
+			Assert.Contains("io loadTrack trackID=152 fbid=-1 => {\"trackData\":{\"trackID\":152,\"name\":\"Demo Track\"", server.Log);
+			Assert.Contains("VEngine.onTrackDataLoaded.Demo Track", output);
+			Assert.DoesNotContain("NO TRACKDATA", output);
 			output = Play.Run(server, "waits 12", "START", "Keyvisual");
 			Assert.Contains("99 : (", output);
 			Assert.Contains("VEngine.onOpenComplete", output);

@@ -12,50 +12,12 @@ using Xunit;
 public class FairTests {
 	// The start in setup Real, fed step by step while the test sends OSC to the game's port 9017 as a tracker and a second station would,
 	// and listens where the Arduino lamps are (port 9001).
-	sealed class Fair : IDisposable {
-		readonly Process p;
-		readonly UdpClient osc = new UdpClient(), lamps = new UdpClient(new IPEndPoint(IPAddress.Loopback, 9001));
-		int mark;
+	sealed class Fair : Session {
+		readonly UdpClient lamps = new UdpClient(new IPEndPoint(IPAddress.Loopback, 9001));
 
-		public Fair(Server server) {
-			p = Play.Start("Start.dll", "", "SETUP", "Real", "OSC_HOST", "127.0.0.1", "DEVICE_LOCALE", "fr_FR", "GAME_SERVER", server.Url,
-				"DATA_DIR", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
-			Do("wait 1");
-		}
+		public Fair(Server server) : base(server, "SETUP", "Real", "OSC_HOST", "127.0.0.1", "DEVICE_LOCALE", "fr_FR") { Do("wait 1"); }
 
-		// Runs the start's commands and returns what they printed (a `send` to no object marks the end).
-		public string Do(string commands) {
-			string end = "send: no object MARK" + ++mark;
-			p.StandardInput.Write(commands + "\nsend MARK" + mark + " x\n");
-			p.StandardInput.Flush();
-			StringBuilder output = new StringBuilder();
-			string line;
-			while ((line = p.StandardOutput.ReadLine()) != null && line != end) output.AppendLine(line);
-			return output.ToString();
-		}
-
-		// One OSC 1.0 message: address, type tags, big-endian int32/float32 and padded strings; then time for the receive thread.
-		public void Send(string address, params object[] args) {
-			List<byte> b = new List<byte>(Pad(address));
-			string tags = ",";
-			List<byte> data = new List<byte>();
-			foreach (object a in args) {
-				tags += a is int ? "i" : a is float ? "f" : "s";
-				byte[] word = a is int ? BitConverter.GetBytes((int)a) : a is float ? BitConverter.GetBytes((float)a) : Pad((string)a);
-				if (!(a is string)) Array.Reverse(word);
-				data.AddRange(word);
-			}
-			b.AddRange(Pad(tags));
-			b.AddRange(data);
-			osc.Send(b.ToArray(), b.Count, "127.0.0.1", 9017);
-			Thread.Sleep(30);
-		}
-
-		static byte[] Pad(string s) {
-			byte[] padded = new byte[(s.Length / 4 + 1) * 4];
-			Encoding.ASCII.GetBytes(s).CopyTo(padded, 0);
-			return padded;
-		}
+		public void Send(string address, params object[] args) { Play.Osc(address, args); }
 
 		public void Hand(float x, float y, float z) { Send("kinectHand", x, y, z); }
 
@@ -71,12 +33,8 @@ public class FairTests {
 			return seen;
 		}
 
-		public void Dispose() {
-			p.StandardInput.Write("quit\n");
-			p.StandardInput.Close();
-			p.StandardOutput.ReadToEnd();
-			p.WaitForExit();
-			osc.Dispose();
+		public override void Dispose() {
+			base.Dispose();
 			lamps.Dispose();
 		}
 	}
@@ -129,10 +87,13 @@ public class FairTests {
 			Assert.Equal("", fair.Lamps());
 			fair.Hand(0f, 0f, -0.3f);
 			Assert.Contains("label \"STEP 2\"", fair.Do("wait 25\nscreen"));
-			fair.Hand(0f, 0f, 0.3f);
-			fair.Do("wait 8");
-			fair.Hand(0f, 0f, -0.3f);
-			fair.Do("wait 8");
+			// Two dips out, 16 steps together, with steps inside between them: still inside.
+			for (int i = 0; i < 2; i++) {
+				fair.Hand(0f, 0f, 0.3f);
+				fair.Do("wait 8");
+				fair.Hand(0f, 0f, -0.3f);
+				fair.Do("wait 8");
+			}
 			Assert.Equal("redup;", fair.Lamps());
 			fair.Hand(0f, 0f, 0.3f);
 			fair.Do("wait 25");
@@ -165,9 +126,16 @@ public class FairTests {
 			Assert.Contains("VCreate.onNaviClick.24", output);
 			Assert.DoesNotContain("label \"STEP 1\"", Play.LastScreen(output));
 			fair.Send("CreateCommand", "7", "Anna");
-			Assert.Contains("setPublishTrackDialogFieldValRemote.Anna", fair.Do("wait 1"));
+			string publish = fair.Do("waits 3\nscreen");
+			Assert.Contains("setPublishTrackDialogFieldValRemote.Anna", publish);
+			// The publish dialog: its head, the name field filled in by the command, and its buttons.
+			Assert.Contains("label \"PUBLIEZ VOTRE CIRCUIT\"", publish);
+			Assert.Contains("textfield \"Anna\"", publish);
+			Assert.Contains("button \"PUBLIER\"", publish);
 			fair.Send("RemoteBtnClick", 25);
-			Assert.Contains("label \"STEP 1\"", fair.Do("waits 2\nscreen"));
+			string back = fair.Do("waits 2\nscreen");
+			Assert.Contains("label \"STEP 1\"", back);
+			Assert.DoesNotContain("textfield", back);
 		}
 	}
 }

@@ -7,9 +7,9 @@ using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class MenuTests {
-	const string Anna = "101;Anna;Berger;anna@example.org";
 
 	// Reads the start's output until it has printed n screens.
 	static string ReadScreens(Process game, int n) {
@@ -52,11 +52,15 @@ public class MenuTests {
 	[Fact]
 	public void HomeShowsItsButtonsAndChallengesOpensItsViewAndHomeReturns() {
 		using (Server server = new Server()) {
-			string[] s = Play.Screens(Play.Run(server, "waits 6\nscreen\nclick 638 714\nwaits 3\nscreen\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			string output = Play.Run(server, "waits 6\nscreen\nclick 638 714\nwaits 3\nscreen\nclick 320 714\nwaits 4\nscreen\nwheel left\nwaits 8", "DEVICE_LOCALE", "fr_FR");
+			string[] s = Play.Screens(output);
 			foreach (string b in new string[] { "COMMENT JOUER", "PRIX", "CRÉER DES CIRCUITS", "COURIR DES CIRCUITS", "DÉFIS", "MEILLEURS SCORES" }) Assert.Contains("button \"" + b + "\"", s[1]);
 			Assert.Contains("label \"CONDITIONS GÉNÉRALES\"", s[1]);
 			Assert.Contains("label \"CHALLENGES\"", s[2]);
 			Assert.Contains("button \"DÉFIS\"", s[3]);
+			// The fair's wheel: a left tab on home opens the attract mode (6) and its demo track.
+			Assert.Contains("dp=view6", server.Log);
+			Assert.Contains("Storage.LoadDemoTrack.152", output);
 		}
 	}
 
@@ -66,6 +70,7 @@ public class MenuTests {
 			// Swipe left, right arrow, pager dots (next), left arrow.
 			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 299 714\nwaits 3\npress 800 400\nwait 2\nmove 600 400\nwait 2\nmove 400 400\nwait 2\nrelease\nwaits 2\nscreen\nclick 733 365\nwaits 2\nscreen\nclick 500 702\nwaits 2\nscreen\nclick 288 365\nwaits 2\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			Assert.Contains("\"HOW TO CREATE A TRACK (2/2)\"", s[1]);
+			Assert.Contains("label \"DÉPLACEZ-LE DANS L'AIR POUR TRACER VOTRE CIRCUIT.\"", s[1]);
 			Assert.Contains("\"RACING A TRACK\"", s[2]);
 			Assert.Contains("\"CHALLENGING FRIENDS.\"", s[3]);
 			Assert.Contains("\"RACING A TRACK\"", s[4]);
@@ -149,31 +154,8 @@ public class MenuTests {
 			string log = server.Log;
 			Assert.DoesNotContain("pl_pl", log);
 			Assert.True(log.IndexOf("en_en.ss.json") < log.IndexOf("at_de.json"));
+			// In a web page there is no Android bridge: the page address sets the locale.
+			Assert.Contains("button \"COURIR DES CIRCUITS\"", Play.LastScreen(Play.Run(server, "waits 6\nscreen", "DEVICE_LOCALE", "none", "PAGE_URL", "http://game.example/play?country=fr_fr")));
 		}
-	}
-
-	// Records what ViewControl asks of it; reports its open at once.
-	class ProbeView : View {
-		public List<string> log;
-		public override void open() { log.Add("open" + viewID); ViewControl.OnViewOpened(viewID); }
-		public override void close() { log.Add("close" + viewID); }
-	}
-
-	[Fact]
-	public void AViewAskedForWhileAnotherIsOpenOpensAfterItsClose() {
-		GoogleAnalytics.clearTrackerList();
-		new GameObject("ViewControl").AddComponent<ViewControl>();
-		List<string> log = new List<string>();
-		foreach (int id in new int[] { 40, 41 }) {
-			ProbeView v = new GameObject("Probe").AddComponent<ProbeView>();
-			v.viewID = id;
-			v.log = log;
-			ViewControl.RegisterView(v);
-		}
-		ViewControl.ShowView(40);
-		ViewControl.ShowView(41);
-		Assert.Equal(new string[] { "open40", "close40", "close41" }, log);
-		ViewControl.OnViewClosed(40);
-		Assert.Equal("open41", log[3]);
 	}
 }

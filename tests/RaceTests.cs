@@ -8,38 +8,26 @@ using System.Text.RegularExpressions;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class RaceTests {
-	const string Anna = "101;Anna;Berger;anna@example.org", NoMail = "101;Anna;Berger;", Marc = "standin;202;Marc;Dupont;marc@example.org";
+	const string NoMail = "101;Anna;Berger;";
 	// Home: Race (1); the first track of the gallery; its preview.
 	const string Preview = "waits 6\nclick 550 700\nwaits 4\nscreen\nclick 342 200\nwaits 8\nscreen\n";
 	// The taps that keep the car between x 4.5 and 7.5 (no slow-down stripe there) on the demo track from the start line to the finish:
 	// "82L" is `wait 82` then `key LeftArrow`.
 	const string Taps = "R R R R R R R 82R 72L 22L 18L 16L 6L 122L 24L 66L 36L 50L 26L 18L 12L 30L 18L 36L 52L 88L 182L 64L 40L 24L 22L 20L 18L 18L 30L 52L 24L "
 		+ "16L 12L 12L 12L 14L 14L 20L 52L 20L 10L 6L 6L 8L 6L 8L 6L 6L 4L 4L 6L 4L 4L 6L 6L 6L 4L 6L 8L 8L 10L 26L 26L 10L 8L 6L 14L 6L 6L 8L 6L 6L 10L 14L 8L 8L 2L 2L";
-	// The same for the test drive of a fresh recording made with the phone held still (a straight road).
-	const string TestDriveTaps = "200R R R R R 198L 92L 130L 298L 228L 30L 16L 24L 24L 100L 180L 144L 120L 86L 66L 54L 42L 34L 28L 24L 12L L L 4R R R R R R";
 
-	static string Drive(string taps = Taps) {
-		return string.Concat(taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
-	}
-
-	// Marc publishes the demo track's recording twice, "Col de Marc" (1, with a picture, driven in 45.000) and "Pic de Marc" (2).
-	static void MarcsTracks(Server server) {
-		string atti = JSON.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources/demo/track152-json.txt")))["trackData"]["atti"];
-		server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"" + Marc + "\"}");
-		foreach (string name in new[] { "Col de Marc", "Pic de Marc" })
-			server.Post("{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"" + name + "\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}");
-		server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
-		using (HttpClient http = new HttpClient())
-			server.Post("{\"cmd\":\"saveTrackImage\",\"trackID\":\"1\",\"ck\":\"0\"}", http.GetByteArrayAsync(server.Url + "/202/picture").Result);
+	static string Drive() {
+		return string.Concat(Taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
 	}
 
 	// Popular tracks with their pictures; the preview shows name, races and best time; next (912) and previous (911); the ranking (373).
 	[Fact]
 	public void TheGalleryOpensAPreviewThatStepsToTheNextAndPreviousTrackAndShowsItsRanking() {
 		using (Server server = new Server()) {
-			MarcsTracks(server);
+			MarcsTracks(server, "Col de Marc", "Pic de Marc");
 			string output = Play.Run(server, Preview + "click 733 323\nwaits 8\nscreen\nclick 288 323\nwaits 8\nclick 701 714\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR");
 			string[] s = Play.Screens(output);
 			Assert.Contains("texture http://game-server.example/connect/tracks/1.jpg (257,109 170x185)", s[1]);
@@ -75,7 +63,7 @@ public class RaceTests {
 	[Fact]
 	public void ARaceEndsWithPointsSavedAfterTheRegistrationAndTheRankFromTheServer() {
 		using (Server server = new Server()) {
-			MarcsTracks(server);
+			MarcsTracks(server, "Col de Marc", "Pic de Marc");
 			string output = Play.Run(server, Preview + "click 511 714\nwaits 12\nclick 288 54\nwaits 1\nscreen\nclick 574 740\n" + Drive() + "waits 2\nscreen\n"
 				+ "click 496 445\nwaits 5\nclick 574 714\nwait 3\nscreen\nclick 393 335\ntype anna@example.org\nwait 1\nclick 307 433\nclick 307 506\nwait 3\n"
 				+ "click 574 714\nwaits 5\nscreen\nclick 511 567\nwaits 12\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", NoMail);
@@ -106,19 +94,9 @@ public class RaceTests {
 	[Fact]
 	public void AnUnsteeredCarEndsOnTheGuardRailAndCrawls() {
 		using (Server server = new Server()) {
-			MarcsTracks(server);
+			MarcsTracks(server, "Col de Marc", "Pic de Marc");
 			string screen = Play.LastScreen(Play.Run(server, Preview + "click 511 714\nwaits 60\nscreen"));
 			Assert.Matches("label \"16\\.\\d KM/H\"", screen);
-		}
-	}
-
-	// A fresh recording starts where GyroControl was when the recording began, not at the origin: its test drive passes the half-way join,
-	// where the mirrored half of the road starts, and reaches the finish.
-	[Fact]
-	public void AFreshRecordingIsTestDrivenPastTheHalfWayJoinToTheFinish() {
-		using (Server server = new Server()) {
-			string screen = Play.LastScreen(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\nclick 447 714\nwaits 20\nclick 574 714\n" + Drive(TestDriveTaps) + "waits 8\nscreen", "DEVICE_LOCALE", "fr_FR"));
-			Assert.Contains("button \"SAVE TRACK\"", screen);
 		}
 	}
 

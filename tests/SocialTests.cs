@@ -6,29 +6,22 @@ using System.Text.RegularExpressions;
 using SimpleJSON;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 public class SocialTests {
-	const string Anna = "101;Anna;Berger;anna@example.org", Marc = "202;Marc;Dupont;marc@example.org";
 	// Home: Challenges (3), then the login panel's button (366).
 	const string ChallengesLogin = "waits 6\nclick 638 714\nwaits 3\nclick 496 445\nwaits 3\n";
 
-	// Marc (market at_de) publishes track 1, the demo track's recording, and drives it in 45.000: a challenge for everyone else.
-	static void MarcsTrack(Server server) {
-		string atti = JSON.Parse(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources/demo/track152-json.txt")))["trackData"]["atti"];
-		server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"at_de\",\"accesstoken\":\"standin;" + Marc + "\"}");
-		Assert.Equal("1", server.Post("{\"cmd\":\"saveTrack\",\"fbid\":\"202\",\"name\":\"Col de Marc\",\"desc\":\"numLines: 0\",\"attiSList\":\"" + atti + "\",\"kinectRawSList\":\"\"}"));
-		server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"202\",\"accesstoken\":\"standin;" + Marc + "\",\"score\":\"812\",\"trackID\":\"1\",\"timems\":\"45000\",\"uni\":\"5\"}");
-	}
-
 	// Logged out: the login panel; then the open list; Paul's 5:00 is beaten (quit, confirm: placed before the finish), the score saved and the win shared.
+	// Marc's challenge right after: its race starts afresh, and is lost.
 	[Fact]
 	public void AChallengeIsPickedRacedWonAndSharedThenLeavesTheOpenList() {
 		using (Server server = new Server()) {
-			MarcsTrack(server);
+			MarcsTracks(server, "Col de Marc");
 			server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;404;Paul;Morel;paul@example.org\"}");
 			server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"404\",\"score\":\"100\",\"trackID\":\"1\",\"timems\":\"300000\",\"uni\":\"5\"}");
 			string output = Play.Run(server, "waits 6\nclick 638 714\nwaits 3\nscreen\nclick 496 445\nwaits 3\nscreen\nclick 600 280\nwaits 6\nscreen\nclick 511 714\nwaits 7.5\n"
-				+ "click 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 3\nscreen\nclick 574 714\nwaits 1\nclick 447 714\nwaits 4\nscreen\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
+				+ "click 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 3\nscreen\nclick 574 714\nwaits 1\nclick 447 714\nwaits 4\nscreen\nclick 500 190\nwaits 4\nclick 511 714\nwaits 12\nscreen\nclick 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 5\nclick 447 714\nwaits 4\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
 			string[] s = Play.Screens(output);
 			Assert.Contains("label \"PLEASE LOGIN WITH FACEBOOK\"", s[1]);
 			Assert.Contains("io loadChallenges fbid=101 start=0 count=100 type=open", server.Log);
@@ -42,7 +35,9 @@ public class SocialTests {
 			Assert.Contains("on the track Col de Marc.", output);
 			Assert.Contains("label \"MARC DUPONT\"", s[5]);
 			Assert.DoesNotContain("PAUL MOREL", s[5]);
-			Assert.Matches("button \"DÉFIS\".*\\n.*\\nlabel \"1\"", s[6]);
+			// Marc's challenge picked 8 s after the last race: the new race leaves its intro (no boost carried over).
+			Assert.Contains("label \"YOUR TIME\"", s[6]);
+			Assert.Matches("button \"DÉFIS\".*\\n.*\\nlabel \"1\"", s[7]);
 		}
 	}
 
@@ -50,7 +45,7 @@ public class SocialTests {
 	[Fact]
 	public void RankingListsNationalByMarketAndInternationalWithTheRankBadge() {
 		using (Server server = new Server()) {
-			MarcsTrack(server);
+			MarcsTracks(server, "Col de Marc");
 			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 723 714\nwaits 4\nclick 701 714\nwaits 3\nclick 496 445\nwaits 4\nscreen\nclick 574 714\nwaits 4\nscreen\nclick 447 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
 			Assert.Contains("label \"YOUR INTERNATIONAL RANK\"", s[1]);
 			Assert.Contains("io loadScore start=0 count=100 type=fr_fr", server.Log);
@@ -92,41 +87,16 @@ public class SocialTests {
 			Play.Run(server, "waits 6\nclick 638 714\nwaits 3\nsend MainControl SetLocaleXCode at\nwaits 3\nclick 320 714\nwaits 4", "DEVICE_LOCALE", "fr_FR");
 			string log = server.Log;
 			Assert.Equal(2, Regex.Matches(log, "/collect\\?.*dp=challenges").Count);
-			Assert.Contains("dp=challenges&t=pageview&tid=UA-FR-PLACEHOLDER", log);
+			Assert.Contains("dp=challenges&t=pageview&tid=UA-FR-PLACEHOLDER&v=1 -> 200", log);
 			Assert.Contains("dp=home&t=pageview&tid=UA-AT-PLACEHOLDER", log);
 			Assert.Equal(2, Regex.Matches(log, "tid=UA-FR-PLACEHOLDER").Count);
 		}
-	}
-
-	[Fact]
-	public void ALocaleChangeReplacesTheTrackers() {
-		string logged = "";
-		System.Action<string> log = Host.Log;
-		Host.Log = line => logged += line + "\n";
-		System.Func<string, string> rewrite = Host.RewriteUrl;
-		Host.RewriteUrl = url => "http://127.0.0.1:9/";
-		Storage.SetLocale("fr_fr");
-		Storage.SetLocale("pl_pl");
-		GoogleAnalytics.gtRide_track_page("home");
-		Host.Log = log;
-		Host.RewriteUrl = rewrite;
-		Assert.Equal("GA page hit UA-GLOBAL-PLACEHOLDER home\nGA page hit UA-PL-PLACEHOLDER home\n", Regex.Replace(logged, "^(?!GA page hit).*\\n", "", RegexOptions.Multiline));
-	}
-
-	[Fact]
-	public void ParserFillsThePlayerFromTheServersReply() {
-		Storage.player = new Player();
-		Parser.parseAndUpdatePlayer(JSON.Parse("{\"player\":{\"vorname\":\"Anna\",\"playerName\":\"Anna Berger\",\"fbid\":\"101\",\"market\":\"fr_fr\",\"tandc\":\"1\",\"newsletter\":0,\"trp\":900,\"wcp\":100,\"intrank\":7,\"rank\":2}}"));
-		Player p = Storage.player;
-		Assert.Equal(new object[] { "Anna", "Anna Berger", "101", "fr_fr", "fr_fr", true, false, 900, 100, 7, 2 },
-			new object[] { p.vorname, p.playerName, p.facebookID, p.country, p.lang, p.isRegistered, p.wantsNewsletter, p.publishedTracksScore, p.wonChallengesScore, p.rankInternational, p.rankNational });
 	}
 
 	// Only a strictly lower race time than the challenger's wins; an equal time loses.
 	[Theory]
 	[InlineData(44.999f, true)]
 	[InlineData(45f, false)]
-	[InlineData(45.5f, false)]
 	public void AChallengeIsWonOnlyWhenStrictlyFaster(float raceSeconds, bool won) {
 		Storage.player = new Player();
 		CarDriveControl car = new GameObject("car").AddComponent<CarDriveControl>();

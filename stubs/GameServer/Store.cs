@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using System.Text.Json.Serialization;
 
 class Player { public string fbid, vorname, nachname, playerName, email, market; public int tandc, newsletter; }
-class Track { public int id; public string name, fbid, atti, kinect, gyro, acce, grav; }
+class Track { public int id; public string name, fbid, creator, atti, kinect, gyro, acce, grav; }
 class Best { public string fbid; public int trackID, timems, score; }
 record Challenge(int trackID, string trackName, string challengerName, string fbid, int timems, int mytimems);
 
@@ -16,6 +16,13 @@ class Store {
 	readonly List<(string fbid, int trackID)> races = new();	// every saved score
 	public readonly Dictionary<int, byte[]> images = new();
 	static readonly JsonSerializerOptions options = new() { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, DefaultIgnoreCondition = JsonIgnoreCondition.WhenWritingNull };
+
+	// Holds the real server's demo track from the start: its loadTrack reply (src/Resources/demo/track152-json.txt).
+	public Store(string demo) {
+		JsonNode d = JsonNode.Parse(demo)["trackData"];
+		tracks.Add(new Track { id = (int)d["trackID"], name = Str(d["name"]), fbid = Str(d["fbid"]), creator = Str(d["creatorName"]), atti = Str(d["atti"]),
+			kinect = Str(d["kinect_raw"]), gyro = Str(d["gyro"]), acce = Str(d["acce"]), grav = Str(d["grav"]) });
+	}
 
 	public static string Str(JsonNode n) => n is JsonValue v ? v.ToString() : n?.ToJsonString() ?? "";
 
@@ -48,8 +55,8 @@ class Store {
 			if (S("newsletter") == "1")
 				p.newsletter = 0;
 			return Json(new { player = PlayerJson(p) });
-		case "saveTrack":
-			var t = new Track { id = tracks.Count + 1, name = S("name"), fbid = S("fbid"), atti = S("attiSList"), kinect = S("kinectRawSList"), gyro = S("gyro"), acce = S("acce"), grav = S("grav") };
+		case "saveTrack":	// ids 1, 2, ... past the demo track's 152
+			var t = new Track { id = tracks.Count < 152 ? tracks.Count : tracks.Count + 1, name = S("name"), fbid = S("fbid"), atti = S("attiSList"), kinect = S("kinectRawSList"), gyro = S("gyro"), acce = S("acce"), grav = S("grav") };
 			tracks.Add(t);
 			return t.id.ToString();
 		case "loadTrack":
@@ -60,13 +67,13 @@ class Store {
 			var mine = times.FirstOrDefault(b => b.fbid == S("fbid"));
 			return Json(new { trackData = new {
 				yourRank = mine == null ? (int?)null : Rank(times, mine), yourBestTime = mine?.timems, bestTime = times.FirstOrDefault()?.timems,
-				trackID = t.id, t.name, creatorName = Name(t.fbid), numRaces = races.Count(r => r.trackID == t.id), t.fbid,
+				trackID = t.id, t.name, creatorName = Name(t.fbid) ?? t.creator, numRaces = races.Count(r => r.trackID == t.id), t.fbid,
 				bestScore = times.Select(b => b.score).DefaultIfEmpty().Max(), t.gyro, t.acce, t.grav, t.atti, kinect_raw = t.kinect } });
 		case "loadTrackList":
-			var list = tracks.OrderByDescending(x => races.Count(r => r.trackID == x.id)).ThenByDescending(x => x.id);
+			var list = tracks.OrderByDescending(x => races.Count(r => r.trackID == x.id)).ThenByDescending(tracks.IndexOf);	// newest first: the demo track 152 is the oldest
 			return Json(new { trackList = list.Skip(start).Take(count).Select(x => new { trackID = x.id, x.name }) });
 		case "loadTrackListByUser":
-			list = tracks.Where(x => x.fbid == S("fbid")).OrderByDescending(x => x.id);
+			list = tracks.Where(x => x.fbid == S("fbid")).OrderByDescending(tracks.IndexOf);
 			return Json(new { trackList = list.Skip(start).Take(count).Select(x => new { trackID = x.id, x.name }) });
 		case "saveScore":
 			p ??= FromToken(S("accesstoken"), null);

@@ -1,4 +1,5 @@
 // Stand-in for Unity's Android Java bridge: every call answers another Java object, and a string answer is the host's device locale.
+// Device locale "none" plays a host that is not Android (a web page): the bridge fails, as Unity's does there.
 namespace UnityEngine {
 	public class AndroidJavaObject {
 		internal AndroidJavaObject() { }
@@ -9,6 +10,6 @@ namespace UnityEngine {
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject {
-		public AndroidJavaClass(string className) { }
+		public AndroidJavaClass(string className) { if (Host.DeviceLocale == "none") throw new System.Exception("no Android bridge here: " + className); }
 	}
 }

@@ -23,8 +23,6 @@ namespace UnityEngine {
 
 		public float fov { get { return fieldOfView; } set { fieldOfView = value; } }
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
-		public int pixelWidth { get { return Screen.width; } }
-		public int pixelHeight { get { return Screen.height; } }
 
 		// x, y in 0..1 from the bottom-left, z = distance along the view direction.
 		public Vector3 WorldToViewportPoint(Vector3 p) {
@@ -42,11 +40,9 @@ namespace UnityEngine {
 			return new Vector3((v.x * 2f - 1f) * t * aspect, (v.y * 2f - 1f) * t, 1f);
 		}
 		public Vector3 ViewportToWorldPoint(Vector3 v) { return transform.position + transform.rotation * (ViewDir(v) * v.z); }
-		public Vector3 ScreenToWorldPoint(Vector3 s) { return ViewportToWorldPoint(new Vector3(s.x / Screen.width, s.y / Screen.height, s.z)); }
 		public Ray ViewportPointToRay(Vector3 v) {
 			Vector3 d = transform.rotation * ViewDir(v);
 			return new Ray(transform.position + d * nearClipPlane, d);
 		}
-		public Ray ScreenPointToRay(Vector3 s) { return ViewportPointToRay(new Vector3(s.x / Screen.width, s.y / Screen.height, 0f)); }
 	}
 }

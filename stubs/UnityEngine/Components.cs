@@ -25,7 +25,6 @@ namespace UnityEngine {
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; time = 0f; }
 		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 	}
 
 	public class AudioListener : Behaviour {

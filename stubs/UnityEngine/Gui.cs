@@ -113,7 +113,7 @@ namespace UnityEngine {
 
 		static Rect Record(string kind, Rect position, string text, Texture image) {
 			Rect r = ToScreen(position);
-			Host.Drawn.Add(new GuiRecord { Kind = kind, Rect = r, Text = text, Texture = image == null ? null : image.name, Depth = depth, Color = color, Owner = Host.GuiOwner });
+			Host.Drawn.Add(new GuiRecord { Kind = kind, Rect = r, Text = text, Texture = image == null ? null : image.name, Depth = depth, Color = color });
 			return r;
 		}
 

@@ -19,7 +19,7 @@ namespace UnityEngine {
 
 		public static Vector3 Acceleration = new Vector3(0f, 0f, -1f);
 		public static Quaternion GyroAttitude = Quaternion.identity;
-		public static Vector3 GyroRotationRate, GyroGravity = new Vector3(0f, 0f, -1f), GyroUserAcceleration;
+		public static Vector3 GyroRotationRate, GyroGravity = new Vector3(0f, 0f, -1f);
 
 		internal static double now;
 		internal static int frame;
@@ -27,7 +27,6 @@ namespace UnityEngine {
 		internal static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<KeyValuePair<Object, double>> destroyQueue = new List<KeyValuePair<Object, double>>();
-		internal static string GuiOwner;
 		static bool inEndOfFrame;
 		static Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 
@@ -70,8 +69,7 @@ namespace UnityEngine {
 			RunCoroutines();
 			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) Call(b, "LateUpdate");
 			BeginGuiFrame();
-			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) { GuiOwner = b.GetType().Name; GUI.ResetState(); Call(b, "OnGUI"); }
-			GuiOwner = null;
+			foreach (MonoBehaviour b in list) if (Runs(b) && b.started) { GUI.ResetState(); Call(b, "OnGUI"); }
 			inEndOfFrame = true;
 			RunCoroutines();
 			inEndOfFrame = false;
@@ -82,25 +80,6 @@ namespace UnityEngine {
 
 		public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
 		public static void RunSeconds(float seconds) { Run((int)Math.Ceiling(seconds / FrameTime - 1e-4)); }
-
-		public static void Reset() {
-			foreach (GameObject g in objects.ToArray()) if (g.transform.parent == null) g.DestroyNow();
-			objects.Clear();
-			behaviours.Clear();
-			coroutines.Clear();
-			destroyQueue.Clear();
-			inputQueue.Clear();
-			KeysHeld.Clear();
-			KeysDown.Clear();
-			KeysUp.Clear();
-			MouseGui = MousePrev = Vector2.zero;
-			MouseHeld = MouseDownThisFrame = MouseUpThisFrame = false;
-			TypedText = "";
-			Drawn.Clear();
-			Resources.cache.Clear();
-			now = 0;
-			frame = 0;
-		}
 
 		static bool Runs(MonoBehaviour b) { return b.Alive && b.enabled && b.gameObject.activeInHierarchy; }
 

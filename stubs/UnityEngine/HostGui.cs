@@ -13,7 +13,6 @@ namespace UnityEngine {
 		public string Texture; // texture name or null
 		public int Depth;
 		public Color Color;
-		public string Owner; // script type
 	}
 
 	public static partial class Host {

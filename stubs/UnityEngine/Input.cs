@@ -14,7 +14,6 @@ namespace UnityEngine {
 		public Quaternion attitude { get { return Host.GyroAttitude; } }
 		public Vector3 rotationRate { get { return Host.GyroRotationRate; } }
 		public Vector3 gravity { get { return Host.GyroGravity; } }
-		public Vector3 userAcceleration { get { return Host.GyroUserAcceleration; } }
 	}
 
 	// The on-screen keyboard shows while a named GUI text field has the focus, as on a phone.

@@ -45,15 +45,6 @@ namespace UnityEngine {
 			return m;
 		}
 		public static Matrix4x4 Scale(Vector3 s) { return TRS(Vector3.zero, Quaternion.identity, s); }
-		// Projection as OpenGL's (camera looks down -z in view space), fov vertical in degrees.
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar) {
-			float f = 1f / Mathf.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = f / aspect; m.m11 = f;
-			m.m22 = (zFar + zNear) / (zNear - zFar); m.m23 = 2f * zFar * zNear / (zNear - zFar);
-			m.m32 = -1f;
-			return m;
-		}
 
 		public Vector3 MultiplyPoint(Vector3 v) {
 			Vector3 p = MultiplyPoint3x4(v);
@@ -67,9 +58,6 @@ namespace UnityEngine {
 			return new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
-		public Matrix4x4 transpose {
-			get { Matrix4x4 t = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) t[r, c] = this[c, r]; return t; }
-		}
 		// General inverse by Gauss-Jordan elimination with partial pivoting; zero if singular.
 		public Matrix4x4 inverse {
 			get {

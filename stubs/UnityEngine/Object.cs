@@ -1,4 +1,4 @@
-// Stand-in for Unity's Object: name, instance id, Destroy/Instantiate and the fake-null comparison of destroyed objects.
+// Stand-in for Unity's Object: name, Destroy/Instantiate and the fake-null comparison of destroyed objects.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -7,14 +7,11 @@ namespace UnityEngine {
 	public enum HideFlags { None = 0, HideAndDontSave = 13 }
 
 	public class Object {
-		static int lastId;
-		int id = ++lastId;
 		string objName = "";
 		internal bool destroyed;
 		public HideFlags hideFlags;
 
 		public virtual string name { get { return objName; } set { objName = value; } }
-		public int GetInstanceID() { return id; }
 		public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
 		// False once destroyed (and, for components, when not attached): such objects compare equal to null.
@@ -37,22 +34,12 @@ namespace UnityEngine {
 		public static void DestroyImmediate(Object obj) { if (obj != null) obj.DestroyNow(); }
 		public static void DontDestroyOnLoad(Object obj) { }
 
-		public static Object[] FindObjectsOfType(Type type) {
-			List<Object> found = new List<Object>();
-			foreach (GameObject g in Host.objects)
-				if (g.activeInHierarchy)
-					foreach (Component c in g.components) if (type.IsInstanceOfType(c)) found.Add(c);
-			return found.ToArray();
-		}
-
 		// Deep clone of the GameObject hierarchy; component fields pointing into the source hierarchy point at the clones.
 		public static Object Instantiate(Object original) {
 			Component comp = original as Component;
 			GameObject src = comp != null ? comp.gameObject : original as GameObject;
 			if (src == null) {
-				Object copy = (Object)original.MemberwiseClone();
-				copy.id = ++lastId;
-				return copy;
+				return (Object)original.MemberwiseClone();
 			}
 			Dictionary<Object, Object> map = new Dictionary<Object, Object>();
 			GameObject root = CloneTree(src, map);
@@ -86,7 +73,6 @@ namespace UnityEngine {
 			foreach (Component c in src.components) {
 				if (c is Transform) continue;
 				Component k = (Component)c.MemberwiseClone();
-				k.id = ++lastId;
 				k.go = g;
 				if (k is MeshCollider) MeshCollider.all.Add((MeshCollider)k);
 				if (k is Camera) Camera.all.Add((Camera)k);

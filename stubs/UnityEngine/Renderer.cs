@@ -13,10 +13,6 @@ namespace UnityEngine {
 			}
 			set { sharedMaterial = value; }
 		}
-		public Material[] materials {
-			get { return new Material[] { material }; }
-			set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-		}
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -34,6 +30,5 @@ namespace UnityEngine {
 		public void SetVertexCount(int count) { System.Array.Resize(ref positions, count); }
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
-		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 }

@@ -25,17 +25,6 @@ namespace UnityEngine {
 			return true;
 		}
 
-		public Color GetPixel(int x, int y) {
-			if (wrapMode == TextureWrapMode.Repeat) {
-				x = ((x % w) + w) % w; y = ((y % h) + h) % h;
-			} else {
-				x = Mathf.Clamp(x, 0, w - 1); y = Mathf.Clamp(y, 0, h - 1);
-			}
-			return pixels[y * w + x];
-		}
-		public void SetPixel(int x, int y, Color c) {
-			if (x >= 0 && x < w && y >= 0 && y < h) pixels[y * w + x] = c;
-		}
 		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] colors) {
 			if (colors.Length != pixels.Length) throw new ArgumentException("SetPixels: array size does not match texture size");
