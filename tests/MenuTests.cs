@@ -24,10 +24,7 @@ public class MenuTests {
 
 	[Fact]
 	public void BootWithTheServerDownShowsProgressThenTheFailureDialogAndRetrySucceedsOnceItIsUp() {
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
+		int port = Play.FreePort();
 		Process game = Play.Start("Start.dll", "", "GAME_SERVER", "http://127.0.0.1:" + port, "DEVICE_LOCALE", "fr_FR");
 		// Progress two frames into the language load; then Race tracks (1) asks the server for its list.
 		game.StandardInput.Write("waits 2\nwait 2\nscreen\nwaits 4\nclick 511 714\nwaits 3\nscreen\n");

@@ -18,10 +18,7 @@ public sealed class Server : IDisposable {
 	readonly StringBuilder log = new StringBuilder();
 
 	public Server() {
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
+		int port = Play.FreePort();
 		Url = "http://127.0.0.1:" + port;
 		process = Play.Start("GameServer.dll", "--port " + port);
 		string first = process.StandardOutput.ReadLine();
@@ -106,6 +103,15 @@ public static class Play {
 		byte[] padded = new byte[(s.Length / 4 + 1) * 4];
 		Encoding.ASCII.GetBytes(s).CopyTo(padded, 0);
 		return padded;
+	}
+
+	// A loopback port that nothing listens on now.
+	internal static int FreePort() {
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
 	}
 
 	// The env pairs with the server's address and a fresh data folder added.
