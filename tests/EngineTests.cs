@@ -1,12 +1,5 @@
 // Jobs 15-17 from the start (attract mode, debug engine, engine starts).
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 public class EngineTests {

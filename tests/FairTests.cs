@@ -1,8 +1,5 @@
 // Job 14 from the start in setup Real (a Kinect hand over OSC creates a track) and the rules it rests on.
 using System;
-using System.Collections.Generic;
-using System.Diagnostics;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;

@@ -1,9 +1,5 @@
 // Jobs 1-8 from the start (boot, home, how-to, prizes, car info, terms, settings, idle) and the rules they rest on.
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.Net;
-using System.Net.Http;
-using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
 using Xunit;
