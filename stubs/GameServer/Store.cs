@@ -55,8 +55,8 @@ class Store {
 			if (S("newsletter") == "1")
 				p.newsletter = 0;
 			return Json(new { player = PlayerJson(p) });
-		case "saveTrack":	// ids 1, 2, ... past the demo track's 152
-			var t = new Track { id = tracks.Count < 152 ? tracks.Count : tracks.Count + 1, name = S("name"), fbid = S("fbid"), atti = S("attiSList"), kinect = S("kinectRawSList"), gyro = S("gyro"), acce = S("acce"), grav = S("grav") };
+		case "saveTrack":	// ids 1, 2, ... past the demo track's id (the track held first)
+			var t = new Track { id = tracks.Count < tracks[0].id ? tracks.Count : tracks.Count + 1, name = S("name"), fbid = S("fbid"), atti = S("attiSList"), kinect = S("kinectRawSList"), gyro = S("gyro"), acce = S("acce"), grav = S("grav") };
 			tracks.Add(t);
 			return t.id.ToString();
 		case "loadTrack":
