@@ -4,8 +4,8 @@ using System;
 
 /// <summary>
 /// Static string table of every on-screen text, keyed by a type prefix plus a number ("btn"+1 gives
-/// "btn1"). Because the table is static and filled in Awake, a second Dict instance would repeat
-/// every Add and throw on the duplicate keys.
+/// "btn1"). The table is static and filled in the first Awake; a second Dict instance keeps it as
+/// it is.
 /// </summary>
 public class Dict : MonoBehaviour
 {
@@ -48,7 +48,8 @@ public class Dict : MonoBehaviour
 	/// names and translations find no keys to overwrite.
 	/// </summary>
 	void Awake(){
-		initLanguages();
+		if(buttonDictEN.Count == 0)
+			initLanguages();
 	}
 
 	/// <summary>

@@ -71,6 +71,8 @@ public class FBImage : MonoBehaviour
             texture = new Texture2D(64, 64);
             
             yield return _www;
+            // A newer request for another id has taken over the shared request and texture.
+            if (_fbId != id) yield break;
             Debug.Log("LOAD TEXTURE URL " + _textureURL);
             _www.LoadImageIntoTexture(texture);
             

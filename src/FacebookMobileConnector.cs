@@ -152,8 +152,7 @@ public class FacebookMobileConnector : MonoBehaviour
 
     public static void inviteFriendsDialog()
     {
-        // The login callback reopens this dialog, but the code below still shows it immediately as
-        // well.
+        // The login callback reopens this dialog once the player is logged in.
         if (!Storage.player.isLoggedIn)
         {
             login(delegate(bool ret)
@@ -163,6 +162,7 @@ public class FacebookMobileConnector : MonoBehaviour
                     inviteFriendsDialog();
                 }
                 });
+            return;
         }
 
         Dictionary<string, string> pars = new Dictionary<string, string>()
@@ -187,6 +187,7 @@ public class FacebookMobileConnector : MonoBehaviour
                     inviteFriendsChallengeDialog();
                 }
             });
+            return;
         }
 
         Dictionary<string, string> pars = new Dictionary<string, string>()
@@ -465,6 +466,10 @@ public class FacebookMobileConnector : MonoBehaviour
         string accessToken = string.Empty;
 
         accessToken = FacebookCombo.getAccessToken();
+        // The web player has no plugin session: there the token is the one its page delivered
+        // (js_fb_login_response_token).
+        if (string.IsNullOrEmpty(accessToken))
+            accessToken = fbAccessToken;
 
         return accessToken;
     }

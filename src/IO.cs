@@ -69,6 +69,7 @@ public class IO : MonoBehaviour
 	public void SaveTrackImageAndCall(int trackID, Action<string> callback)
 	{
 		OnDataLoaded = callback;
+		OnDataLoadedError = null;
 		
 		trace("TakeScreenShot: NEW screenshot routine...");
 		

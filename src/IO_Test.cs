@@ -22,7 +22,7 @@ public class IO_Test {
 		form.AddField("trackID", trackID);
 		WWW www = new WWW(this.ioURL, form);
 		Debug.Log("IO_Test.loadTrackByID");
-		WaitForIORequest(www);
+		IO.GetInstance().StartCoroutine(WaitForIORequest(www));
 	}
 
 	/// <summary>

@@ -68,7 +68,7 @@ public class IOc : MonoBehaviour
 			me = new IOc();
 
 		tag = "(" + session + ") " + tag;
-		me.internsaveError("{\"cmd\":\"saveError\",\"tag\":\"" + tag + "\",\"message\":\"" + message + "\" }");
+		me.internsaveError("{\"cmd\":\"saveError\",\"tag\":\"" + SimpleJSON.JSONNode.Escape(tag) + "\",\"message\":\"" + SimpleJSON.JSONNode.Escape(message) + "\" }");
 	}
 
 	void internsaveError(string s) {

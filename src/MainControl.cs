@@ -42,10 +42,10 @@ public class MainControl : MonoBehaviour {
 	// Use this for initialization
 	void Awake () {
         // A "country=" parameter in the page address sets the locale from the five characters
-        // after it, for example "...?country=fr_fr" gives "fr_fr". Fewer than five characters
-        // after it makes Substring throw.
+        // after it, for example "...?country=fr_fr" gives "fr_fr"; fewer than five give what there is.
         if (Application.absoluteURL.Contains("country=")) {
-            Storage.SetLocale(Application.absoluteURL.Substring(Application.absoluteURL.IndexOf("country=")+8, 5).ToLower());
+            string country = Application.absoluteURL.Substring(Application.absoluteURL.IndexOf("country=")+8);
+            Storage.SetLocale(country.Substring(0, Mathf.Min(5, country.Length)).ToLower());
         }
 	
 		// The Android lookup below runs after the address check and always calls SetLocaleXCode,

@@ -36,9 +36,10 @@ public class Storage : MonoBehaviour
 	
 	void Awake()
 	{	
-		// Runs before the duplicate check, so each extra instance replaces the shared player with
-		// a fresh Player even though that instance destroys itself.
-		player = new Player();
+		// Only the first instance makes the shared player, so a later copy that destroys itself
+		// keeps the login and profile.
+		if(numInstances == 0)
+			player = new Player();
 		
 		numInstances++;
 

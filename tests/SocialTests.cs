@@ -70,6 +70,30 @@ public class SocialTests {
 		}
 	}
 
+	// Logged out, the demo track's creator id is the logged-out id "-1": its preview offers invite (368) and share (371), which log in
+	// first and then show their dialog once, with the player's name and the track's picture.
+	[Theory]
+	[InlineData("447", "apprequests {\"title\":\"Invite your friends to a challenge.\",\"message\":\"Anna Berger challenges")]
+	[InlineData("574", "stream.publish {\"name\":\"Race my track Demo Track in GT RIDE.\"")]
+	public void InviteAndShareWhileLoggedOutLogInThenShowTheirDialogOnce(string x, string dialog) {
+		using (Server server = new Server()) {
+			string output = Play.Run(server, "waits 6\nclick 550 700\nwaits 4\nclick 342 200\nwaits 8\nclick " + x + " 714\nwaits 3", "FB_USER", Anna);
+			Assert.Single(Regex.Matches(output, "Facebook stand-in: dialog "));
+			Assert.Contains("Facebook stand-in: dialog " + dialog, output);
+			Assert.DoesNotContain("tracks/-1.jpg", output);
+		}
+	}
+
+	// The web page logs in on its own and hands the game its token; the player is saved with that token.
+	[Fact]
+	public void ThePageTokenLogsThePlayerIn() {
+		using (Server server = new Server()) {
+			string output = Play.Run(server, "waits 6\nsend FacebookMobileConnector js_fb_login_response_token standin;" + Marc + "\nwaits 2", "DEVICE_LOCALE", "none");
+			Assert.Contains("io savePlayerByToken market=en_en accesstoken=standin;" + Marc, server.Log);
+			Assert.Contains("onPlayerSaved(): Marc Dupont fbid: 202", output);
+		}
+	}
+
 	[Fact]
 	public void AFailedLoginLeavesTheChallengesViewUsable() {
 		using (Server server = new Server()) {
