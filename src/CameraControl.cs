@@ -809,6 +809,7 @@ public class CameraControl : MonoBehaviour {
 		public static void KillEvents () {
 				OnBlendUp = null;
 				OnBlendDown = null;
+				OnCameraMotionFinished = null;
 		}
 
 		public static CameraControl GetInstance () {

@@ -27,7 +27,8 @@ public class CarSoundControl : MonoBehaviour
 
 
     /// <summary>
-    /// Every loop starts at volume 0 with playOnAwake set. Only setState fades a loop in.
+    /// Every loop starts at volume 0 with playOnAwake set. setState fades the engine loops in and
+    /// squeakM sets the squeak loop's volume.
     /// </summary>
     void Awake()
     {
@@ -106,7 +107,7 @@ public class CarSoundControl : MonoBehaviour
 
         iTween.AudioTo(idleMode.gameObject, iTween.Hash(
             "audiosource", idleMode,
-            "volume",   (isMuted == false && state == State.accelDown) ? uSoundVolume : 0.0f,
+            "volume",   (isMuted == false && state == State.idle) ? uSoundVolume : 0.0f,
             "time", 0.5f));
 
   }
@@ -144,8 +145,10 @@ public class CarSoundControl : MonoBehaviour
 
     public void squeakM (bool _doSqueak)
     {
-        // The squeak loop keeps playing; only its mute flag changes.
+        // The squeak loop keeps playing; its mute flag changes and its volume follows the effects
+        // volume, 0 while muted.
         squeak_metal.mute = !_doSqueak;
+        squeak_metal.volume = isMuted ? 0.0f : uSoundVolume;
     }
 
 

@@ -300,9 +300,9 @@ public class DecalControl : MonoBehaviour
 
 
 
-                        Matrix4x4 worldToLocal = hitInfo.collider.renderer.transform.worldToLocalMatrix;
+                        Matrix4x4 worldToLocal = hitInfo.collider.transform.worldToLocalMatrix;
 
-                        Matrix4x4 localToWorld = hitInfo.collider.renderer.transform.localToWorldMatrix;
+                        Matrix4x4 localToWorld = hitInfo.collider.transform.localToWorldMatrix;
 
 
 
@@ -472,9 +472,9 @@ public class DecalControl : MonoBehaviour
 
 
 
-                        Matrix4x4 worldToLocal = hitInfo.collider.renderer.transform.worldToLocalMatrix;
+                        Matrix4x4 worldToLocal = hitInfo.collider.transform.worldToLocalMatrix;
 
-                        Matrix4x4 localToWorld = hitInfo.collider.renderer.transform.localToWorldMatrix;
+                        Matrix4x4 localToWorld = hitInfo.collider.transform.localToWorldMatrix;
 
       
 

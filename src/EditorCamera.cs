@@ -31,7 +31,7 @@ public class EditorCamera : MonoBehaviour {
             this.transform.Translate(new Vector3(mouseDeltaX * 0.1f, mouseDeltaY * 0.1f, 0));
         }
         if (Input.GetMouseButton(0) && Input.GetKey(KeyCode.LeftAlt)) {
-            this.transform.Rotate(new Vector3(mouseDeltaX * 0.1f, mouseDeltaY * 0.1f, 0));
+            this.transform.Rotate(new Vector3(mouseDeltaY * 0.1f, mouseDeltaX * 0.1f, 0));
         }
         this.lastMouseX = Input.mousePosition.x;
         this.lastMouseY = Input.mousePosition.y;

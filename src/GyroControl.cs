@@ -203,8 +203,9 @@ public class GyroControl : MonoBehaviour
 		if(state == State.record || state == State.countdown)
 			transform.Translate(Vector3.left*10);
 		
-		// cam is assigned only in Start.
+		// cam is taken in Start, or here once a main camera exists.
 		if(Camera.mainCamera == null) return;
+		if(cam == null) cam = Camera.mainCamera.transform;
 		// The camera closes half the gap to the pilot, takes its rotation, backs off by camDist
 		// and looks at it.
 		cam.position = Vector3.Lerp(cam.position, transform.position, 0.5f);

@@ -171,6 +171,7 @@ public class OscControlNew : MonoBehaviour {
             inCount++;
             if (inCount >= inCountTimeout) {
                 isInKinectRange = true;
+                inCount = 0;
                 if (OnEnterKinectAreaEvent != null) OnEnterKinectAreaEvent();
             }
 
@@ -180,6 +181,7 @@ public class OscControlNew : MonoBehaviour {
             outCount++;
             if (outCount >= outCountTimeout) {
                 isInKinectRange = false;
+                outCount = 0;
                 if (OnLeaveKinectAreaEvent != null) OnLeaveKinectAreaEvent();
             }
         } else {

@@ -63,6 +63,14 @@ public class OscRabbit : MonoBehaviour {
 
     void onStopRecording() {
         state = State.idle;
+        if (OscControlNew.GetInstance().isInKinectRange) onEnterKinectArea();
+    }
+
+    void OnDestroy() {
+        OscControlNew.OnEnterKinectAreaEvent -= onEnterKinectArea;
+        OscControlNew.OnLeaveKinectAreaEvent -= onLeaveKinectArea;
+        VCreate.OnStartRecordingEvent -= onStartRecording;
+        VCreate.OnStopRecordingEvent -= onStopRecording;
     }
 
 }

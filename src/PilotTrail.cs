@@ -74,7 +74,8 @@ public class PilotTrail : MonoBehaviour {
 	
 
 	void updateMeshData () {
-		// The whole mesh is rebuilt from the list every time a profile is added.
+		// The whole mesh is rebuilt from the list every time a profile is added; the old one is destroyed.
+		Destroy(meshFilter.mesh);
 		meshFilter.mesh = Mesher.CreateMesh( vertexList, numSegmentsX);
 	}
 

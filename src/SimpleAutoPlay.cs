@@ -45,8 +45,7 @@ public class SimpleAutoPlay : MonoBehaviour
         s.transform.parent = transform;
 
         GameObject t = new GameObject("camTarget");
-        // This parents s again, so camTarget stays at the scene root.
-        s.transform.parent = transform;
+        t.transform.parent = transform;
 
         camSource = s.transform;
         camTarget = t.transform;
@@ -116,6 +115,7 @@ public class SimpleAutoPlay : MonoBehaviour
         PathCreator.SetHelperTransform(carRef, fpathCNT);
         PathCreator.SetHelperTransform(carLightRef, fpathCNT);
 
+        pathCNT = (int)fpathCNT;
         float checkVal = PathCreator.GetCurveVal(pathCNT);
         // Eases toward the path's curve value at a rate of about one per second of elapsed time.
         curveVal += (checkVal - curveVal) * Time.deltaTime;

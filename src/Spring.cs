@@ -7,8 +7,8 @@ public class Spring : MonoBehaviour
 	
 	public float targetDampFL, targetDampFR, targetDampRL, targetDampRR;
 	
-	private float inertia;
-	private float k;
+	private float inertia = 0.9f;
+	private float k = 0.1f;
 	private float minDamp = -0.2f; 
 	private float maxDamp = 0.2f;
 	

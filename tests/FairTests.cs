@@ -70,7 +70,7 @@ public class FairTests {
 		}
 	}
 
-	// 15 fixed steps in a row inside (z < 0) enter the area, 15 outside leave it; shorter dips do neither.
+	// 15 fixed steps in a row inside (z < 0) enter the area, 15 outside leave it; shorter dips do neither, right after a leave too.
 	[Fact]
 	public void TheAreaIsEnteredAndLeftOnlyAfterFifteenStepsInARow() {
 		using (Server server = new Server())
@@ -95,6 +95,14 @@ public class FairTests {
 			fair.Hand(0f, 0f, 0.3f);
 			fair.Do("wait 25");
 			Assert.Equal("whiteup;", fair.Lamps());
+			// Back in at the step that leaves (z 0.2 is out from the third step on), for 8 steps only: not entered again.
+			fair.Hand(0f, 0f, -0.3f);
+			fair.Do("wait 25");
+			fair.Hand(0f, 0f, 0.2f);
+			fair.Do("wait 16");
+			fair.Hand(0f, 0f, -0.3f);
+			fair.Do("wait 8");
+			Assert.Equal("redup;whiteup;", fair.Lamps());
 		}
 	}
 
