@@ -805,7 +805,7 @@ public class CEngineHUD : MonoBehaviour {
 		btnCarDetail.drawShadowRect = false;
 		
 		btnCarDetail.outPos = Vector3.up * GridControl.GetPatternColumnHeight() * -1;
-		btnCarDetail.outPos = Vector3.right * GridControl.GetColumnWidth();
+		btnCarDetail.outPos += Vector3.right * GridControl.GetColumnWidth();
 		
 		debugOne = compCluster.addCopytext( new Rect(0  ,0,3,1), -99);
 		debugOne.type = ARText.Type.DebugText;

@@ -222,7 +222,7 @@ public class VChallenge : View {
 			if(tempChallengeObject.myTimeInMs>0){
 
 				badgeMe.push();
-				badgeOpponent.isFaster = tempChallengeObject.myTimeInMs < tempChallengeObject.timems;
+				badgeOpponent.isFaster = tempChallengeObject.myTimeInMs >= tempChallengeObject.timems;
 				badgeMe.isFaster = !badgeOpponent.isFaster;
 			} else {
 				badgeOpponent.isFaster = true;

@@ -105,7 +105,7 @@ public class VCreate : View
         GridControl.OnGridChangeEvent += new Action(onGridChange);
 		
 		NaviControl.OnClickEvent += onNaviClick;
-		NaviControl.OnWheelLeftTabEvent += onWheelDoubleClick;
+		NaviControl.OnWheelDoubleTabEvent += onWheelDoubleClick;
 		NaviControl.OnWheelLeftTabEvent += onWheelLeftClick;
 		NaviControl.OnWheelRightTabEvent += onWheelRightClick;
 		
@@ -1055,7 +1055,7 @@ public class VCreate : View
 	private void saveHighscore()
 	{
 		Score newScore			= new Score();
-		newScore.trackID		= 12;
+		newScore.trackID		= View.currentTrack.trackID;
 		newScore.score			= points;
 		newScore.playerName		= "iaa";
 		
@@ -1078,14 +1078,14 @@ public class VCreate : View
 		
 		progRace.setP(0f);
 		
-		// The handler is added on every call and never removed in the code shown, so each extra
-		// start adds another startTestDrive call on the next blend.
+		// The handler is added on every call; startTestDrive removes it again when the blend fires.
 		CameraControl.OnBlendDown += startTestDrive;
 		CameraControl.GetInstance().blendDown();
 	}
 	
 	private void startTestDrive()
 	{
+		CameraControl.OnBlendDown -= startTestDrive;
 		// The track is assigned again here because the blend finishes asynchronously, after
 		// initTestDrive has returned.
 		View.currentTrack = recordingTrack;

@@ -151,7 +151,7 @@ public class VCreate_iOS : View {
 		uniImage = DesignFactory.CreateUniImage( this.transform, "views/Nebula" );
 		GridControl.OnGridChangeEvent 	+= onGridChange;
 		NaviControl.OnClickEvent 		+= onNaviClick;
-		NaviControl.OnWheelLeftTabEvent += onWheelDoubleClick;
+		NaviControl.OnWheelDoubleTabEvent += onWheelDoubleClick;
 		NaviControl.OnWheelLeftTabEvent += onWheelLeftClick;
 		NaviControl.OnWheelRightTabEvent += onWheelRightClick;
 		

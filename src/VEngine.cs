@@ -85,6 +85,9 @@ public class VEngine : View
 	{
 		print("VEngine.onOpenComplete");
 		
+		// The open fade can finish after close(); a closed view must not report itself opened.
+		if(isActive == false)	return;
+		
 		ViewControl.OnViewOpened			(viewID);
 
 		// The background fades fully out once open, leaving the 3D preview visible.
@@ -172,8 +175,9 @@ public class VEngine : View
 		if(btnID == 911)
 		{
 			// The running preview is cleared before the neighbouring track loads; the handler is
-			// detached again in onTrackDataLoaded.
+			// attached once however often this is pressed, and detached again in onTrackDataLoaded.
 			Engine.FadeOutAndCleanUp	();
+			Storage.OnTrackLoadedEvent	-= onTrackDataLoaded;
 			Storage.OnTrackLoadedEvent	+= onTrackDataLoaded;
 			Storage.LoadPrevTrack		(View.currentTrack.trackID);
 			return;
@@ -182,6 +186,7 @@ public class VEngine : View
 		if(btnID == 912)
 		{
 			Engine.FadeOutAndCleanUp	();
+			Storage.OnTrackLoadedEvent	-= onTrackDataLoaded;
 			Storage.OnTrackLoadedEvent	+= onTrackDataLoaded;
 			Storage.LoadNextTrack		(View.currentTrack.trackID);
 			return;

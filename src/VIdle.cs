@@ -22,6 +22,8 @@ public class VIdle : View {
 		if (isActive) return;
 		isActive = true;
 		isActive = true;
+		// A fade-out from an earlier close must not finish and report this open view closed.
+		iTween.Stop(uniImage.gameObject);
 		iTween.FadeTo(uniImage.gameObject, iTween.Hash("delay", Settings.ViewBGDelayIn, "time", Settings.ViewBGTimeIn, "alpha", Settings.ViewBGAlphaIn, "oncompletetarget", gameObject, "oncomplete", "onOpenComplete"));
 	}
 	public override void close() {

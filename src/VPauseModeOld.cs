@@ -60,6 +60,8 @@ public class VPauseModeOld : View{
 		Engine.OnRaceCanceledEvent-=OnEngineRaceCanceled;
 		Engine.FadeOutAndCleanUp();
 		isActive=false;
+		// The clean-up drops the camera events, so a blend under way never reports its end.
+		camIsBlending=false;
 		iTween.Stop(uniImage.gameObject);
 		iTween.FadeTo(uniImage.gameObject,iTween.Hash("delay",Settings.ViewBGDelayIn,"time",Settings.ViewBGTimeOut,"alpha",Settings.ViewBGAlphaOut,"oncompletetarget", gameObject,"oncomplete", "onCloseComplete"));
 		compCluster.close();
@@ -78,15 +80,22 @@ public class VPauseModeOld : View{
 		Track t=Storage.CreateRandomTrack();
 			t=new Track();
 		t.trackID=152;
-		// This handler is added on every load and removed nowhere shown, so each further race adds
-		// another subscription.
+		// This handler is added on every load and removes itself when the track arrives.
 		Storage.OnTrackLoadedEvent+=onTrackDataLoaded;
 		Storage.LoadTrack(t.trackID);
 		}	
 			void onTrackDataLoaded(Track _track)
 			{
+			// Unsubscribed first, so a load that arrives after close() starts no race, and each race
+			// keeps one copy of the engine handlers.
+			Storage.OnTrackLoadedEvent-=onTrackDataLoaded;
+			if (!isActive)return;
 			View.currentTrack=_track;
 			View.viewMode = View.ViewMode.RACE;
+			Engine.OnIntroFinishedEvent-=OnEngineIntroFinished;
+			Engine.OnRaceFinishedEvent-=OnEngineRaceFinished;
+			Engine.OnOutroFinishedEvent-=OnEngineOutroFinished;
+			Engine.OnRaceCanceledEvent-=OnEngineRaceCanceled;
 			Engine.OnIntroFinishedEvent+=OnEngineIntroFinished;
 			Engine.OnRaceFinishedEvent+=OnEngineRaceFinished;
 			Engine.OnOutroFinishedEvent+=OnEngineOutroFinished;

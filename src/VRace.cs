@@ -1000,10 +1000,10 @@ public class VRace : View
 	/// </summary>
 	private void onTrackDataLoaded(Track _track)
 	{
+		Storage.OnTrackLoadedEvent -= this.onTrackDataLoaded;
 		if(!isActive)
 			return;
 		state = State.buildingTrack;
-		Storage.OnTrackLoadedEvent -= this.onTrackDataLoaded;
 		print ("VRace.onTrackDataLoaded: " + _track.trackName);
 		View.currentTrack = _track;
 		iTween.FadeTo(this.uniImage.gameObject, iTween.Hash("time",1f, "alpha", 0, "oncompletetarget", this.gameObject, "oncomplete", "CreateTrack"));

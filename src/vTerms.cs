@@ -326,6 +326,13 @@ public class VTerms : View
 		}
 	}
 	
+	// The static events would keep a destroyed view and call it; it leaves them when destroyed.
+	private void OnDestroy()
+	{
+		GridControl.OnGridChangeEvent = (Action)Delegate.Remove(GridControl.OnGridChangeEvent, new Action(this.onGridChange));
+		NaviControl.OnClickEvent = (Action<int>)Delegate.Remove(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
+	}
+	
 	private void onGridChange()
 	{
 		if(uniImage != null)

@@ -58,13 +58,17 @@ public class CreateTests {
 		}
 	}
 
-	// P in the create view builds a random track instead of a recording, ready for the test drive.
+	// P in the create view builds a random track instead of a recording, ready for the test drive; in the drive a single tab on the
+	// wheel's left leaves it running, a tab on both sides skips it to the result.
 	[Fact]
-	public void PBuildsARandomTrack() {
+	public void PBuildsARandomTrackWhoseTestDriveOnlyADoubleWheelTabSkips() {
 		using (Server server = new Server()) {
-			string screen = Play.LastScreen(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\nkey P\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
-			Assert.Contains("label \"YOUR TRACK IS READY\"", screen);
-			Assert.Contains("button \"RACE THIS TRACK\"", screen);
+			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\nkey P\nwaits 3\nscreen\nclick 574 714\nwaits 12\nwheel left\nwaits 3\nscreen\n"
+				+ "wheel both\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			Assert.Contains("label \"YOUR TRACK IS READY\"", s[1]);
+			Assert.Contains("button \"RACE THIS TRACK\"", s[1]);
+			Assert.Contains("label \"YOUR TIME\"", s[2]);
+			Assert.Contains("label \"CONGRATULATIONS.\"", s[3]);
 		}
 	}
 

@@ -47,7 +47,7 @@ public class FairTests {
 	}
 
 	[Fact]
-	public void AHandDrawsATrackThatIsSavedWithItsKinectPoints() {
+	public void AHandDrawsATrackThatIsSavedWithItsKinectPointsAndTestDriven() {
 		using (Server server = new Server())
 		using (Fair fair = OpenCreate(server)) {
 			// In the area over the countdown field: step 2, then the countdown with its lamps.
@@ -66,6 +66,12 @@ public class FairTests {
 			Assert.Contains("VCreate.onTrackSaved.newTrackID1", log);
 			Assert.Contains("label \"YOUR TRACK IS READY\"", Play.LastScreen(log));
 			Assert.Matches(@"io saveTrack fbid=-1 name=Kinect Track desc=numLines: 0 attiSList= kinectRawSList=\(0, [0-9.]+, -[0-9.]+\);\(", server.Log);
+			// The test drive (23): a tab on the wheel's left leaves it running, one on both sides skips it; the score goes to the new track.
+			fair.Send("RemoteBtnClick", 23);
+			log += fair.Do("waits 12\nwheel left\nwaits 3\nscreen");
+			Assert.Contains("label \"YOUR TRACK.\"", Play.LastScreen(log));
+			log += fair.Do("wheel both\nwaits 3");
+			Assert.Matches("io saveScore fbid=-1 accesstoken= score=\\d+ trackID=1 ", server.Log);
 			Assert.DoesNotContain("Exception", log);
 		}
 	}

@@ -41,6 +41,19 @@ public class SocialTests {
 		}
 	}
 
+	// A past challenge lost (50.000 against Marc's 45.000): the preview marks Marc's time as the faster one (green), not the player's.
+	[Fact]
+	public void APastChallengePreviewMarksTheFasterTime() {
+		using (Server server = new Server()) {
+			MarcsTracks(server, "Col de Marc");
+			server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;" + Anna + "\"}");
+			server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"101\",\"score\":\"900\",\"trackID\":\"1\",\"timems\":\"50000\",\"uni\":\"5\"}");
+			string screen = Play.LastScreen(Play.Run(server, ChallengesLogin + "click 660 714\nwaits 3\nclick 500 190\nwaits 6\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
+			Assert.Contains("label \"OPONNENT'S TIME\" (673,135 128x111) depth 0 tint 0.55,0.85,0.1,1\n", screen);
+			Assert.Contains("label \"YOUR TIME\" (673,245 128x111) depth 0\n", screen);
+		}
+	}
+
 	// National is the player's market (the locale), international everyone; the badge shows the rank of that list.
 	[Fact]
 	public void RankingListsNationalByMarketAndInternationalWithTheRankBadge() {
