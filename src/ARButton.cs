@@ -141,9 +141,9 @@ public class ARButton : ARComponent {
 	
 		if (!drawGUI)	return;		
 
-		// Input is accepted only while the button is fully faded in. This covers the whole fade in
-		// and fade out.
-		mouseEnabled = (pushAlpha == 1);			
+		// Input is accepted only while the button is fully faded in and its id is not negative
+		// (display only). This covers the whole fade in and fade out.
+		mouseEnabled = (pushAlpha == 1) && btnID > -1;			
 		if ( pushMode ) pullVisibility();
 		
 		var saveColorAll	= GUI.color;
@@ -207,7 +207,7 @@ public class ARButton : ARComponent {
 		{
 			// The sine term maps to the range 0.25 to 0.75 and is then scaled by the fade alpha.
 			float pulseBlink	= ((Mathf.Sin(Time.realtimeSinceStartup*3) + 2) / 4) * alpha;
-			GUI.color			= new Color (1,1,1, pulse ? (pulseBlink * alpha) : (alpha*baseAlpha) );
+			GUI.color			= new Color (1,1,1, pulse ? pulseBlink : (alpha*baseAlpha) );
 			
 			absCellRect.height	= absCellRect.width;
 			icoCellRect			= absCellRect;

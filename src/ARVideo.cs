@@ -74,7 +74,7 @@ public class ARVideo : ARComponent
 		
 		alpha 					= animator.position.z;
 		
-		GUI.color = Color.black;
+		GUI.color = new Color(0, 0, 0, alpha);
 		// The backdrop covers the whole screen regardless of the cell rect computed above.
 		if(blackBG != null) GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), blackBG);
 		GUI.color 				= OrgColor;

@@ -470,9 +470,9 @@ public class GridControl : MonoBehaviour
 	public static Rect GetUniCellRect(int x, int y, int w, int h)
 	{
 		int left = Mathf.FloorToInt(me.MarginLeft + x * (me.columnWidth + me.GapX));
-		int right = Mathf.FloorToInt(left + me.columnWidth);
+		int right = Mathf.FloorToInt(left + me.columnWidth * w + me.GapX * (w - 1));
 		int top = Mathf.FloorToInt(me.MarginBottom + y * (me.columnHeight + me.GapY));
-		int bottom = Mathf.FloorToInt(top + me.columnHeight);
+		int bottom = Mathf.FloorToInt(top + me.columnHeight * h + me.GapY * (h - 1));
 		return new Rect() {
 			x = GetUX(left - me.GapX / 2),
 			y = GetUY(top - me.GapY / 2),
@@ -578,7 +578,7 @@ public class GridControl : MonoBehaviour
 
 	private float GetCheckSum()
 	{
-		return NumColumns + NumRows + GapX + GapY + MarginLeft + MarginRight + MarginTop + MarginBottom + Screen.width + Screen.height + aspect;
+		return NumColumns + NumRows + GapX + GapY + MarginLeft + MarginRight + MarginTop + MarginBottom + Screen.width * 2 + Screen.height + aspect;
 	}
 
 	private void RebuildGrid()

@@ -32,9 +32,15 @@ public class NaviButton : Button {
 
     void Start()
     {
-        // These handlers are subscribed here and never unsubscribed.
+        // These handlers are subscribed here and unsubscribed in OnDestroy.
         GridControl.OnGridChangeEvent += this.onGridChange;
         NaviControl.OnLangChangeEvent += this.onLangChange;
+    }
+
+    void OnDestroy()
+    {
+        GridControl.OnGridChangeEvent -= this.onGridChange;
+        NaviControl.OnLangChangeEvent -= this.onLangChange;
     }
 
     bool initialized = false;

@@ -855,7 +855,7 @@ public class ARDialog : ARComponent {
 		compCluster = gameObject.AddComponent(typeof(ARCompCluster)) as ARCompCluster;
 		head = compCluster.addSubheadline (new Rect (grid.x, grid.y, grid.width, 1), 2400);
 		copy = compCluster.addCopytext (new Rect (grid.x, grid.y+1, grid.width, 2), 2401);
-		field0 = compCluster.addFormTextField (new Rect (grid.x, grid.y+3, grid.width, 1), 2502);
+		field0 = compCluster.addFormTextField (new Rect (grid.x, grid.y+3, grid.width, 1), 2402);
 		field0.type = ARFormItem.Type.TextField;
 		(btn1 = compCluster.addButton (new Rect (grid.x, grid.y+grid.height-2, 2, 2), btnID1 = 2403)).type = ARButton.Type.Form;
 		(btn2 = compCluster.addButton (new Rect (grid.x+grid.width-2, grid.y+grid.height-2, 2, 2), btnID2 = 2404)).type = ARButton.Type.Form;

@@ -247,7 +247,7 @@ public class PushComponent : MonoBehaviour
 					setState (PushComponentState.ACTIVE);
 				}
 			} else {
-				setState (PushComponentState.IDLE);
+				setState (PushComponentState.ACTIVE);
 			}
 		} else if (pushState == PushComponentState.IDLE) {
 			if (targetPushAlpha < pushAlpha) {

@@ -187,6 +187,8 @@ public class PushImage : PushComponent
 			customTexture = new Texture2D (64, 64);
 			
 			yield return _www;
+			// A newer URL started its own download meanwhile; this one stops here.
+			if (_textureURL != url) yield break;
 			
 			_www.LoadImageIntoTexture (customTexture);
 			// An 8x8 result is swapped for a blank 64x64 texture before the aspect is taken.

@@ -21,7 +21,7 @@ public class PushLabel : PushComponent
 	
 	private PushScroller scroller;
 	
-	private float targetPos = 0f;
+	private float targetPos = -1f;
 	
 	private void Start ()
 	{
@@ -81,8 +81,8 @@ public class PushLabel : PushComponent
 	
     void calcPositions ()
     {
-        // targetPos starts at 0, not -1, so this eased path runs unless targetPos is set to -1 and
-        // the momentum code below is used.
+        // targetPos starts at -1, so drags use the momentum code below until onScrollPosition sets a
+        // target for this eased path.
         if (targetPos != -1f) {
 			
 			pos += ( targetPos - pos) / 10f;

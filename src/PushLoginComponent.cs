@@ -70,11 +70,10 @@ public class PushLoginComponent : PushComponent
 			Rect headlineRect = headlineNoLogin.frame;
 			
 			
-			// The body text sits under the headline's measured height plus one pattern row.
-			Rect textRect = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width , copyNoLogin.frame.height);
-			
-			
 			headlineNoLogin.DrawLabel (_hltxt, headlineRect, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, true,0, 0.5f, true, 0f, 1, TextAnchor.UpperCenter);
+			// The body text sits under the headline's measured height plus one pattern row; the
+			// headline is drawn first so that its height is measured, also on the first draw.
+			Rect textRect = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width , copyNoLogin.frame.height);
 			copyNoLogin.DrawLabel (_copytxt, textRect, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, false, 0f, 1, TextAnchor.UpperCenter);
 	
 			Vector2 center = new Vector2 (GridControl.GetCenter ().x, textRect.y + copyNoLogin.GetHeight () + GridControl.GetPatternColumnHeight () * 2);

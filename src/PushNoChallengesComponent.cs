@@ -65,10 +65,9 @@ public class PushNoChallengesComponent : PushComponent
 			Rect headlineRect = headlineNoLogin.frame;
 			
 			
-			Rect textRect = new Rect (copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight () + GridControl.GetPatternColumnHeight (), copyNoLogin.frame.width, copyNoLogin.frame.height);
-			
-			
+			// The headline is drawn first so that its height is measured before the text is placed.
 			headlineNoLogin.DrawLabel (_hltxt, headlineRect, Constants.TEXTCOLOR_WHITE, FontSize.GameHudBig, true, 0, 0.55f, true, 0f, 1, TextAnchor.UpperCenter);
+			Rect textRect = new Rect (copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight () + GridControl.GetPatternColumnHeight (), copyNoLogin.frame.width, copyNoLogin.frame.height);
 			copyNoLogin.DrawLabel (_copytxt, textRect, Constants.TEXTCOLOR_WHITE, FontSize.Headline, false, 0f, 0f, false, 0f, 1, TextAnchor.UpperCenter);
 	
 			Vector2 center = new Vector2 (GridControl.GetCenter ().x, textRect.y + copyNoLogin.GetHeight () + GridControl.GetPatternColumnHeight () * 2);

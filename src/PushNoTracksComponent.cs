@@ -43,10 +43,10 @@ public class PushNoTracksComponent : PushComponent
 		_copytxt = Dict.GetCopy(193);
 		createButton.alpha = base.a;
 		GUI.BeginGroup(new Rect(0f, offsetY, Screen.width, (float)Screen.height - offsetY));
-		// The copy frame is placed one pattern row below the headline's measured height, so a
-		// headline that wraps pushes the copy down.
-		Rect frame = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width, copyNoLogin.frame.height);
 		headlineNoLogin.DrawLabel(_hltxt, headlineNoLogin.frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.GameHudBig, lightTypo: true, 0f, 0.05f, upperCase: true, 0f, 1, TextAnchor.UpperCenter);
+		// The copy frame is placed one pattern row below the headline's measured height (the
+		// headline is drawn first to measure it), so a headline that wraps pushes the copy down.
+		Rect frame = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width, copyNoLogin.frame.height);
 		copyNoLogin.DrawLabel(_copytxt, frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.Headline, lightTypo: false, 0f, 0f, upperCase: false, 0f, 1, TextAnchor.UpperCenter);
 		Vector2 center = new Vector2(GridControl.GetCenter().x, frame.y + copyNoLogin.GetHeight() + GridControl.GetPatternColumnHeight() * 2);
 		// The vertical centring offset is computed once, on the first draw, and then reused; it is

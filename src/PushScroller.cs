@@ -130,7 +130,7 @@ public class PushScroller : PushComponent
 		else if (base.isDown)
 		{
 			touchDelta.y += vector.y - lastMouse.y;
-			touchDelta.x += vector.x - lastMouse.y;
+			touchDelta.x += vector.x - lastMouse.x;
 			mousemove(lastMouse.x - vector.x, vector.y - lastMouse.y);
 		}
 		lastMouse = vector;
