@@ -21,7 +21,7 @@ public class PushLabel : PushComponent
 	
 	private PushScroller scroller;
 	
-	private float targetPos = -1f;
+	private float targetPos = 0f;
 	
 	private void Start ()
 	{
@@ -81,8 +81,8 @@ public class PushLabel : PushComponent
 	
     void calcPositions ()
     {
-        // targetPos starts at -1, so drags use the momentum code below until onScrollPosition sets a
-        // target for this eased path.
+        // targetPos starts at 0, so this eased path runs until a press sets targetPos to -1 and the
+        // momentum code below is used.
         if (targetPos != -1f) {
 			
 			pos += ( targetPos - pos) / 10f;
@@ -117,6 +117,7 @@ public class PushLabel : PushComponent
 	public override void mousedown ()
     {
         lastDif = 0;
+        targetPos = -1f;
         scrollspeed = 0f;
         fittop = fitbottom = false;
     }

@@ -100,7 +100,8 @@ public class MenuTests {
 			string[] s = Play.Screens(Play.Run(server, "waits 6\nclick 670 28\nwaits 3\nscreen\npress 500 300\nwait 2\nmove 500 250\nwait 2\nmove 500 150\nwait 2\nscreen\nrelease\nclick 288 50\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			Assert.Contains("label \"Terms & Conditions (placeholder)", s[1]);
 			Assert.Contains(" (339,145 371x", s[1]);
-			Assert.Contains(" (339,31 371x", s[2]);
+			// The text follows the finger: dragged up 150 px, it sits 150 px higher.
+			Assert.Contains(" (339,-5 371x", s[2]);
 			Assert.Contains("button \"COMMENT JOUER\"", s[3]);
 		}
 	}

@@ -54,6 +54,8 @@ public class RaceTests {
 				"DEVICE_LOCALE", "fr_FR", "FB_USER", Anna));
 			Assert.Contains("io loadTrackListByUser start=0 count=100 fbid=101", server.Log);
 			Assert.Contains("label \"YOU HAVEN'T CREATED ANY TRACKS YET\"", s[1]);
+			// The panel is centred with the headline's measured height, from its first draw on.
+			Assert.Contains("label \"CRÉER DES CIRCUITS\" (442,424 ", s[1]);
 			Assert.Contains("label \"HOLD YOUR DEVICE LIKE THIS\"", s[2]);
 		}
 	}

@@ -66,6 +66,8 @@ public class SocialTests {
 			Assert.Contains("io savePlayerByToken market=fr_fr accesstoken=standin;303;Lea;Roux;lea@example.org", server.Log);
 			Assert.Contains("onPlayerSaved(): Lea Roux fbid: 303", output);
 			Assert.Contains("label \"YOU HAVE NO OPEN CHALLENGES YET.\"", Play.Screens(output)[1]);
+			// The panel is centred with the headline's measured height, from its first draw on.
+			Assert.Contains("label \"SEND AS CHALLENGE\" (411,406 ", Play.Screens(output)[1]);
 			Assert.Contains("Facebook stand-in: dialog apprequests {\"title\":\"Invite your friends to a challenge.\",\"message\":\"Lea Roux challenges you", output);
 		}
 	}
@@ -78,6 +80,7 @@ public class SocialTests {
 			Assert.DoesNotContain("savePlayerByToken", server.Log);
 			Assert.Contains("VChallenge.onNaviClick.32", output);
 			Assert.Contains("label \"PLEASE LOGIN WITH FACEBOOK\"", Play.LastScreen(output));
+			Assert.Contains("label \"LOGIN WITH FACEBOOK\" (403,398 ", Play.LastScreen(output));
 		}
 	}
 
