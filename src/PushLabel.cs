@@ -81,8 +81,8 @@ public class PushLabel : PushComponent
 	
     void calcPositions ()
     {
-        // targetPos starts at 0, not -1, so this eased path runs unless targetPos is set to -1 and
-        // the momentum code below is used.
+        // targetPos starts at 0, so this eased path runs until a press sets targetPos to -1 and the
+        // momentum code below is used.
         if (targetPos != -1f) {
 			
 			pos += ( targetPos - pos) / 10f;
@@ -117,6 +117,7 @@ public class PushLabel : PushComponent
 	public override void mousedown ()
     {
         lastDif = 0;
+        targetPos = -1f;
         scrollspeed = 0f;
         fittop = fitbottom = false;
     }
