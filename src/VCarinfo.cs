@@ -73,9 +73,9 @@ public class VCarinfo : View {
 	}
 	
 	private void onOpenComplete(){
-		// An open fade can still finish after close has begun; this guard keeps it from reporting
-		// the view as opened.
-		if(!isActive) return;
+		// An open fade can still finish after close has begun (isActive stays true until the close
+		// fade ends); this guard keeps it from reporting the view as opened.
+		if(!isActive || state == State.Leaving) return;
 		
 		ViewControl.OnViewOpened(viewID);
 		CameraControl.KillEvents();
