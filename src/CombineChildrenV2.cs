@@ -66,11 +66,12 @@ public class CombineChildrenV2
             if (meshFilters[i].Equals(filter)) continue;
 
             combine[cnt].mesh = meshFilters[i].sharedMesh;
-            combine[cnt++].transform = meshFilters[i].transform.localToWorldMatrix;
+            combine[cnt++].transform = parent.transform.worldToLocalMatrix * meshFilters[i].transform.localToWorldMatrix;
             meshFilters[i].renderer.enabled = false;
 
         }
 
+        System.Array.Resize(ref combine, cnt);
         // Reading filter.mesh gives the parent its own mesh instance, so the combine writes into
         // that instance.
         filter.mesh.CombineMeshes(combine);

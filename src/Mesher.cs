@@ -113,8 +113,9 @@ public class Mesher : MonoBehaviour {
 		int triangleCount=(segmentsYn-1)*(segmentsX-1)*6;
 
 		if(closeSpline) triangleCount+=segmentsYn*(segmentsX-1)*6;
-		// closeBottom adds one wrap quad per row, joining the last column back to the first.
-		if(closeBottom) triangleCount+=segmentsYn*6;
+		// closeBottom adds one wrap quad per row but the last, joining the last column back to the
+		// first.
+		if(closeBottom) triangleCount+=(segmentsYn-1)*6;
 
 		
 		Color[] colors=new Color[vertexCount];

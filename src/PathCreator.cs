@@ -171,9 +171,9 @@ public class PathCreator : MonoBehaviour
 	{
 		int pathPos = Mathf.FloorToInt(fpathPos);
 		
-		// The lookups reach up to index pathPos+20, and the -51 margin keeps them inside the rail.
-		// Positions below 5 would read index -5 and are not guarded.
-		if(me.mForward_railcat == null || pathPos > me.mForward_railcat.Length-51)
+		// The lookups reach from index pathPos-5 up to pathPos+20; positions below 5 and the -51
+		// margin at the end keep them inside the rail.
+		if(me.mForward_railcat == null || pathPos < 5 || pathPos > me.mForward_railcat.Length-51)
 			return 0;
 		
 		int offsetIN = -5;
@@ -186,8 +186,8 @@ public class PathCreator : MonoBehaviour
 		
 		Vector3 pIN = me.mForward_railcat[pathPos+offsetIN] + (me.mForward_railcat[pathPos+offsetOUT]-me.mForward_railcat[pathPos+offsetIN])/2;
 		Vector3 pMID = me.mForward_railcat[pathPos+offsetVC];
-		Vector3 vIN = pIN - pMID;
-		Vector3 vUp = me.mUp_railcat[pathPos+offsetVC];
+		Vector3 vIN = pMID - pIN;
+		Vector3 vUp = me.mUp_railcat[pathPos+offsetVC] - pMID;
 		
 		float ang = Vector3.Angle(vIN, vUp);
 		float len = (pIN - pMID).magnitude;
@@ -245,9 +245,8 @@ public class PathCreator : MonoBehaviour
 		{
 			SetHelperTransform(m0, (fpathPos-2));
 			SetHelperTransform( m2.transform, (fpathPos+2));
-			// This compares two position vectors, so the angle depends on where the track lies
-			// relative to the world origin.
-			rad = Vector3.Angle(m0.position, m2.position);//z = turn
+			// The angle in degrees between the headings 2 segments behind and ahead.
+			rad = Vector3.Angle(m0.forward, m2.forward);//z = turn
 		}
 		if(lenL < lenR)
 			rad *= -1;
@@ -717,9 +716,9 @@ public class PathCreator : MonoBehaviour
 			float dot = Vector3.Dot(next - previous, current);
 			
 			forwardDirection[i-1] = current;
-			// Crossing the chord through both neighbours with the position vector itself makes
-			// these axes depend on where the track sits relative to the world origin.
-			outWardDirection[i-1] = Vector3.Cross(next-previous, current).normalized;
+			// Crossing the chord through both neighbours with the fixed depth axis gives axes that
+			// depend on the track's direction alone, not on where it sits.
+			outWardDirection[i-1] = Vector3.Cross(next-previous, Vector3.back).normalized;
 			upDirection[i-1] = Vector3.Cross(next-previous, outWardDirection[i-1]).normalized;
 
 		}
@@ -879,13 +878,13 @@ public class PathCreator : MonoBehaviour
 			
 			for(int i = 0; i < appendStraightLen; i++)
 			{
-				// Blends from the first recorded orientation, not the last, with a -45 degree yaw
-				// bulge that peaks at the middle of the run. When appendStraightLen is 1 the
-				// division by appendStraightLen - 1 is by zero.
+				// Blends from the last recorded orientation, with a -45 degree yaw bulge that peaks
+				// at the middle of the run. When appendStraightLen is 1 the division by
+				// appendStraightLen - 1 is by zero.
 				angleCor = (float)(i) / (appendStraightLen - 1);
 				sinCurv1 = Mathf.Sin(angleCor*Mathf.PI);
 
-				qTmp = Quaternion.Slerp(start_attiList, Quaternion.Euler(Vector3.forward*180), angleCor);
+				qTmp = Quaternion.Slerp(end_attiList, Quaternion.Euler(Vector3.forward*180), angleCor);
 				qTmp *=  Quaternion.Euler(Vector3.up*(-45)*sinCurv1);
 
 				attiList.Add(qTmp);

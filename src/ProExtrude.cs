@@ -129,6 +129,7 @@ public class ProExtrude : MonoBehaviour {
 			// true afterwards for other users.
 			Mesher.closeBottom = false;
 			meshCollider.sharedMesh.Clear();
+			Destroy(meshCollider.sharedMesh);
 			meshCollider.sharedMesh = Mesher.CreateMesh(vercolList, numSegmentsX);
 
 			meshFilter.mesh.Optimize();

@@ -61,6 +61,11 @@ public class Replicator : MonoBehaviour {
 		PathCreator.OnPathDestroyedEvent += onPathDestroyed;
 		delayFrames = PathCreator.GetDelayFrames();
 	}
+
+	private void OnDestroy () {
+		PathCreator.OnPathCreatedEvent -= onPathCreated;
+		PathCreator.OnPathDestroyedEvent -= onPathDestroyed;
+	}
 	
 	private void Update () {
 		if (pathCreated && !repsCreated) {

@@ -79,7 +79,7 @@ public class ReplicatorBorderSinus : MonoBehaviour {
 			PathCreator.SetHelperTransform (t ,cnt);
 			t.localScale = Vector3.one*scaling;
 			t.parent = container;
-			float x = (float)(cnt-startPos)/(float)length;
+			float x = (float)(cnt-startPos)/(float)(stopPos-startPos);
 			float y = 1.0f-x;
 			if (x<0.5f) x = 0f+x*x*2f;
 			else x = 1f-y*y*2f;

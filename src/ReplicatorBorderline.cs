@@ -113,7 +113,7 @@ public class ReplicatorBorderline : MonoBehaviour {
 		for (cnt = startPos; cnt<=stopPos; cnt++) {
 			// x is eased with a smoothstep-like curve, so sin(pi*x) rises from 0 to a peak of
 			// trackWidth/3 mid-span and back; at x 0.25 the eased value is 0.125.
-			float x = (float)(cnt-startPos)/(float)length;
+			float x = (float)(cnt-startPos)/(float)(stopPos-startPos);
 			float y = 1.0f-x;
 			if (x<0.5f) x = 0f+x*x*2f;
 			else x = 1f-y*y*2f;

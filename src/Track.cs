@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -177,15 +178,13 @@ public class Track
             atti.Add(Quaternion.Euler(direction));
         }
 
-        // The name is set before the id check, so a negative id ends up in the name, e.g.
-        // "PerlinTrack#-99".
-        trackName = "PerlinTrack#" + trackID;
-
         if (trackID < 0)
         {
             // Assigns a random id in the range 0..2047 when none has been set.
             trackID = UnityEngine.Random.Range(0, 2048);
         }
+
+        trackName = "PerlinTrack#" + trackID;
 
         acceList = acce;
         gyroList = gyro;
@@ -240,11 +239,12 @@ public class Track
                 if (data.Length < 3)
                     continue;
 
-                // float.Parse follows the current culture, and malformed numbers throw.
-                point.x = float.Parse(data[0]);
-                point.y = float.Parse(data[1]);
+                // Track data is written with dot decimals whatever the device culture; malformed
+                // numbers throw.
+                point.x = float.Parse(data[0], CultureInfo.InvariantCulture);
+                point.y = float.Parse(data[1], CultureInfo.InvariantCulture);
                 // Kinect z values are stretched by 1.3 on import.
-                point.z = float.Parse(data[2]) * 1.3f;
+                point.z = float.Parse(data[2], CultureInfo.InvariantCulture) * 1.3f;
 
                 list.Add(point);
             }
@@ -285,9 +285,9 @@ public class Track
                 if (data.Length < 3)
                     continue;
 
-                point.x = float.Parse(data[0]);
-                point.y = float.Parse(data[1]);
-                point.z = float.Parse(data[2]);
+                point.x = float.Parse(data[0], CultureInfo.InvariantCulture);
+                point.y = float.Parse(data[1], CultureInfo.InvariantCulture);
+                point.z = float.Parse(data[2], CultureInfo.InvariantCulture);
 
                 list.Add(point);
             }
@@ -327,10 +327,10 @@ public class Track
                 if (data.Length < 4)
                     continue;
 
-                point.x = float.Parse(data[0]);
-                point.y = float.Parse(data[1]);
-                point.z = float.Parse(data[2]);
-                point.w = float.Parse(data[3]);
+                point.x = float.Parse(data[0], CultureInfo.InvariantCulture);
+                point.y = float.Parse(data[1], CultureInfo.InvariantCulture);
+                point.z = float.Parse(data[2], CultureInfo.InvariantCulture);
+                point.w = float.Parse(data[3], CultureInfo.InvariantCulture);
 
                 list.Add(point);
             }

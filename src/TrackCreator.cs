@@ -32,6 +32,12 @@ public class TrackCreator : MonoBehaviour {
 		PathCreator.OnPathCreatedEvent += OnPathCreated;
 		PathCreator.OnPathDestroyedEvent += OnPathDestroyed;
 	}
+
+	void OnDestroy() {
+		PathCreator.OnRomeCreatedEvent -= OnRomeCreated;
+		PathCreator.OnPathCreatedEvent -= OnPathCreated;
+		PathCreator.OnPathDestroyedEvent -= OnPathDestroyed;
+	}
 	
 	void OnRomeCreated() {
 		state = State.romeCreated;

@@ -26,6 +26,11 @@ public class TrackTrail : MonoBehaviour {
 		PathCreator.OnPathCreatedEvent += OnPathCreated;
 		PathCreator.OnPathDestroyedEvent += OnPathDestroyed;
 	}
+
+	void OnDestroy() {
+		PathCreator.OnPathCreatedEvent -= OnPathCreated;
+		PathCreator.OnPathDestroyedEvent -= OnPathDestroyed;
+	}
 	
 	/// <summary>
 	/// Only runs once doAnimate is set; each frame moves the three trails 5 segments further along
@@ -92,6 +97,7 @@ public class TrackTrail : MonoBehaviour {
 		// Animation
 		numSegmentsY = PathCreator.GetNumSegmentsY();
 		cnt = 0;
+		doAnimate = true;
 	}
 	
 	void OnPathDestroyed() {
