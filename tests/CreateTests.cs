@@ -16,9 +16,12 @@ public class CreateTests {
 		+ "gyro -0.5792 -0.4056 0.4056 0.5792\ntilt 0.34 -0.94 0\ngravity 0.34 -0.94 0\nrate 0 0.3 0\nwaits 3\n"
 		+ "gyro -0.4305 -0.5610 0.5964 0.3799\ntilt -0.34 -0.93 0.09\ngravity -0.34 -0.93 0.09\nrate 0 -0.3 0.05\nwaits 2\n"
 		+ "gyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nrate 0 0 0\nwaits 5\nscreen\n";
-	// RACE THIS TRACK (23) and the test drive to the finish, kept right of the middle by taps on the arrows (R, L; numbers wait frames).
-	static readonly string TestDrive = "click 574 714\n" + string.Concat(("200 R R R R R 350 L 42 L 40 L 40 L 54 L 54 L 32 L 32 L 38 L 234 L 86 L 216 L 134 L 42 L 40 L 36 L 32 L 30 L 28 L 38 L 28 "
-		+ "L 26 L 24 L 24 L 30 L 126 L 30 R R R R 4 L L L L L").Split(' ').Select(t => t == "R" ? "key RightArrow\n" : t == "L" ? "key LeftArrow\n" : "wait " + t + "\n")) + "waits 10\nscreen\n";
+	// RACE THIS TRACK (23) and the test drive to the finish, brought back right of the middle by taps on the arrows whenever the curve pushes the
+	// car off (R, L; numbers wait frames).
+	static readonly string TestDrive = "click 574 714\n" + string.Concat(("201 R 1 R 1 R 1 R 1 R 265 R 1 L 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 292 L 1 L 1 L 1 R 151 R 3 R 1 L 1 L 2 L 1 L 167 L 3 R 1 R 1 L 1 L 1 L 1 L 1 L 1 L 1 L "
+		+ "1 L 1 L 1 L 1 L 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 3 L 2 R 1 R 1 R 1 L 1 L 1 L 1 L 1 L 1 "
+		+ "R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 3 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 2 L 1 L 1 L 1 L 1 L 1 L 1 L "
+		+ "1 L 1 L 344 L 2 R 1 R 1 R 2 L 236 L 2 R 1 R 1 R 1 R 1 R 1 R 141 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 137 R 4 L 1 L 5 R 1 R 1 R").Split(' ').Select(t => t == "R" ? "key RightArrow\n" : t == "L" ? "key LeftArrow\n" : "wait " + t + "\n")) + "waits 10\nscreen\n";
 
 	// GyroControl's pose: its parent turned (90,90,0) times the phone's attitude times the fix (0,0,1,0), the world rotation the road follows.
 	static Quaternion Pose(Quaternion phone) { return Quaternion.Euler(90f, 90f, 0f) * phone * new Quaternion(0f, 0f, 1f, 0f); }
@@ -65,6 +68,17 @@ public class CreateTests {
 			string screen = Play.LastScreen(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\nkey P\nwaits 3\nscreen", "DEVICE_LOCALE", "fr_FR"));
 			Assert.Contains("label \"YOUR TRACK IS READY\"", screen);
 			Assert.Contains("button \"RACE THIS TRACK\"", screen);
+		}
+	}
+
+	// The phone held level for the whole recording builds a straight road: its curve value is nil, so the unsteered test drive keeps to the
+	// middle and its speed (pushed off course, it would drift onto the slow-down stripes).
+	[Fact]
+	public void ALevelRecordingBuildsAStraightRoadThatLeavesAnUnsteeredCarInItsLane() {
+		using (Server server = new Server()) {
+			string screen = Play.LastScreen(Play.Run(server, "waits 6\nclick 468 714\nwaits 3\ngyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nclick 447 714\nwaits 16\n"
+				+ "click 574 714\nwaits 24\nscreen", "DEVICE_LOCALE", "fr_FR"));
+			Assert.True(int.Parse(Regex.Match(screen, "label \"(\\d+)\\.\\d KM/H\"").Groups[1].Value) > 150, screen);
 		}
 	}
 

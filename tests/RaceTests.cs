@@ -14,10 +14,20 @@ public class RaceTests {
 	const string NoMail = "101;Anna;Berger;";
 	// Home: Race (1); the first track of the gallery; its preview.
 	const string Preview = "waits 6\nclick 550 700\nwaits 4\nscreen\nclick 342 200\nwaits 8\nscreen\n";
-	// The taps that keep the car between x 4.5 and 7.5 (no slow-down stripe there) on the demo track from the start line to the finish:
-	// "82L" is `wait 82` then `key LeftArrow`.
-	const string Taps = "R R R R R R R 82R 72L 22L 18L 16L 6L 122L 24L 66L 36L 50L 26L 18L 12L 30L 18L 36L 52L 88L 182L 64L 40L 24L 22L 20L 18L 18L 30L 52L 24L "
-		+ "16L 12L 12L 12L 14L 14L 20L 52L 20L 10L 6L 6L 8L 6L 8L 6L 6L 4L 4L 6L 4L 4L 6L 6L 6L 4L 6L 8L 8L 10L 26L 26L 10L 8L 6L 14L 6L 6L 8L 6L 6L 10L 14L 8L 8L 2L 2L";
+	// The taps that bring the car back to lane 2 (x 6, right of the middle) whenever the road's curve pushes it out of lanes 1.5 to 2.5, on the
+	// demo track from the start line to the finish: "82L" is `wait 82` then `key LeftArrow`.
+	const string Taps = "2R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 4L 10L 6L 5R 4L 1L 1L 1L 2R 5L 4R 1R 3L 2R 4L 4L 1L 4R 1R 3L 1L 10L 1L 1L 43L 13L 9R 1R 1R 5R 2L 4R 5L 2R 1R "
+		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 6R 14L 1L 2L 2L 1L "
+		+ "1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 2L "
+		+ "4L 4L 4L 3L 3L 3L 4L 4L 6L 5L 5L 3L 4L 3L 3L 2L 6L 6L 3L 3L 3L 4L 3L 3L 3L 5L 6L 8L 8L 53R 5R 2R 2R 1R 2R 3R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R "
+		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 2L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R "
+		+ "1R 1R 1R 1R 1R 1R 1R 31L 1L 1R 1R 1R 1L 1L 1L 1L 1L 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1L 1L 1L 1L 1L 6R 1R 1R "
+		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 6R 5R 4R 3R 4R 5R 5R 6R 5R 8R 10R 7R 8R 15R 52L 7L 2L 1L 2L 2L 2L 1L 1L 2L "
+		+ "1L 1L 1L 1L 1L 1L 6L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 5L "
+		+ "5L 29L 29R 9L 3L 4L 4L 4L 4L 4L 5L 4L 3L 1L 3L 3L 6L 16L 10L 66R 3R 19R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R "
+		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 16R 14L 2L 7L 7L 1L 1L 1L 1L 1L 1L 5L 1L 1L 1L 1L "
+		+ "1L 1L 1L 1L 1L 1L 1L 1L 1L 2L 1L 1L 1L 6L 1L 1L 1L 1L 1L 1L 1L 1L 5L 1L 1L 1L 1L 1L 6R 5L 1L 1L 1L 3L 2L 22R 3R 42L 12L 10L 10L 4R 1R 1R 1R 1R 4L 1L "
+		+ "6L 1L 5L 1L 1L 1L 1L 1L 1L 1L";
 
 	static string Drive() {
 		return string.Concat(Taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
