@@ -245,8 +245,8 @@ public class PathCreator : MonoBehaviour
 		{
 			SetHelperTransform(m0, (fpathPos-2));
 			SetHelperTransform( m2.transform, (fpathPos+2));
-			// The angle in degrees between the headings 2 segments behind and ahead.
-			rad = Vector3.Angle(m0.forward, m2.forward);//z = turn
+			// The angle in radians between the headings 2 segments behind and ahead.
+			rad = Vector3.Angle(m0.forward, m2.forward) * Mathf.Deg2Rad;//z = turn
 		}
 		if(lenL < lenR)
 			rad *= -1;

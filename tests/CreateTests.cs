@@ -18,10 +18,7 @@ public class CreateTests {
 		+ "gyro -0.5 -0.5 0.5 0.5\ntilt 0 -1 0\ngravity 0 -1 0\nrate 0 0 0\nwaits 5\nscreen\n";
 	// RACE THIS TRACK (23) and the test drive to the finish, brought back right of the middle by taps on the arrows whenever the curve pushes the
 	// car off (R, L; numbers wait frames).
-	static readonly string TestDrive = "click 574 714\n" + string.Concat(("201 R 1 R 1 R 1 R 1 R 265 R 1 L 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 292 L 1 L 1 L 1 R 151 R 3 R 1 L 1 L 2 L 1 L 167 L 3 R 1 R 1 L 1 L 1 L 1 L 1 L 1 L 1 L "
-		+ "1 L 1 L 1 L 1 L 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 3 L 2 R 1 R 1 R 1 L 1 L 1 L 1 L 1 L 1 "
-		+ "R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 3 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 2 L 1 L 1 L 1 L 1 L 1 L 1 L "
-		+ "1 L 1 L 344 L 2 R 1 R 1 R 2 L 236 L 2 R 1 R 1 R 1 R 1 R 1 R 141 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 1 R 137 R 4 L 1 L 5 R 1 R 1 R").Split(' ').Select(t => t == "R" ? "key RightArrow\n" : t == "L" ? "key LeftArrow\n" : "wait " + t + "\n")) + "waits 10\nscreen\n";
+	static readonly string TestDrive = "click 574 714\n" + string.Concat(("200 R R R R R R 933 L 85 R 8 L 965 L L 6 R R R R R R").Split(' ').Select(t => t == "R" ? "key RightArrow\n" : t == "L" ? "key LeftArrow\n" : "wait " + t + "\n")) + "waits 10\nscreen\n";
 
 	// GyroControl's pose: its parent turned (90,90,0) times the phone's attitude times the fix (0,0,1,0), the world rotation the road follows.
 	static Quaternion Pose(Quaternion phone) { return Quaternion.Euler(90f, 90f, 0f) * phone * new Quaternion(0f, 0f, 1f, 0f); }

@@ -14,20 +14,9 @@ public class RaceTests {
 	const string NoMail = "101;Anna;Berger;";
 	// Home: Race (1); the first track of the gallery; its preview.
 	const string Preview = "waits 6\nclick 550 700\nwaits 4\nscreen\nclick 342 200\nwaits 8\nscreen\n";
-	// The taps that bring the car back to lane 2 (x 6, right of the middle) whenever the road's curve pushes it out of lanes 1.5 to 2.5, on the
+	// The taps that bring the car back to lane 2 (x 6, right of the middle) whenever the road's curve pushes it out of lanes 1.7 to 2.3, on the
 	// demo track from the start line to the finish: "82L" is `wait 82` then `key LeftArrow`.
-	const string Taps = "2R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 4L 10L 6L 5R 4L 1L 1L 1L 2R 5L 4R 1R 3L 2R 4L 4L 1L 4R 1R 3L 1L 10L 1L 1L 43L 13L 9R 1R 1R 5R 2L 4R 5L 2R 1R "
-		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 6R 14L 1L 2L 2L 1L "
-		+ "1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 2L "
-		+ "4L 4L 4L 3L 3L 3L 4L 4L 6L 5L 5L 3L 4L 3L 3L 2L 6L 6L 3L 3L 3L 4L 3L 3L 3L 5L 6L 8L 8L 53R 5R 2R 2R 1R 2R 3R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R "
-		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 2L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R "
-		+ "1R 1R 1R 1R 1R 1R 1R 31L 1L 1R 1R 1R 1L 1L 1L 1L 1L 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1L 1L 1L 1L 1L 6R 1R 1R "
-		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 6R 5R 4R 3R 4R 5R 5R 6R 5R 8R 10R 7R 8R 15R 52L 7L 2L 1L 2L 2L 2L 1L 1L 2L "
-		+ "1L 1L 1L 1L 1L 1L 6L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 1L 5L "
-		+ "5L 29L 29R 9L 3L 4L 4L 4L 4L 4L 5L 4L 3L 1L 3L 3L 6L 16L 10L 66R 3R 19R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R "
-		+ "1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 1R 16R 14L 2L 7L 7L 1L 1L 1L 1L 1L 1L 5L 1L 1L 1L 1L "
-		+ "1L 1L 1L 1L 1L 1L 1L 1L 1L 2L 1L 1L 1L 6L 1L 1L 1L 1L 1L 1L 1L 1L 5L 1L 1L 1L 1L 1L 6R 5L 1L 1L 1L 3L 2L 22R 3R 42L 12L 10L 10L 4R 1R 1R 1R 1R 4L 1L "
-		+ "6L 1L 5L 1L 1L 1L 1L 1L 1L 1L";
+	const string Taps = "1R R R R R R 420R 86L 86L 139R 122L 311L 240R 256L 141R R R R R R R R R R R R";
 
 	static string Drive() {
 		return string.Concat(Taps.Split(' ').Select(t => (t.Length > 1 ? "wait " + t.Substring(0, t.Length - 1) + "\n" : "") + "key " + (t.EndsWith("L") ? "LeftArrow" : "RightArrow") + "\n"));
@@ -102,12 +91,12 @@ public class RaceTests {
 		}
 	}
 
-	// Nobody steering: the road's curve pushes the lane to its limit (4 lanes, x 12), past the guard rail (10.5), which holds the car at 3.5 (16 km/h).
+	// Steered hard right: the lane goes to its limit (4 lanes, x 12), past the guard rail (10.5), which holds the car at 3.5 (16 km/h).
 	[Fact]
-	public void AnUnsteeredCarEndsOnTheGuardRailAndCrawls() {
+	public void ACarSteeredIntoTheGuardRailCrawls() {
 		using (Server server = new Server()) {
 			MarcsTracks(server, "Col de Marc", "Pic de Marc");
-			string screen = Play.LastScreen(Play.Run(server, Preview + "click 511 714\nwaits 60\nscreen"));
+			string screen = Play.LastScreen(Play.Run(server, Preview + "click 511 714\nwaits 12\nkeydown RightArrow\nwaits 2\nkeyup RightArrow\nwaits 46\nscreen"));
 			Assert.Matches("label \"16\\.\\d KM/H\"", screen);
 		}
 	}

@@ -13,7 +13,7 @@ public class SocialTests {
 	const string ChallengesLogin = "waits 6\nclick 638 714\nwaits 3\nclick 496 445\nwaits 3\n";
 
 	// Logged out: the login panel; then the open list; Paul's 5:00 is beaten (quit, confirm: placed before the finish), the score saved and the win shared.
-	// Marc's challenge right after: its race starts afresh, and is lost (unsteered, the car crawls along the guard rail to the finish).
+	// Marc's challenge right after: its race starts afresh, and is lost.
 	[Fact]
 	public void AChallengeIsPickedRacedWonAndSharedThenLeavesTheOpenList() {
 		using (Server server = new Server()) {
@@ -21,7 +21,7 @@ public class SocialTests {
 			server.Post("{\"cmd\":\"savePlayerByToken\",\"market\":\"fr_fr\",\"accesstoken\":\"standin;404;Paul;Morel;paul@example.org\"}");
 			server.Post("{\"cmd\":\"saveScore\",\"fbid\":\"404\",\"score\":\"100\",\"trackID\":\"1\",\"timems\":\"300000\",\"uni\":\"5\"}");
 			string output = Play.Run(server, "waits 6\nclick 638 714\nwaits 3\nscreen\nclick 496 445\nwaits 3\nscreen\nclick 600 280\nwaits 6\nscreen\nclick 511 714\nwaits 7.5\n"
-				+ "click 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 3\nscreen\nclick 574 714\nwaits 1\nclick 447 714\nwaits 4\nscreen\nclick 500 190\nwaits 4\nclick 511 714\nwaits 12\nscreen\nclick 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 14\nclick 447 714\nwaits 4\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
+				+ "click 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 3\nscreen\nclick 574 714\nwaits 1\nclick 447 714\nwaits 4\nscreen\nclick 500 190\nwaits 4\nclick 511 714\nwaits 12\nscreen\nclick 288 54\nwaits 1\nclick 447 714\nwaits 1\nclick 447 714\nwaits 5\nclick 447 714\nwaits 4\nclick 320 714\nwaits 4\nscreen", "DEVICE_LOCALE", "fr_FR", "FB_USER", Anna);
 			string[] s = Play.Screens(output);
 			Assert.Contains("label \"PLEASE LOGIN WITH FACEBOOK\"", s[1]);
 			Assert.Contains("io loadChallenges fbid=101 start=0 count=100 type=open", server.Log);
