@@ -79,7 +79,7 @@ public class FlexibleScrollList : PushComponent
         // Push transfer time grows by 0.3 s per cell in the pool, e.g. 4 rows in view give (4 + 1)
         // * 0.3 = 1.5 s.
         pushTransferSpeedInSeconds = (rowsInView + 1) * (0.3f);
-        slotAlpha = 1f / (float)rowsInView;
+        slotAlpha = 1f / rowsInView;
         
         celltype = _celltype;
         createCells();
@@ -95,8 +95,8 @@ public class FlexibleScrollList : PushComponent
     /// </summary>
     private void onScrollPosition(float _pos)
     {
-        float y = rowHeight * totalRows - frame.height;
-        targetPos = (y) * -_pos;
+        float scrollRange = rowHeight * totalRows - frame.height;
+        targetPos = scrollRange * -_pos;
     }
 
     public int GetLength()
@@ -267,10 +267,10 @@ public class FlexibleScrollList : PushComponent
         if (fitbottom)
         {
             scrollspeed = 0f;
-            float yy = rowHeight * totalRows - frame.height + pos;
+            float overshoot = rowHeight * totalRows - frame.height + pos;
             // Overshoot past the bottom limit shrinks by decay * 0.8 = 0.68 each frame, e.g. 50 px
             // becomes 34 px.
-            pos = -(rowHeight * totalRows) + frame.height + (yy * (decay * 0.8f));
+            pos = -(rowHeight * totalRows) + frame.height + (overshoot * (decay * 0.8f));
         }
  
         if (fittop)
@@ -288,13 +288,13 @@ public class FlexibleScrollList : PushComponent
     /// </summary>
     public void onCellSelected(object data)
     {
-        Challenge _current = (Challenge)data;
-        print("cell selected " + _current.fbid);
+        Challenge challenge = (Challenge)data;
+        print("cell selected " + challenge.fbid);
         
-        Vector2 pos = Input.mousePosition;
-        pos = new Vector2(pos.x - frameOffset.x, Screen.height - pos.y - frameOffset.y);
+        Vector2 pointer = Input.mousePosition;
+        pointer = new Vector2(pointer.x - frameOffset.x, Screen.height - pointer.y - frameOffset.y);
 
-        if (frame.Contains(pos)) onEntrySelected(data);
+        if (frame.Contains(pointer)) onEntrySelected(data);
     }
  
     public override void OnGUICustomized()
@@ -327,7 +327,7 @@ public class FlexibleScrollList : PushComponent
             for (int i = 0; i < rowsInView; i++)
             {
                 cells[i].SetPushTransferSpeed(0.5f);
-                cells[i].delay = (float)i * 0.15f;
+                cells[i].delay = i * 0.15f;
             }
         }
 
@@ -338,7 +338,7 @@ public class FlexibleScrollList : PushComponent
             for (int i = 0; i < rowsInView; i++)
             {
                 cells[i].SetPushTransferSpeed(0.25f);
-                cells[i].delay = (float)i * 0.05f;
+                cells[i].delay = i * 0.05f;
             }
         }
 
@@ -368,23 +368,23 @@ public class FlexibleScrollList : PushComponent
         // Caps at rowsInView + 1 rows, the size of the cell pool, and never past the end of the
         // data.
         int end = Mathf.Min(posID + rowsInView + 1, totalRows);
-        int id = 0;
+        int cellIndex = 0;
 		FBImageCache.BeginLifeCircle(this.gameObject);
         for (int i = posID; i < end; i++)
         {
             // Cells are reused by pool index, not by data index, so each cell is given a new frame
             // and new data every frame.
-            float yyy = pos + (rowHeight * i);
-            object _current = datalist.GetObjectAtId(i);
-            cells[id].SetFrame(new Rect(0, yyy, frame.width, rowHeight));
+            float rowY = pos + (rowHeight * i);
+            object rowData = datalist.GetObjectAtId(i);
+            cells[cellIndex].SetFrame(new Rect(0, rowY, frame.width, rowHeight));
             // The first argument is true when the pointer is held down and has moved more than 20
             // px vertically.
-            cells[id].Draw(isDown && Mathf.Abs(touchDelta.y) > 20f, i, _current);
+            cells[cellIndex].Draw(isDown && Mathf.Abs(touchDelta.y) > 20f, i, rowData);
             if(pushState != PushComponentState.IDLE)
             {
-                cells[id].push();
+                cells[cellIndex].push();
             }
-            id++;
+            cellIndex++;
         }
         FBImageCache.CloseLifeCircle();
         GUI.EndGroup();

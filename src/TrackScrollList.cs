@@ -89,11 +89,11 @@ public class TrackScrollList : PushComponent
 			rowHeight = GridControl.GetPatternColumnHeight() * 5;
 			// The argument is in pattern rows and each gallery row is five of them; 12 rows give
 			// ceil(12 / 5) = 3 rows in view.
-			rowsInView = (int)Mathf.Ceil((float)_rowsInView / 5f);
-			pushTransferSpeedInSeconds = (float)(rowsInView + 1) * 0.3f;
-			slotAlpha = 1f / (float)rowsInView;
+			rowsInView = (int)Mathf.Ceil(_rowsInView / 5f);
+			pushTransferSpeedInSeconds = (rowsInView + 1) * 0.3f;
+			slotAlpha = 1f / rowsInView;
 			createCells();
-			base.enabled = true;
+			enabled = true;
 			isActive = true;
 		}
 	}
@@ -102,8 +102,8 @@ public class TrackScrollList : PushComponent
 	{
 		// Scroll range is the content height minus the visible height; position 0.5 with 10 rows
 		// of 100 in a 300 px frame targets -350.
-		float num = rowHeight * (float)totalRows - frame.height;
-		targetPos = num * (0f - _pos);
+		float scrollRange = rowHeight * totalRows - frame.height;
+		targetPos = scrollRange * -_pos;
 	}
 
 	public int GetLength()
@@ -120,15 +120,15 @@ public class TrackScrollList : PushComponent
 	{
 		empty = new Track();
 		cells = new List<TrackCell>();
-		int num = 0;
+		int cellIndex = 0;
 		// One spare cell covers a partly visible row at the top and bottom while scrolling.
-		while (num < rowsInView + 1)
+		while (cellIndex < rowsInView + 1)
 		{
-			cells.Add(base.gameObject.AddComponent(typeof(TrackCell)) as TrackCell);
-			cells[num].frameOffset = new Vector2(frame.x, frame.y);
-			cells[num].onTrackSelected += onTrackSelected;
-			AddSubComponent(cells[num]);
-			num++;
+			cells.Add(gameObject.AddComponent(typeof(TrackCell)) as TrackCell);
+			cells[cellIndex].frameOffset = new Vector2(frame.x, frame.y);
+			cells[cellIndex].onTrackSelected += onTrackSelected;
+			AddSubComponent(cells[cellIndex]);
+			cellIndex++;
 		}
 		lastRefresh = Time.time;
 		datalist = new FlexibleList();
@@ -144,7 +144,7 @@ public class TrackScrollList : PushComponent
 		}
 		lastDif = 0f;
 		scrollspeed = 0f;
-		fittop = (fitbottom = false);
+		fittop = fitbottom = false;
 	}
 
 	public override void mouseup()
@@ -163,7 +163,7 @@ public class TrackScrollList : PushComponent
 
 	private void calcPositions()
 	{
-		if ((double)Mathf.Abs(scrollspeed) > 0.2)
+		if (Mathf.Abs(scrollspeed) > 0.2)
 		{
 			scrollspeed *= decay;
 		}
@@ -173,20 +173,20 @@ public class TrackScrollList : PushComponent
 		}
 		// Beyond either end, or when all rows fit, the list eases back toward the edge once the
 		// finger is up.
-		if ((pos > 0f || rowHeight * (float)totalRows < frame.height) && !base.isDown)
+		if ((pos > 0f || rowHeight * totalRows < frame.height) && !isDown)
 		{
 			fittop = true;
 		}
-		else if (pos < 0f - rowHeight * (float)totalRows + frame.height && !base.isDown)
+		else if (pos < -(rowHeight * totalRows) + frame.height && !isDown)
 		{
 			fitbottom = true;
 		}
 		if (fitbottom)
 		{
 			scrollspeed = 0f;
-			float num = rowHeight * (float)totalRows - frame.height + pos;
+			float overshoot = rowHeight * totalRows - frame.height + pos;
 			// The overshoot past the bottom shrinks by decay * 0.8 = 0.68 each frame.
-			pos = 0f - rowHeight * (float)totalRows + frame.height + num * (decay * 0.8f);
+			pos = -(rowHeight * totalRows) + frame.height + overshoot * (decay * 0.8f);
 		}
 		if (fittop)
 		{
@@ -197,10 +197,10 @@ public class TrackScrollList : PushComponent
 
 	public void onTrackSelected(Track data)
 	{
-		Vector2 vector = Input.mousePosition;
-		vector = new Vector2(vector.x - frameOffset.x, (float)Screen.height - vector.y - frameOffset.y);
+		Vector2 pointer = Input.mousePosition;
+		pointer = new Vector2(pointer.x - frameOffset.x, Screen.height - pointer.y - frameOffset.y);
 		// Selection only counts if the pointer lies inside the list frame.
-		if (frame.Contains(vector))
+		if (frame.Contains(pointer))
 		{
 			this.onEntrySelected(data);
 		}
@@ -208,7 +208,7 @@ public class TrackScrollList : PushComponent
 
 	public override void OnGUICustomized()
 	{
-		if (base.animationState == PushComponentAnimationState.OUT)
+		if (animationState == PushComponentAnimationState.OUT)
 		{
 			pos = frame.height;
 			scrollspeed = 0f;
@@ -221,71 +221,71 @@ public class TrackScrollList : PushComponent
 			}
 			// Three tracks per row; 7 tracks give ceil(7 / 3) = 3 rows, and an empty list draws
 			// nothing.
-			totalRows = (int)Mathf.Ceil((float)datalist.GetLength() / 3f);
+			totalRows = (int)Mathf.Ceil(datalist.GetLength() / 3f);
 			if (totalRows == 0)
 			{
 				return;
 			}
 			lastDif = 0f;
-			if (base.animationState == PushComponentAnimationState.ENTER && !cellsSetIn)
+			if (animationState == PushComponentAnimationState.ENTER && !cellsSetIn)
 			{
 				cellsSetIn = true;
 				cellsSetOut = false;
 				for (int i = 0; i < rowsInView; i++)
 				{
 					cells[i].SetPushTransferSpeed(0.5f);
-					cells[i].SetDelay((float)i * 0.15f);
+					cells[i].SetDelay(i * 0.15f);
 				}
 			}
-			if (base.animationState == PushComponentAnimationState.LEAVE && !cellsSetOut)
+			if (animationState == PushComponentAnimationState.LEAVE && !cellsSetOut)
 			{
 				cellsSetOut = true;
 				cellsSetIn = false;
 				for (int j = 0; j < rowsInView; j++)
 				{
 					cells[j].SetPushTransferSpeed(0.25f);
-					cells[j].SetDelay((float)j * 0.05f);
+					cells[j].SetDelay(j * 0.05f);
 				}
 			}
 			pos += scrollspeed;
 			calcPositions();
-			float num;
-			int num2;
+			float rowOffset;
+			int firstItem;
 			if (pos < 0f)
 			{
 				// Scrolled by -250 with rows of 100, the first drawn item is floor(2.5) * 3 = 6.
-				num = pos % rowHeight;
-				num2 = (int)Mathf.Floor((0f - pos) / rowHeight) * 3;
+				rowOffset = pos % rowHeight;
+				firstItem = (int)Mathf.Floor(-pos / rowHeight) * 3;
 			}
 			else
 			{
-				num = 0f;
-				num2 = 0;
+				rowOffset = 0f;
+				firstItem = 0;
 			}
 			GUI.BeginGroup(frame);
 			GUI.color = new Color(0f, 1f, 1f, 0.5f);
 			// The drawn items stop at the visible rows plus one or at the last row, whichever
 			// comes first.
-			int num3 = Mathf.Min(num2 + (rowsInView + 1) * 3, totalRows * 3);
-			int num4 = 0;
+			int endItem = Mathf.Min(firstItem + (rowsInView + 1) * 3, totalRows * 3);
+			int cellIndex = 0;
 			// Cached thumbnails are requested between these calls, tied to this object.
-			TrackImageCache.BeginLifeCircle(base.gameObject);
-			for (int k = num2; k < num3; k += 3)
+			TrackImageCache.BeginLifeCircle(gameObject);
+			for (int k = firstItem; k < endItem; k += 3)
 			{
-				float num5 = pos + rowHeight * Mathf.Floor(k / 3);
+				float rowY = pos + rowHeight * Mathf.Floor(k / 3);
 				Track data = (Track)datalist.GetObjectAtId(k);
 				// Slots past the drawn range take the empty placeholder track.
-				Track data2 = (k + 1 < num3) ? ((Track)datalist.GetObjectAtId(k + 1)) : empty;
-				Track data3 = (k + 2 < num3) ? ((Track)datalist.GetObjectAtId(k + 2)) : empty;
-				cells[num4].SetFrame(new Rect(0f, num5, frame.width, rowHeight));
+				Track data2 = (k + 1 < endItem) ? (Track)datalist.GetObjectAtId(k + 1) : empty;
+				Track data3 = (k + 2 < endItem) ? (Track)datalist.GetObjectAtId(k + 2) : empty;
+				cells[cellIndex].SetFrame(new Rect(0f, rowY, frame.width, rowHeight));
 				// A vertical drag of more than 2 px, or a fling-stopping touch, disables slot
 				// selection.
-				cells[num4].Draw((base.isDown && Mathf.Abs(touchDelta.y) > 2f) || ignoreTouch, data, data2, data3);
-				if (base.pushState != PushComponentState.IDLE)
+				cells[cellIndex].Draw((isDown && Mathf.Abs(touchDelta.y) > 2f) || ignoreTouch, data, data2, data3);
+				if (pushState != PushComponentState.IDLE)
 				{
-					cells[num4].push();
+					cells[cellIndex].push();
 				}
-				num4++;
+				cellIndex++;
 			}
 			TrackImageCache.CloseLifeCircle();
 			GUI.EndGroup();
