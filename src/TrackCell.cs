@@ -55,17 +55,17 @@ public class TrackCell : FlexibleCell
 
 	public void Awake()
 	{
-		base.enabled = false;
+		enabled = false;
 		// Fallback images are added before thumbnails so thumbnails draw over them.
-		track1def = (base.gameObject.AddComponent(typeof(PushImage)) as PushImage);
-		track2def = (base.gameObject.AddComponent(typeof(PushImage)) as PushImage);
-		track3def = (base.gameObject.AddComponent(typeof(PushImage)) as PushImage);
-		track1 = (base.gameObject.AddComponent(typeof(PushImage)) as PushImage);
-		track2 = (base.gameObject.AddComponent(typeof(PushImage)) as PushImage);
-		track3 = (base.gameObject.AddComponent(typeof(PushImage)) as PushImage);
-		trackName1 = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
-		trackName2 = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
-		trackName3 = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
+		track1def = gameObject.AddComponent(typeof(PushImage)) as PushImage;
+		track2def = gameObject.AddComponent(typeof(PushImage)) as PushImage;
+		track3def = gameObject.AddComponent(typeof(PushImage)) as PushImage;
+		track1 = gameObject.AddComponent(typeof(PushImage)) as PushImage;
+		track2 = gameObject.AddComponent(typeof(PushImage)) as PushImage;
+		track3 = gameObject.AddComponent(typeof(PushImage)) as PushImage;
+		trackName1 = gameObject.AddComponent(typeof(PushLabel)) as PushLabel;
+		trackName2 = gameObject.AddComponent(typeof(PushLabel)) as PushLabel;
+		trackName3 = gameObject.AddComponent(typeof(PushLabel)) as PushLabel;
 		AddSubComponent(track1def);
 		AddSubComponent(track2def);
 		AddSubComponent(track3def);
@@ -133,15 +133,15 @@ public class TrackCell : FlexibleCell
 
 	public void Build(int _id)
 	{
-		float num = 0f;
-		if (base.a != 1f)
+		float slideX = 0f;
+		if (a != 1f)
 		{
 			// Computed while fading but never applied below.
-			num = TweenCS.tween(Equations.QuartEaseOut, base.a, 0f - frame.width, frame.width, 1f);
+			slideX = TweenCS.tween(Equations.QuartEaseOut, a, -frame.width, frame.width, 1f);
 		}
 		// Label width is a third of the full grid width, matching one slot.
-		float num2 = GridControl.GetColumnWidth() * (float)GridControl.GetNumColumns() / 3f;
-		if (base.pushState != PushComponentState.IDLE)
+		float labelWidth = GridControl.GetColumnWidth() * (float)GridControl.GetNumColumns() / 3f;
+		if (pushState != PushComponentState.IDLE)
 		{
 			trackName1.push();
 			trackName2.push();
@@ -182,7 +182,6 @@ public class TrackCell : FlexibleCell
 		{
 			track1.alpha = image.alpha;
 			track1.parentTouched = parentTouched;
-			track1.parentTouched = parentTouched;
 			track1.Draw(image.getTexture());
 		}
 		track2.SetFrame(new Rect(frame.x + frame.width / 3f, frame.y, frame.width / 3f, frame.height));
@@ -211,8 +210,8 @@ public class TrackCell : FlexibleCell
 			track3.parentTouched = parentTouched;
 			track3.Draw(image3.getTexture());
 		}
-		trackName1.DrawLabel(data1.trackName, Utils.rectInRect(track1.frame, new Rect(0f, 4f, num2, 1f)), Constants.TEXTCOLOR_WHITE, FontSize.Custom, lightTypo: false, 0.1f, 0.4f, upperCase: true, 1f, 13);
-		trackName2.DrawLabel(data2.trackName, Utils.rectInRect(track2.frame, new Rect(0f, 4f, num2, 1f)), Constants.TEXTCOLOR_WHITE, FontSize.Custom, lightTypo: false, 0.1f, 0.4f, upperCase: true, 1f, 13);
-		trackName3.DrawLabel(data3.trackName, Utils.rectInRect(track3.frame, new Rect(0f, 4f, num2, 1f)), Constants.TEXTCOLOR_WHITE, FontSize.Custom, lightTypo: false, 0.1f, 0.4f, upperCase: true, 1f, 13);
+		trackName1.DrawLabel(data1.trackName, Utils.rectInRect(track1.frame, new Rect(0f, 4f, labelWidth, 1f)), Constants.TEXTCOLOR_WHITE, FontSize.Custom, lightTypo: false, 0.1f, 0.4f, upperCase: true, 1f, 13);
+		trackName2.DrawLabel(data2.trackName, Utils.rectInRect(track2.frame, new Rect(0f, 4f, labelWidth, 1f)), Constants.TEXTCOLOR_WHITE, FontSize.Custom, lightTypo: false, 0.1f, 0.4f, upperCase: true, 1f, 13);
+		trackName3.DrawLabel(data3.trackName, Utils.rectInRect(track3.frame, new Rect(0f, 4f, labelWidth, 1f)), Constants.TEXTCOLOR_WHITE, FontSize.Custom, lightTypo: false, 0.1f, 0.4f, upperCase: true, 1f, 13);
 	}
 }
