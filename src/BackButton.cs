@@ -30,7 +30,7 @@ public class BackButton : PushComponent {
 
         icon.SetFrame(frame.centerInRect(0.6f, new Vector2(0, -0.1f)));
         icon.Draw(22, Equations.BackEaseIn);
-        butLabel.DrawLabel(0, frame, Constants.TEXTCOLOR_WHITE, FontSize.MainButton, true, 0, 0, true, 0, 1, TextAnchor.LowerCenter);
+        butLabel.DrawLabel(Def.BTN_0_BACK, frame, Constants.TEXTCOLOR_WHITE, FontSize.MainButton, true, 0, 0, true, 0, 1, TextAnchor.LowerCenter);
 
         // Pushes the sub-components in every state but IDLE, so their push animation follows the
         // button's own.

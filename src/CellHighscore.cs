@@ -97,7 +97,7 @@ public class CellHighscore : FlexibleCell
 		
 		Graphix.DrawRect(frame.clone(dx, 0, 0, -1), (isMe) ? Constants.PLANE_DARKER_PLANE : Constants.PLANE_DARK_PLANE, eased);
 		
-		supRank.DrawLabel(	Convert.ToInt32(45), 
+		supRank.DrawLabel(	Def.HIGHSCORE_COPY_RANK, 
 							Utils.rectInRect(frame, new Rect(1.0f, 0.0f, 1.0f, 3.0f)),
 							(isMe) ? Constants.TEXTCOLOR_GREEN : Constants.TEXTCOLOR_WHITE,
 							FontSize.Sup, false, 0.01f, 0.4f);
@@ -118,7 +118,7 @@ public class CellHighscore : FlexibleCell
 							(isMe) ? Constants.TEXTCOLOR_GREEN : Constants.TEXTCOLOR_WHITE,
 							FontSize.HighscoreCell, true, 0f, 1.1f);
 		
-		mainScore.DrawLabel(47,
+		mainScore.DrawLabel(Def.HIGHSCORE_COPY_POINTS,
 							Utils.rectInRect(frame, new Rect(6.0f, 0.0f, 2.0f, 3.0f)),
 							(isMe) ? Constants.TEXTCOLOR_GREEN : Constants.TEXTCOLOR_WHITE,
 							FontSize.Sup, false, 0.01f, 0.4f);

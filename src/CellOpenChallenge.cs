@@ -133,16 +133,16 @@ public class CellOpenChallenge : FlexibleCell
                                    Constants.TEXTCOLOR_WHITE,
                                    FontSize.HighscoreCell, true, 0f, 1.2f);
                                       
-        timeToBeat.DrawLabel(311,
+        timeToBeat.DrawLabel(Def.LABEL_TIME_TO_BEAT,
                                 Utils.rectInRect(frame, new Rect(3.0f, 0.0f, 2.0f, 3.0f)),
                                 Constants.TEXTCOLOR_WHITE,
                                 FontSize.Sup, false, 0.01f, 0.4f);
         
         // The race-now text is measured so the label rect can be moved left by its width, keeping
         // its right edge 3.3 columns from the row's end.
-        Vector2 d = Graphix.GetDimensions(Dict.GetCopy(314), true, 1, FontSize.HighscoreCell, true, 1f);
+        Vector2 d = Graphix.GetDimensions(Dict.GetCopy(Def.LABEL_RACE_NOW), true, 1, FontSize.HighscoreCell, true, 1f);
         Rect w = Utils.rectInRect(frame, new Rect(GridControl.GetNumColumns() - 3.3f, 0.5f, 4f, 2f));
-        raceNow.DrawLabel(	314,
+        raceNow.DrawLabel(	Def.LABEL_RACE_NOW,
                                 w.clone(-d.x, 0, 0, 0),
                                 Constants.TEXTCOLOR_WHITE,
                                 FontSize.HighscoreCell, true, 0f, 0.5f, true, 1f, 1, UnityEngine.TextAnchor.UpperRight);

@@ -149,7 +149,7 @@ public class CellPastChallenge : FlexibleCell
                                    (isMeFaster)? Constants.TEXTCOLOR_GREEN : Constants.TEXTCOLOR_RED, 
                                    FontSize.HighscoreCell, true, 0f, 1.2f);
         
-        yourTime.DrawLabel(312,
+        yourTime.DrawLabel(Def.LABEL_YOUR_TIME,
                                 Utils.rectInRect(frame, cell3),
                                 Constants.TEXTCOLOR_WHITE,
                                 FontSize.Sup, false, 0.01f, 0.4f);
@@ -159,7 +159,7 @@ public class CellPastChallenge : FlexibleCell
                                      Constants.TEXTCOLOR_WHITE,
                                      FontSize.HighscoreCell, true, 0f, 1.2f);
         
-        timeToBeat.DrawLabel(313, 
+        timeToBeat.DrawLabel(Def.LABEL_OPONENT_TIME, 
                                 Utils.rectInRect(frame, cell2),
                                 Constants.TEXTCOLOR_WHITE,
                                 FontSize.Sup, false, 0.01f, 0.4f);   
@@ -168,7 +168,7 @@ public class CellPastChallenge : FlexibleCell
         // the label colour is always white.
         if (!isMeFaster) {
         	Rect cell5 = new Rect(GridControl.GetNumColumns() - 1.8f, 0.0f, 2.0f, 3.0f);
-	        raceNow.DrawLabel(315,
+	        raceNow.DrawLabel(Def.LABEL_RACE_AGAIN,
 	                                Utils.rectInRect(frame, cell5),
 	                                (isMeFaster)? Constants.TEXTCOLOR_GREEN : Constants.TEXTCOLOR_WHITE,
 	                                FontSize.Sup, false, 0.01f, 0.4f, true, 1f, 1, UnityEngine.TextAnchor.UpperCenter);

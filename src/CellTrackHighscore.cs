@@ -84,7 +84,7 @@ public class CellTrackHighscore : FlexibleCell
 		
 		// Rank caption and number share one rect, shifted 1.3 columns to clear the picture at 2
 		// columns.
-		supRank.DrawLabel(	Convert.ToInt32(45), 
+		supRank.DrawLabel(	Def.HIGHSCORE_COPY_RANK, 
 							Utils.rectInRect(frame, new Rect(1.3f, 0.0f, 1.0f, 3.0f)),
 							Constants.TEXTCOLOR_WHITE,
 							FontSize.Sup, false, 0.01f, 0.4f);
@@ -109,7 +109,7 @@ public class CellTrackHighscore : FlexibleCell
 							Constants.TEXTCOLOR_WHITE,
 							FontSize.HighscoreCell, true, 0f, 1.1f);
 		
-		mainScore.DrawLabel(3122,
+		mainScore.DrawLabel(Def.LABEL_TIME,
 							Utils.rectInRect(frame, new Rect(GridControl.GetNumColumns() - 2.5f, 0.0f, 2.0f, 3.0f)),
 							Constants.TEXTCOLOR_WHITE,
 							FontSize.Sup, false, 0.01f, 0.4f);			

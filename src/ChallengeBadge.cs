@@ -68,10 +68,10 @@ public class ChallengeBadge : FlexibleCell {
 		if ( isChallenge == true ) {
 			name = challengeData.challengerName;
 			timeInMs = challengeData.timems;
-			sh1 = 313;
+			sh1 = Def.LABEL_OPONENT_TIME;
 			fbid = challengeData.fbid;
 
-			this.labelChallenge.DrawLabel(301, Utils.rectInRect(this.frame, new Rect(1.3f, 0, 2, 3)), Constants.TEXTCOLOR_WHITE, FontSize.Headline, true, 0f, 1.2f, true, 1f, 1, TextAnchor.UpperLeft);
+			this.labelChallenge.DrawLabel(Def.BADGE_CHALLENGE, Utils.rectInRect(this.frame, new Rect(1.3f, 0, 2, 3)), Constants.TEXTCOLOR_WHITE, FontSize.Headline, true, 0f, 1.2f, true, 1f, 1, TextAnchor.UpperLeft);
 			
 			Rect arrowRect = Utils.rectInRect(this.frame, new Rect(2.3f, 0, 1, 3));
 			this.arrow.SetFrame(new Rect(arrowRect.x, arrowRect.y, arrowRect.height, arrowRect.height));
@@ -80,7 +80,7 @@ public class ChallengeBadge : FlexibleCell {
 		} else {
 			name = Storage.player.playerName;
 			timeInMs = challengeData.myTimeInMs;
-			sh1 = 312;
+			sh1 = Def.LABEL_YOUR_TIME;
 			fbid = Storage.player.facebookID;
 		}
 		

@@ -32,15 +32,15 @@ public class PushNoTracksComponent : PushComponent
 		AddSubComponent(copyNoLogin);
 		createButton = (base.gameObject.AddComponent(typeof(PushButton)) as PushButton);
 		AddSubComponent(createButton);
-		createButton.btnID = 2;
+		createButton.btnID = Def.BTN_2_CREATE;
 	}
 
 	public void draw()
 	{
 		// Texts are fetched from the dictionary on every draw, so a language change shows up
 		// without rebuilding the component.
-		_hltxt = Dict.GetHead(194);
-		_copytxt = Dict.GetCopy(193);
+		_hltxt = Dict.GetHead(Def.HEAD_NO_OWN_TRACKS);
+		_copytxt = Dict.GetCopy(Def.COPY_NO_OWN_TRACKS);
 		createButton.alpha = base.a;
 		GUI.BeginGroup(new Rect(0f, offsetY, Screen.width, (float)Screen.height - offsetY));
 		headlineNoLogin.DrawLabel(_hltxt, headlineNoLogin.frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.GameHudBig, lightTypo: true, 0f, 0.05f, upperCase: true, 0f, 1, TextAnchor.UpperCenter);

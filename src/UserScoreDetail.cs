@@ -191,7 +191,7 @@ public class UserScoreDetail : PushComponent
 		
 		// Label 47 is appended after every score value here, so all five score lines share one
 		// unit string.
-		string strRaceSingle = Dict.GetLabel(47);		
+		string strRaceSingle = Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS);		
 		
 		// The first band is 3 + offsetTop tall, so on iPad it also covers the added top space.
 		// Each band's height is reduced by one in the Utils.clone argument, which keeps a one-unit
@@ -206,29 +206,29 @@ public class UserScoreDetail : PushComponent
 		// negative.
 		Graphix.DrawRect( Utils.clone( Utils.rectInRect( frame, new Rect(0,12 + offsetTop, GridControl.GetNumColumns(), 1) ), 0,0, 0, Mathf.Ceil( frame.height - GridControl.GetPatternColumnHeight()*(13+offsetTop) ) ), Constants.PLANE_DARK_PLANE, _alpha );	
 	
-		supPubTracks.DrawLabel( 4311, Utils.rectInRect( frame, new Rect(0.3f,0 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supPubTracks.DrawLabel( Def.HIGHSCORE_COPY_YOUR_PUBLISHED_TRACKS, Utils.rectInRect( frame, new Rect(0.3f,0 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainPubTracks.DrawLabel( Utils.formatScore(Storage.player.publishedTracks), Utils.rectInRect( frame, new Rect(0.3f,0 + offsetTop,1,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
-		descPubTracks.DrawLabel( 4312, Utils.rectInRect( frame, new Rect(4,0 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		descPubTracks.DrawLabel( Def.HIGHSCORE_COPY_YOUR_PUBLISHED_TRACKS_DETAIL, Utils.rectInRect( frame, new Rect(4,0 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 		scorePubTracks.DrawLabel( Utils.formatScore(Storage.player.publishedTracksScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,0 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);		
 		
 		// The order on screen is challenges at row 3 and races on own tracks at row 6, which
 		// differs from the field and Start order. onStartEnter animates the races row second, so
 		// it appears before the challenges row that sits above it.
-		supChallenges.DrawLabel( 4331, Utils.rectInRect( frame, new Rect(0.3f,3 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supChallenges.DrawLabel( Def.HIGHSCORE_COPY_YOUR_WON_CHALLENGES, Utils.rectInRect( frame, new Rect(0.3f,3 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainChallenges.DrawLabel( Utils.formatScore(Storage.player.wonChallenges), Utils.rectInRect( frame, new Rect(0.3f,3 + offsetTop,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
-		descChallenges.DrawLabel( 4332, Utils.rectInRect( frame, new Rect(4,3 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		descChallenges.DrawLabel( Def.HIGHSCORE_COPY_YOUR_WON_CHALLENGES_DETAIL, Utils.rectInRect( frame, new Rect(4,3 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 		scoreChallenges.DrawLabel( Utils.formatScore(Storage.player.wonChallengesScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,3 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);		
 		
-		supRaces.DrawLabel( 4321, Utils.rectInRect( frame, new Rect(0.3f,6 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supRaces.DrawLabel( Def.HIGHSCORE_COPY_RACES_ON_YOUR_TRACKS, Utils.rectInRect( frame, new Rect(0.3f,6 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainRaces.DrawLabel( Utils.formatScore(Storage.player.racesOnMyTracks), Utils.rectInRect( frame, new Rect(0.3f,6 + offsetTop,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
-		descRaces.DrawLabel( 4322, Utils.rectInRect( frame, new Rect(4,6 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		descRaces.DrawLabel( Def.HIGHSCORE_COPY_RACES_ON_YOUR_TRACKS_DETAIL, Utils.rectInRect( frame, new Rect(4,6 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 		scoreRaces.DrawLabel( Utils.formatScore(Storage.player.racesOnMyTracksScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,6 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);
 		
-		supDriven.DrawLabel( 4341, Utils.rectInRect( frame, new Rect(0.3f,9 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supDriven.DrawLabel( Def.HIGHSCORE_COPY_RACES_DRIVEN, Utils.rectInRect( frame, new Rect(0.3f,9 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		// Races driven is drawn with plain ToString, not formatScore like the other counts, so
 		// large values may look different from the neighbouring numbers.
 		mainDriven.DrawLabel( Storage.player.drivenRaces.ToString(), Utils.rectInRect( frame, new Rect(0.3f,9 + offsetTop,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
-		descDriven.DrawLabel( 4342, Utils.rectInRect( frame, new Rect(4,9 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		descDriven.DrawLabel( Def.HIGHSCORE_COPY_RACES_DRIVEN_DETAIL, Utils.rectInRect( frame, new Rect(4,9 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 		scoreDriven.DrawLabel( Utils.formatScore(Storage.player.drivenRacesScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,9 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);
 		
 		// Summed in int with no overflow check. The total shown is derived here on every GUI pass
@@ -240,10 +240,10 @@ public class UserScoreDetail : PushComponent
 		totalScore += Storage.player.wonChallengesScore;		
 		scoreTotal.DrawLabel( Utils.formatScore(totalScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,12 + offsetTop,3,3) ), Constants.TEXTCOLOR_GREEN, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);	
 		
-		supRankN.DrawLabel( 434, Utils.rectInRect( frame, new Rect(0.3f,12 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supRankN.DrawLabel( Def.HIGHSCORE_COPY_YOUR_RANK_NATIONAL, Utils.rectInRect( frame, new Rect(0.3f,12 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainRankN.DrawLabel( Utils.formatScore(Storage.player.rankNational), Utils.rectInRect( frame, new Rect(0.3f,12 + offsetTop,2,1) ), Constants.TEXTCOLOR_GREEN, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
 			
-		supRankI.DrawLabel( 435, Utils.rectInRect( frame, new Rect(4,12 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supRankI.DrawLabel( Def.HIGHSCORE_COPY_YOUR_RANK_INTERNATIONAL, Utils.rectInRect( frame, new Rect(4,12 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainRankI.DrawLabel( Utils.formatScore(Storage.player.rankInternational), Utils.rectInRect( frame, new Rect(4,12 + offsetTop,2,1) ), Constants.TEXTCOLOR_GREEN, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
 
         // Sub-components are pushed only while a transition is running. In IDLE they stay where

@@ -124,24 +124,24 @@ public class UserScoreHowTo : PushComponent
 	
 		// Captions are light gray here, while the detail view uses white. The point values stay
 		// white.
-		supPubTracks.DrawLabel( 4311, Utils.rectInRect( frame, new Rect(0.3f,0,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
+		supPubTracks.DrawLabel( Def.HIGHSCORE_COPY_YOUR_PUBLISHED_TRACKS, Utils.rectInRect( frame, new Rect(0.3f,0,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
 		// These numbers are fixed text and are not read from player data. Published tracks are the
 		// only one passed through formatScore, and that row's value rect is 4 units wide instead
 		// of 2 to fit it.
-		mainPubTracks.DrawLabel( Utils.formatScore(5500) + " " + Dict.GetLabel(47), Utils.rectInRect( frame, new Rect(0.3f,0,4,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);	
-		descPubTracks.DrawLabel( 4312, Utils.rectInRect( frame, new Rect(4,0,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		mainPubTracks.DrawLabel( Utils.formatScore(5500) + " " + Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS), Utils.rectInRect( frame, new Rect(0.3f,0,4,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);	
+		descPubTracks.DrawLabel( Def.HIGHSCORE_COPY_YOUR_PUBLISHED_TRACKS_DETAIL, Utils.rectInRect( frame, new Rect(4,0,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 
-		supChallenges.DrawLabel( 4331, Utils.rectInRect( frame, new Rect(0.3f,3,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
-		mainChallenges.DrawLabel( "100" + " " + Dict.GetLabel(47), Utils.rectInRect( frame, new Rect(0.3f,3,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);		
-		descChallenges.DrawLabel( 4332, Utils.rectInRect( frame, new Rect(4,3,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		supChallenges.DrawLabel( Def.HIGHSCORE_COPY_YOUR_WON_CHALLENGES, Utils.rectInRect( frame, new Rect(0.3f,3,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
+		mainChallenges.DrawLabel( "100" + " " + Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS), Utils.rectInRect( frame, new Rect(0.3f,3,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);		
+		descChallenges.DrawLabel( Def.HIGHSCORE_COPY_YOUR_WON_CHALLENGES_DETAIL, Utils.rectInRect( frame, new Rect(4,3,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 		
-		supRaces.DrawLabel( 4321, Utils.rectInRect( frame, new Rect(0.3f,6,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
-		mainRaces.DrawLabel( "50" + " " + Dict.GetLabel(47), Utils.rectInRect( frame, new Rect(0.3f,6,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);	
-		descRaces.DrawLabel( 4322, Utils.rectInRect( frame, new Rect(4,6,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
+		supRaces.DrawLabel( Def.HIGHSCORE_COPY_RACES_ON_YOUR_TRACKS, Utils.rectInRect( frame, new Rect(0.3f,6,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
+		mainRaces.DrawLabel( "50" + " " + Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS), Utils.rectInRect( frame, new Rect(0.3f,6,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);	
+		descRaces.DrawLabel( Def.HIGHSCORE_COPY_RACES_ON_YOUR_TRACKS_DETAIL, Utils.rectInRect( frame, new Rect(4,6,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
 		
-		supDriven.DrawLabel( 4341, Utils.rectInRect( frame, new Rect(0.3f,9,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
-		mainDriven.DrawLabel( "30" + " " + Dict.GetLabel(47), Utils.rectInRect( frame, new Rect(0.3f,9,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);	
-		descDriven.DrawLabel( 4342, Utils.rectInRect( frame, new Rect(4,9,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);			
+		supDriven.DrawLabel( Def.HIGHSCORE_COPY_RACES_DRIVEN, Utils.rectInRect( frame, new Rect(0.3f,9,3,1) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Sup, false, 0.0f, 0.5f, true);
+		mainDriven.DrawLabel( "30" + " " + Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS), Utils.rectInRect( frame, new Rect(0.3f,9,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.5f, true);	
+		descDriven.DrawLabel( Def.HIGHSCORE_COPY_RACES_DRIVEN_DETAIL, Utils.rectInRect( frame, new Rect(4,9,3.5f,3) ), Constants.TEXTCOLOR_LIGHTGRAY, FontSize.Custom, false, 0, 0.4f, false, 1, 18);			
 			
         if(pushState != PushComponentState.IDLE)
            pushSubComponents();
