@@ -27,8 +27,8 @@ public class PushScroller : PushComponent
 
 	private void Start()
 	{
-		base.enabled = true;
-		base.alpha = 0f;
+		enabled = true;
+		alpha = 0f;
 		knobHeight = GridControl.GetPatternColumnHeight() * 3;
 	}
 
@@ -42,14 +42,14 @@ public class PushScroller : PushComponent
 		frame = Utils.clone(scrollArea, 0f, 0f, 10f, 0f);
 		// Only the rightmost 20 px of the area start a drag or click-jump, so content on the left
 		// keeps its own touches.
-		overframe = Utils.clone(scrollArea, scrollArea.width - 20f, 0f, 0f - scrollArea.width + 20f, 0f);
+		overframe = Utils.clone(scrollArea, scrollArea.width - 20f, 0f, -scrollArea.width + 20f, 0f);
 	}
 
 	private void calcPerc()
 	{
 		// Screen-space mouse y runs bottom-up, so the value is inverted: the top of the bar maps
 		// to 0 and the bottom to 1, clamped to that range.
-		perc = 1f - 1f / scrollerRect.height * (Input.mousePosition.y - ((float)Screen.height - (scrollArea.y + scrollArea.height)));
+		perc = 1f - 1f / scrollerRect.height * (Input.mousePosition.y - (Screen.height - (scrollArea.y + scrollArea.height)));
 		if (perc < 0f)
 		{
 			perc = 0f;
@@ -67,11 +67,11 @@ public class PushScroller : PushComponent
 
 	public override void click()
 	{
-		Vector2 vector = Input.mousePosition;
+		Vector2 mouse = Input.mousePosition;
 		// Mouse y is flipped to GUI space, where y grows downward, and shifted into the
 		// component's local frame.
-		vector = new Vector2(vector.x - frameOffset.x, (float)Screen.height - vector.y - frameOffset.y);
-		if (overframe.Contains(vector))
+		mouse = new Vector2(mouse.x - frameOffset.x, Screen.height - mouse.y - frameOffset.y);
+		if (overframe.Contains(mouse))
 		{
 			calcPerc();
 		}
@@ -81,76 +81,76 @@ public class PushScroller : PushComponent
 	{
 		// PENDING marks that input was handled this frame; it is reset to IDLE so the next Update
 		// can process input again.
-		if (base.pushState == PushComponentState.PENDING)
+		if (pushState == PushComponentState.PENDING)
 		{
 			setState(PushComponentState.IDLE);
 		}
-		if (base.pushState != PushComponentState.IDLE)
+		if (pushState != PushComponentState.IDLE)
 		{
-			if (base.isDown)
+			if (isDown)
 			{
-				base.isDown = false;
+				isDown = false;
 				mouseup();
 			}
 			return;
 		}
-		if (!base.enabled)
+		if (!enabled)
 		{
-			base.pushState = PushComponentState.PENDING;
+			pushState = PushComponentState.PENDING;
 			return;
 		}
 		bool mouseButton = Input.GetMouseButton(0);
-		Vector2 vector = Input.mousePosition;
-		vector = new Vector2(vector.x - frameOffset.x, (float)Screen.height - vector.y - frameOffset.y);
-		base.isIn = frame.Contains(vector);
+		Vector2 mouse = Input.mousePosition;
+		mouse = new Vector2(mouse.x - frameOffset.x, Screen.height - mouse.y - frameOffset.y);
+		isIn = frame.Contains(mouse);
 		hitArea = frame;
-		base.isOver = hitArea.Contains(vector);
+		isOver = hitArea.Contains(mouse);
 		// A press only begins inside the right-edge strip, while release and drag are tracked
 		// anywhere once the press has started.
-		if (mouseButton && !base.isDown && overframe.Contains(vector))
+		if (mouseButton && !isDown && overframe.Contains(mouse))
 		{
-			base.isDown = true;
+			isDown = true;
 			touchstart = Time.time;
 			touchDelta = default(Vector2);
 			mousedown();
 		}
-		else if (!mouseButton && base.isDown)
+		else if (!mouseButton && isDown)
 		{
-			base.isDown = false;
+			isDown = false;
 			touchend = Time.time;
-			mousemove(lastMouse.x - vector.x, vector.y - lastMouse.y);
+			mousemove(lastMouse.x - mouse.x, mouse.y - lastMouse.y);
 			mouseup();
 			// A release within 2 seconds of the press, still over the component, counts as a click
 			// and jumps the knob to the pointer.
-			if (touchend - touchstart < 2f && hitArea.Contains(vector))
+			if (touchend - touchstart < 2f && hitArea.Contains(mouse))
 			{
 				click();
 			}
 		}
-		else if (base.isDown)
+		else if (isDown)
 		{
-			touchDelta.y += vector.y - lastMouse.y;
-			touchDelta.x += vector.x - lastMouse.x;
-			mousemove(lastMouse.x - vector.x, vector.y - lastMouse.y);
+			touchDelta.y += mouse.y - lastMouse.y;
+			touchDelta.x += mouse.x - lastMouse.x;
+			mousemove(lastMouse.x - mouse.x, mouse.y - lastMouse.y);
 		}
-		lastMouse = vector;
-		base.pushState = PushComponentState.PENDING;
+		lastMouse = mouse;
+		pushState = PushComponentState.PENDING;
 	}
 
 	public override void OnGUICustomized()
 	{
-		if (base.isOver && base.alpha < 1f)
+		if (isOver && alpha < 1f)
 		{
 			// Alpha moves 0.05 per GUI call, so a full fade takes about 20 calls.
-			base.alpha += 0.05f;
+			alpha += 0.05f;
 		}
-		else if (!base.isOver && base.alpha > 0f)
+		else if (!isOver && alpha > 0f)
 		{
-			base.alpha -= 0.05f;
+			alpha -= 0.05f;
 		}
 		calcAlpha();
 		scrolling = false;
-		if (base.isOver)
+		if (isOver)
 		{
 			float axis = Input.GetAxis("Mouse ScrollWheel");
 			if (axis != 0f)
@@ -171,7 +171,7 @@ public class PushScroller : PushComponent
 					this.onScrollPosition(perc);
 				}
 			}
-			else if (base.isDown)
+			else if (isDown)
 			{
 				if (noFill)
 				{
@@ -189,12 +189,12 @@ public class PushScroller : PushComponent
 			}
 		}
 		GUI.BeginGroup(scrollArea);
-		Graphix.DrawRect(scrollerRect, new Color(0f, 0f, 0f, 0.3f), base.a);
+		Graphix.DrawRect(scrollerRect, new Color(0f, 0f, 0f, 0.3f), a);
 		// The knob travels the bar height minus its own height, so at perc 1 its bottom meets the
 		// bottom of the bar.
-		float num = perc * (scrollerRect.height - knobHeight);
-		Rect position = new Rect(scrollerRect.x, num, 4f, knobHeight);
-		Graphix.DrawRect(position, new Color(0f, 0f, 0f, 0.6f), base.a);
+		float knobY = perc * (scrollerRect.height - knobHeight);
+		Rect knobRect = new Rect(scrollerRect.x, knobY, 4f, knobHeight);
+		Graphix.DrawRect(knobRect, new Color(0f, 0f, 0f, 0.6f), a);
 		GUI.EndGroup();
 	}
 }
