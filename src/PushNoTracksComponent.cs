@@ -24,13 +24,13 @@ public class PushNoTracksComponent : PushComponent
 
 	private void Start()
 	{
-		headlineNoLogin = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
-		headlineNoLogin.SetFrame(GridControl.GetAbsCellRect(1f, 0.5f, (float)(GridControl.GetNumColumns() - 2), 6f));
+		headlineNoLogin = gameObject.AddComponent(typeof(PushLabel)) as PushLabel;
+		headlineNoLogin.SetFrame(GridControl.GetAbsCellRect(1f, 0.5f, GridControl.GetNumColumns() - 2, 6f));
 		AddSubComponent(headlineNoLogin);
-		copyNoLogin = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
-		copyNoLogin.SetFrame(GridControl.GetAbsCellRect(1f, 0f, (float)(GridControl.GetNumColumns() - 2), 6f));
+		copyNoLogin = gameObject.AddComponent(typeof(PushLabel)) as PushLabel;
+		copyNoLogin.SetFrame(GridControl.GetAbsCellRect(1f, 0f, GridControl.GetNumColumns() - 2, 6f));
 		AddSubComponent(copyNoLogin);
-		createButton = (base.gameObject.AddComponent(typeof(PushButton)) as PushButton);
+		createButton = gameObject.AddComponent(typeof(PushButton)) as PushButton;
 		AddSubComponent(createButton);
 		createButton.btnID = Def.BTN_2_CREATE;
 	}
@@ -41,21 +41,21 @@ public class PushNoTracksComponent : PushComponent
 		// without rebuilding the component.
 		_hltxt = Dict.GetHead(Def.HEAD_NO_OWN_TRACKS);
 		_copytxt = Dict.GetCopy(Def.COPY_NO_OWN_TRACKS);
-		createButton.alpha = base.a;
-		GUI.BeginGroup(new Rect(0f, offsetY, Screen.width, (float)Screen.height - offsetY));
-		headlineNoLogin.DrawLabel(_hltxt, headlineNoLogin.frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.GameHudBig, lightTypo: true, 0f, 0.05f, upperCase: true, 0f, 1, TextAnchor.UpperCenter);
+		createButton.alpha = a;
+		GUI.BeginGroup(new Rect(0f, offsetY, Screen.width, Screen.height - offsetY));
+		headlineNoLogin.DrawLabel(_hltxt, headlineNoLogin.frame, Utils.col(Constants.TEXTCOLOR_WHITE, a), FontSize.GameHudBig, lightTypo: true, 0f, 0.05f, upperCase: true, 0f, 1, TextAnchor.UpperCenter);
 		// The copy frame is placed one pattern row below the headline's measured height (the
 		// headline is drawn first to measure it), so a headline that wraps pushes the copy down.
-		Rect frame = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width, copyNoLogin.frame.height);
-		copyNoLogin.DrawLabel(_copytxt, frame, Utils.col(Constants.TEXTCOLOR_WHITE, base.a), FontSize.Headline, lightTypo: false, 0f, 0f, upperCase: false, 0f, 1, TextAnchor.UpperCenter);
-		Vector2 center = new Vector2(GridControl.GetCenter().x, frame.y + copyNoLogin.GetHeight() + GridControl.GetPatternColumnHeight() * 2);
+		Rect copyFrame = new Rect(copyNoLogin.frame.x, headlineNoLogin.frame.y + headlineNoLogin.GetHeight() + GridControl.GetPatternColumnHeight(), copyNoLogin.frame.width, copyNoLogin.frame.height);
+		copyNoLogin.DrawLabel(_copytxt, copyFrame, Utils.col(Constants.TEXTCOLOR_WHITE, a), FontSize.Headline, lightTypo: false, 0f, 0f, upperCase: false, 0f, 1, TextAnchor.UpperCenter);
+		Vector2 center = new Vector2(GridControl.GetCenter().x, copyFrame.y + copyNoLogin.GetHeight() + GridControl.GetPatternColumnHeight() * 2);
 		// The vertical centring offset is computed once, on the first draw, and then reused; it is
 		// only recomputed while it stays exactly zero.
 		if (offsetY == 0f)
 		{
 			// Example: screen height 800, button bottom at 500 and a pattern row of 20 give (800 -
 			// 500) / 2 - 20 = 130 px of shift.
-			offsetY = ((float)Screen.height - (center.y + createButton.frame.height)) / 2f - GridControl.GetPatternColumnHeight();
+			offsetY = (Screen.height - (center.y + createButton.frame.height)) / 2f - GridControl.GetPatternColumnHeight();
 		}
 		center.y += offsetY;
 		createButton.center = center;
@@ -67,7 +67,7 @@ public class PushNoTracksComponent : PushComponent
 		draw();
 		// Sub-components take input only while visible; at alpha zero they are drawn but not
 		// pushed.
-		if (base.a > 0f)
+		if (a > 0f)
 		{
 			headlineNoLogin.push();
 			copyNoLogin.push();

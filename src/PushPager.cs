@@ -20,14 +20,14 @@ public class PushPager : PushComponent
 
 	private void Start()
 	{
-		base.enabled = true;
+		enabled = true;
 		if (!whiteDot)
 		{
-			whiteDot = (Resources.Load("temp/whitedot") as Texture2D);
+			whiteDot = Resources.Load("temp/whitedot") as Texture2D;
 		}
 		if (!shadowDot)
 		{
-			shadowDot = (Resources.Load("temp/shadowdot") as Texture2D);
+			shadowDot = Resources.Load("temp/shadowdot") as Texture2D;
 		}
 	}
 
@@ -37,8 +37,8 @@ public class PushPager : PushComponent
 		h = GridControl.GetColumnHeight() * 0.4f;
 		// Each dot is h wide and followed by an equal gap, so 5 dots of h = 10 take 5 * 20 = 100
 		// px, the trailing gap included.
-		w = (float)total * (h * 2f);
-		myframe = new Rect(((float)Screen.width - w) / 2f, GridControl.GetAbsCellRect(0f, GridControl.GetNumRows() - 2, 1f, 1f).y, w, h);
+		w = total * (h * 2f);
+		myframe = new Rect((Screen.width - w) / 2f, GridControl.GetAbsCellRect(0f, GridControl.GetNumRows() - 2, 1f, 1f).y, w, h);
 		// The component frame is enlarged by 20 px on every side so touches near the dots still
 		// land on it.
 		frame = Utils.clone(myframe, -20f, -20f, 40f, 40f);
@@ -51,11 +51,11 @@ public class PushPager : PushComponent
 		{
 			if (i == selected)
 			{
-				GUI.DrawTexture(new Rect((float)i * (h * 2f), 0f, h, h), whiteDot);
+				GUI.DrawTexture(new Rect(i * (h * 2f), 0f, h, h), whiteDot);
 			}
 			else
 			{
-				GUI.DrawTexture(new Rect((float)i * (h * 2f), 0f, h, h), shadowDot);
+				GUI.DrawTexture(new Rect(i * (h * 2f), 0f, h, h), shadowDot);
 			}
 		}
 		GUI.EndGroup();

@@ -44,7 +44,7 @@ public class PushToggleButton : PushComponent
 
 	private void Start()
 	{
-		_guilabel = (base.gameObject.AddComponent(typeof(PushLabel)) as PushLabel);
+		_guilabel = gameObject.AddComponent(typeof(PushLabel)) as PushLabel;
 		AddSubComponent(_guilabel);
 		_guilabel.enabled = true;
 		_guilabel.onClick += onDeeplink;
@@ -66,7 +66,7 @@ public class PushToggleButton : PushComponent
 	public void Draw(Rect _rect, string _label, Color _color, FontSize fontSize, bool lightTypo = false, float offsetX = 0f, float offsetY = 0f, bool upperCase = false, float _fontSizePts = -1f, int scaleFactor = 1, TextAnchor _align = TextAnchor.UpperLeft)
 	{
 		performOffsets(Equations.QuartEaseOut);
-		base.enabled = true;
+		enabled = true;
 		GUI.SetNextControlName(controlId);
 		// When the on-screen keyboard has closed, focus naming is cleared so the control stops
 		// counting as focused.
@@ -95,18 +95,18 @@ public class PushToggleButton : PushComponent
 		hitArea = Utils.clone(Utils.toSquare(frame), -10f, -10f, 20f, 20f);
 		if (error)
 		{
-			Graphix.DrawRect(Utils.toSquare(frame), new Color(1f, 0f, 0f, 0.2f), base.a);
+			Graphix.DrawRect(Utils.toSquare(frame), new Color(1f, 0f, 0f, 0.2f), a);
 		}
 		else
 		{
-			Graphix.DrawRect(Utils.toSquare(frame), new Color(0f, 0f, 0f, 0.5f), base.a);
+			Graphix.DrawRect(Utils.toSquare(frame), new Color(0f, 0f, 0f, 0.5f), a);
 		}
 		// The label starts right of the box plus a gap of 20 % of the row height.
 		_guilabel.frame = Utils.clone(_rect, absOffset.x + _rect.height * 0.2f + Utils.toSquare(frame).width, _rect.height * 0.1f);
 		_guilabel.DrawLabel(_label, _guilabel.frame, _color, fontSize, lightTypo, offsetX, offsetY, upperCase, _fontSizePts, scaleFactor, _align);
 		// The label only accepts clicks once fully faded in.
-		_guilabel.enabled = base.a == 1f;
-		if (base.a == 1f)
+		_guilabel.enabled = a == 1f;
+		if (a == 1f)
 		{
 			_guilabel.push();
 		}
@@ -119,7 +119,7 @@ public class PushToggleButton : PushComponent
 			{
 				Constants.ImageMap = (Resources.Load("icons/icons_anim") as Texture2D);
 			}
-			GUI.color = new Color(1f, 1f, 1f, base.a);
+			GUI.color = new Color(1f, 1f, 1f, a);
 			Rect imageMapCoords = ARComponent.getImageMapCoords(14, 1, 1);
 			Rect position = Utils.centerInRect(Utils.toSquare(frame), 2f, default(Vector2));
 			GUI.DrawTextureWithTexCoords(position, Constants.ImageMap, imageMapCoords);

@@ -19,7 +19,7 @@ public class SectionHeader : PushComponent
 	/// </summary>
 	public void createBB()
 	{
-		backButton = (base.gameObject.AddComponent(typeof(BackButton)) as BackButton);
+		backButton = gameObject.AddComponent(typeof(BackButton)) as BackButton;
 		backButton.onClick += goBack;
 		backButton.SetFrame(GridControl.GetAbsCellRect(new Rect(0f, 0f, 1f, 3f)));
 		AddSubComponent(backButton);
@@ -28,13 +28,13 @@ public class SectionHeader : PushComponent
 	public void drawBasics()
 	{
 		performOffsets(Equations.QuartEaseOut);
-		Rect absCellRect = GridControl.GetAbsCellRect(1f, 0f, (float)(GridControl.GetNumColumns() - 1), 3f);
-		Graphix.DrawRect(new Rect(0f, 0f, GridControl.GetAbsCellRect(0f, 0f, 1f, 3f).x, absCellRect.height), Constants.PLANE_DARK_PLANE, base.a);
-		Graphix.DrawShadowedRect(new Rect(absCellRect.x, 0f, (float)Screen.width - absCellRect.x, absCellRect.height), Constants.PLANE_DARK_PLANE, new Color(-1f, -1f, -1f, -1f), new Color(-1f, -1f, -1f, -1f), Constants.PLANE_LIGHT_SHADOW, new Color(-1f, -1f, -1f, -1f), base.a);
-		Graphix.DrawLine(new Rect(0f, 0f, Screen.width, absCellRect.height), Constants.PLANE_DARK_SHADOW, base.a, LinePosition.BOTTOM);
+		Rect absCellRect = GridControl.GetAbsCellRect(1f, 0f, GridControl.GetNumColumns() - 1, 3f);
+		Graphix.DrawRect(new Rect(0f, 0f, GridControl.GetAbsCellRect(0f, 0f, 1f, 3f).x, absCellRect.height), Constants.PLANE_DARK_PLANE, a);
+		Graphix.DrawShadowedRect(new Rect(absCellRect.x, 0f, Screen.width - absCellRect.x, absCellRect.height), Constants.PLANE_DARK_PLANE, new Color(-1f, -1f, -1f, -1f), new Color(-1f, -1f, -1f, -1f), Constants.PLANE_LIGHT_SHADOW, new Color(-1f, -1f, -1f, -1f), a);
+		Graphix.DrawLine(new Rect(0f, 0f, Screen.width, absCellRect.height), Constants.PLANE_DARK_SHADOW, a, LinePosition.BOTTOM);
 		// The back button takes no input while the header is leaving, so it cannot fire twice
 		// during the exit animation.
-		if (base.a > 0f && base.animationState != PushComponentAnimationState.LEAVE)
+		if (a > 0f && animationState != PushComponentAnimationState.LEAVE)
 		{
 			backButton.push();
 		}
