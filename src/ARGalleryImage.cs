@@ -68,13 +68,13 @@ public class ARGalleryImage : ARComponent
 			if(imgAlpha > 1.0f) imgAlpha = 1.0f;
 			
 		// retrieve rect and margin
-		Rect imgageCellRect	= GridControl.GetAbsCellRect(grid, true);
+		Rect imageCellRect	= GridControl.GetAbsCellRect(grid, true);
 		
 		Color DefaultColor 		= GUI.color;
 		Color imgColor = state == State.over ? Color.red : Color.black;
 		imgColor.a = imgAlpha;
 		GUI.color = imgColor; 
-		if(ARComponent.uniImage != null) GUI.DrawTexture(imgageCellRect, ARComponent.uniImage);
+		if(ARComponent.uniImage != null) GUI.DrawTexture(imageCellRect, ARComponent.uniImage);
 		GUI.color 				= DefaultColor;
 		
 		} else {
@@ -106,13 +106,13 @@ public class ARGalleryImage : ARComponent
 				if(imgAlpha > 1.0f) imgAlpha = 1.0f;
 			}
 				
-			Rect imgageCellRect	= GridControl.GetAbsCellRect(grid, true);
+			Rect imageCellRect	= GridControl.GetAbsCellRect(grid, true);
 			Color DefaultColor 	= GUI.color;
 
 			Color imgColor = state == State.over ? Color.red : Color.white;
 			imgColor.a = imgAlpha;
 			GUI.color = imgColor; 			
-			GUI.DrawTexture(imgageCellRect, trackImageTX);
+			GUI.DrawTexture(imageCellRect, trackImageTX);
 			GUI.color 			= DefaultColor;
 		}
 		

@@ -140,10 +140,10 @@ public class CellOpenChallenge : FlexibleCell
         
         // The race-now text is measured so the label rect can be moved left by its width, keeping
         // its right edge 3.3 columns from the row's end.
-        Vector2 d = Graphix.GetDimensions(Dict.GetCopy(Def.LABEL_RACE_NOW), true, 1, FontSize.HighscoreCell, true, 1f);
-        Rect w = Utils.rectInRect(frame, new Rect(GridControl.GetNumColumns() - 3.3f, 0.5f, 4f, 2f));
+        Vector2 raceNowSize = Graphix.GetDimensions(Dict.GetCopy(Def.LABEL_RACE_NOW), true, 1, FontSize.HighscoreCell, true, 1f);
+        Rect raceNowRect = Utils.rectInRect(frame, new Rect(GridControl.GetNumColumns() - 3.3f, 0.5f, 4f, 2f));
         raceNow.DrawLabel(	Def.LABEL_RACE_NOW,
-                                w.clone(-d.x, 0, 0, 0),
+                                raceNowRect.clone(-raceNowSize.x, 0, 0, 0),
                                 Constants.TEXTCOLOR_WHITE,
                                 FontSize.HighscoreCell, true, 0f, 0.5f, true, 1f, 1, UnityEngine.TextAnchor.UpperRight);
                                 

@@ -53,22 +53,22 @@ public class ChallengeBadge : FlexibleCell {
 	public override void Build(object _data, int _id) {
 		Challenge challengeData = _data as Challenge;
 		
-		float touched_offset = 0f;
+		float slideX = 0f;
 		if ( this.alpha != 1.0f ) {
-			touched_offset = TweenCS.tween(Equations.QuartEaseOut, this.alpha, -this.frame.width, this.frame.width, 1.0f);
+			slideX = TweenCS.tween(Equations.QuartEaseOut, this.alpha, -this.frame.width, this.frame.width, 1.0f);
 		}
-		Graphix.DrawRect(Utils.clone(this.frame, touched_offset, 0f, 0f, -1f), Constants.PLANE_DARK_PLANE, this.alpha);
+		Graphix.DrawRect(Utils.clone(this.frame, slideX, 0f, 0f, -1f), Constants.PLANE_DARK_PLANE, this.alpha);
 		
 		string name;
 		Color col = (this.isFaster == true) ? Constants.TEXTCOLOR_GREEN : Constants.TEXTCOLOR_WHITE;
 		int timeInMs;
-		int sh1;
+		int timeLabelId;
 		string fbid;
 		
 		if ( isChallenge == true ) {
 			name = challengeData.challengerName;
 			timeInMs = challengeData.timems;
-			sh1 = Def.LABEL_OPONENT_TIME;
+			timeLabelId = Def.LABEL_OPONENT_TIME;
 			fbid = challengeData.fbid;
 
 			this.labelChallenge.DrawLabel(Def.BADGE_CHALLENGE, Utils.rectInRect(this.frame, new Rect(1.3f, 0, 2, 3)), Constants.TEXTCOLOR_WHITE, FontSize.Headline, true, 0f, 1.2f, true, 1f, 1, TextAnchor.UpperLeft);
@@ -80,7 +80,7 @@ public class ChallengeBadge : FlexibleCell {
 		} else {
 			name = Storage.player.playerName;
 			timeInMs = challengeData.myTimeInMs;
-			sh1 = Def.LABEL_YOUR_TIME;
+			timeLabelId = Def.LABEL_YOUR_TIME;
 			fbid = Storage.player.facebookID;
 		}
 		
@@ -98,7 +98,7 @@ public class ChallengeBadge : FlexibleCell {
 			TextAnchor.UpperLeft
 		);
 		
-		this.yourTime.DrawLabel(sh1, Utils.rectInRect(this.frame, new Rect(GridControl.GetNumColumns() - 2, 0, 2, 3)), col, FontSize.Sup, false, 0.5f, 0.7f, true, 1f, 1, TextAnchor.UpperLeft);
+		this.yourTime.DrawLabel(timeLabelId, Utils.rectInRect(this.frame, new Rect(GridControl.GetNumColumns() - 2, 0, 2, 3)), col, FontSize.Sup, false, 0.5f, 0.7f, true, 1f, 1, TextAnchor.UpperLeft);
 		this.yourTimeValue.DrawLabel(Utils.formatMS(timeInMs), Utils.rectInRect(this.frame, new Rect(GridControl.GetNumColumns() - 2, 0, 2, 3)), Constants.TEXTCOLOR_WHITE, FontSize.Headline, true, 0.5f, 1.5f, true, 1f, 1, TextAnchor.UpperLeft);
 	
 		if ( this.pushState != PushComponentState.IDLE ) {

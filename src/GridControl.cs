@@ -405,12 +405,12 @@ public class GridControl : MonoBehaviour
 			{
 				for(int j = 0; j < NumColumns; j++)
 				{
-					Rect tmp = GetAbsCellRect(new Rect(j, i, 1, 1));
-					tmp.x += GapX / 2;
-					tmp.y += GapY / 2;
-					tmp.width -= GapX;
-					tmp.height -= GapY;
-					GUI.DrawTexture(tmp, uniTex);
+					Rect cellRect = GetAbsCellRect(new Rect(j, i, 1, 1));
+					cellRect.x += GapX / 2;
+					cellRect.y += GapY / 2;
+					cellRect.width -= GapX;
+					cellRect.height -= GapY;
+					GUI.DrawTexture(cellRect, uniTex);
 				}
 			}
 		}

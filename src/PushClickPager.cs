@@ -41,11 +41,11 @@ public class PushClickPager : PushComponent
         // shifted by that margin. The result is clamped to 0 .. total - 1, so clicks in the
         // margins choose the first or last page.
         float inX = Input.mousePosition.x - frame.x;
-        float hex = (h * 3);
+        float dotSpacing = (h * 3);
         if (onPageSelected != null)
         {
-            int myid = Math.Max(Math.Min(total - 1,(int)Mathf.Floor(inX / hex)), 0);
-            onPageSelected(myid);
+            int page = Math.Max(Math.Min(total - 1,(int)Mathf.Floor(inX / dotSpacing)), 0);
+            onPageSelected(page);
         }
     }
     

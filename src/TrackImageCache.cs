@@ -37,13 +37,13 @@ public class TrackImageCache : MonoBehaviour {
 		// After more than 20 different ids in one cycle, further requests get null.
 		if(requested.Count > maxImages) return null;
 		
-		bool _loaded	= false;
+		bool _requested	= false;
 		for(int i=0; i<requested.Count; i++){
 			if(requested[i] == _trackid){
-				_loaded	= true;
+				_requested	= true;
 			}
 		}
-		if(!_loaded){
+		if(!_requested){
 			requested.Add(_trackid);
 		}
 		

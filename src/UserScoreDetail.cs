@@ -191,7 +191,7 @@ public class UserScoreDetail : PushComponent
 		
 		// Label 47 is appended after every score value here, so all five score lines share one
 		// unit string.
-		string strRaceSingle = Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS);		
+		string pointsUnit = Dict.GetLabel(Def.HIGHSCORE_COPY_POINTS);		
 		
 		// The first band is 3 + offsetTop tall, so on iPad it also covers the added top space.
 		// Each band's height is reduced by one in the Utils.clone argument, which keeps a one-unit
@@ -209,7 +209,7 @@ public class UserScoreDetail : PushComponent
 		supPubTracks.DrawLabel( Def.HIGHSCORE_COPY_YOUR_PUBLISHED_TRACKS, Utils.rectInRect( frame, new Rect(0.3f,0 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainPubTracks.DrawLabel( Utils.formatScore(Storage.player.publishedTracks), Utils.rectInRect( frame, new Rect(0.3f,0 + offsetTop,1,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
 		descPubTracks.DrawLabel( Def.HIGHSCORE_COPY_YOUR_PUBLISHED_TRACKS_DETAIL, Utils.rectInRect( frame, new Rect(4,0 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
-		scorePubTracks.DrawLabel( Utils.formatScore(Storage.player.publishedTracksScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,0 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);		
+		scorePubTracks.DrawLabel( Utils.formatScore(Storage.player.publishedTracksScore) + " " + pointsUnit , Utils.rectInRect( frame, new Rect(2,0 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);		
 		
 		// The order on screen is challenges at row 3 and races on own tracks at row 6, which
 		// differs from the field and Start order. onStartEnter animates the races row second, so
@@ -217,19 +217,19 @@ public class UserScoreDetail : PushComponent
 		supChallenges.DrawLabel( Def.HIGHSCORE_COPY_YOUR_WON_CHALLENGES, Utils.rectInRect( frame, new Rect(0.3f,3 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainChallenges.DrawLabel( Utils.formatScore(Storage.player.wonChallenges), Utils.rectInRect( frame, new Rect(0.3f,3 + offsetTop,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
 		descChallenges.DrawLabel( Def.HIGHSCORE_COPY_YOUR_WON_CHALLENGES_DETAIL, Utils.rectInRect( frame, new Rect(4,3 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
-		scoreChallenges.DrawLabel( Utils.formatScore(Storage.player.wonChallengesScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,3 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);		
+		scoreChallenges.DrawLabel( Utils.formatScore(Storage.player.wonChallengesScore) + " " + pointsUnit , Utils.rectInRect( frame, new Rect(2,3 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);		
 		
 		supRaces.DrawLabel( Def.HIGHSCORE_COPY_RACES_ON_YOUR_TRACKS, Utils.rectInRect( frame, new Rect(0.3f,6 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainRaces.DrawLabel( Utils.formatScore(Storage.player.racesOnMyTracks), Utils.rectInRect( frame, new Rect(0.3f,6 + offsetTop,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
 		descRaces.DrawLabel( Def.HIGHSCORE_COPY_RACES_ON_YOUR_TRACKS_DETAIL, Utils.rectInRect( frame, new Rect(4,6 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
-		scoreRaces.DrawLabel( Utils.formatScore(Storage.player.racesOnMyTracksScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,6 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);
+		scoreRaces.DrawLabel( Utils.formatScore(Storage.player.racesOnMyTracksScore) + " " + pointsUnit , Utils.rectInRect( frame, new Rect(2,6 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);
 		
 		supDriven.DrawLabel( Def.HIGHSCORE_COPY_RACES_DRIVEN, Utils.rectInRect( frame, new Rect(0.3f,9 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		// Races driven is drawn with plain ToString, not formatScore like the other counts, so
 		// large values may look different from the neighbouring numbers.
 		mainDriven.DrawLabel( Storage.player.drivenRaces.ToString(), Utils.rectInRect( frame, new Rect(0.3f,9 + offsetTop,2,1) ), Constants.TEXTCOLOR_WHITE, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
 		descDriven.DrawLabel( Def.HIGHSCORE_COPY_RACES_DRIVEN_DETAIL, Utils.rectInRect( frame, new Rect(4,9 + offsetTop,3.5f,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, false, 0, 0.4f, false, 1, 18);
-		scoreDriven.DrawLabel( Utils.formatScore(Storage.player.drivenRacesScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,9 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);
+		scoreDriven.DrawLabel( Utils.formatScore(Storage.player.drivenRacesScore) + " " + pointsUnit , Utils.rectInRect( frame, new Rect(2,9 + offsetTop,3,3) ), Constants.TEXTCOLOR_WHITE, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);
 		
 		// Summed in int with no overflow check. The total shown is derived here on every GUI pass
 		// and is not read from storage.
@@ -238,7 +238,7 @@ public class UserScoreDetail : PushComponent
 		totalScore += Storage.player.racesOnMyTracksScore;
 		totalScore += Storage.player.drivenRacesScore;
 		totalScore += Storage.player.wonChallengesScore;		
-		scoreTotal.DrawLabel( Utils.formatScore(totalScore) + " " + strRaceSingle , Utils.rectInRect( frame, new Rect(2,12 + offsetTop,3,3) ), Constants.TEXTCOLOR_GREEN, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);	
+		scoreTotal.DrawLabel( Utils.formatScore(totalScore) + " " + pointsUnit , Utils.rectInRect( frame, new Rect(2,12 + offsetTop,3,3) ), Constants.TEXTCOLOR_GREEN, FontSize.Custom, true, 0.0f, 1.4f, true, 1, 25);	
 		
 		supRankN.DrawLabel( Def.HIGHSCORE_COPY_YOUR_RANK_NATIONAL, Utils.rectInRect( frame, new Rect(0.3f,12 + offsetTop,3,1) ), Constants.TEXTCOLOR_WHITE, FontSize.Sup, false, 0.0f, 0.5f, true);
 		mainRankN.DrawLabel( Utils.formatScore(Storage.player.rankNational), Utils.rectInRect( frame, new Rect(0.3f,12 + offsetTop,2,1) ), Constants.TEXTCOLOR_GREEN, FontSize.HighscoreCell, true, 0.0f, 1.4f, true);
