@@ -151,7 +151,7 @@ public class ARImage : ARComponent
 			if(screenAspect > imageAspect) {
 				// make it full screen width 
 				float fullWidth = sw;
-				float height 	= (float)fullWidth / imageAspect;
+				float height 	= fullWidth / imageAspect;
 				
 				absCellRect 	= new Rect(0, (sh - height) / 2.0f, fullWidth, height);
 			}
@@ -262,8 +262,8 @@ public class ARImage : ARComponent
 		imageAspect = (float)texture.width / (float)texture.height;
 		
 		// overwrite with real width / height
-		w = (int)texture.width;
-		h = (int)texture.height;
+		w = texture.width;
+		h = texture.height;
 	
 		type		= Type.Image;
 	}
@@ -274,7 +274,7 @@ public class ARImage : ARComponent
 		imageMapRect = _imageMapRect;
 		
 		// calculate aspect
-		imageAspect = (float)imageMapRect.width / (float)imageMapRect.height;
+		imageAspect = imageMapRect.width / imageMapRect.height;
 		type		= Type.ImageMap;
 	}
 	

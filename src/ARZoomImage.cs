@@ -85,7 +85,7 @@ public class ARZoomImage : ARComponent
 			absCellRect = GridControl.GetAbsCellRect(grid);
 			// Height comes from the cell width and the texture aspect, so the cell's own height is
 			// ignored. With a cell 400 wide and aspect 2 the image is drawn 200 high.
-			absCellRect.height = (float)absCellRect.width/imageAspect; 
+			absCellRect.height = absCellRect.width/imageAspect; 
 			// Each side grows by kenburns, so the rect widens by 2*kenburns and the height by
 			// 2*kenburns/imageAspect, keeping the aspect. At 10 units per second, after 3 s a
 			// 400x200 rect (aspect 2) becomes 460x230.

@@ -48,8 +48,8 @@ public class PushImage : PushComponent
 		
 		float x = frame.x + absOffset.x;
 		float y = frame.y + absOffset.y;
-		float width = (float)frame.width;
-		float height = (float)frame.height;
+		float width = frame.width;
+		float height = frame.height;
 		// Height comes from the image aspect, not from frame.height, so the image keeps its
 		// proportions.
 		height = width / aspect;
