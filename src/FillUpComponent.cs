@@ -14,8 +14,8 @@ public class FillUpComponent : PushComponent {
 		Rect headerRect = new Rect();
 		Rect footerRect = new Rect();
 		
-		float tmpWidth = 0;
-		float tmpHeight = 0;
+		float stripWidth = 0;
+		float stripHeight = 0;
 		
 		Rect topRowRect = GridControl.GetAbsCellRect(0f, 0f, GridControl.GetNumColumns(), 1f);
 		
@@ -29,11 +29,11 @@ public class FillUpComponent : PushComponent {
 		
 		if ( this.includeHeader == true && this.includeFooter == false) {
 			
-			tmpWidth = GridControl.GetAbsCellRect(0f, 0f, headerRectWidth, headerRectHeight).x;
-			tmpHeight = GridControl.GetAbsCellRect(0f, GridControl.GetNumRows() - footerRectHeight, footerRectWidth, footerRectHeight).y;
+			stripWidth = GridControl.GetAbsCellRect(0f, 0f, headerRectWidth, headerRectHeight).x;
+			stripHeight = GridControl.GetAbsCellRect(0f, GridControl.GetNumRows() - footerRectHeight, footerRectWidth, footerRectHeight).y;
 	
-			headerRect = new Rect(0, offsetY, tmpWidth + 0, tmpHeight + 0);
-			footerRect = new Rect(topRowRect.x + topRowRect.width, offsetY, tmpWidth + 0, tmpHeight + 0);
+			headerRect = new Rect(0, offsetY, stripWidth + 0, stripHeight + 0);
+			footerRect = new Rect(topRowRect.x + topRowRect.width, offsetY, stripWidth + 0, stripHeight + 0);
 			
 		}
 		

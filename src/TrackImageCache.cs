@@ -81,12 +81,12 @@ public class TrackImageCache : MonoBehaviour {
 		int _looper		= 0;
 		int _rest		= requested.Count;
 		
-		foreach(string i in trackimages.Keys)
+		foreach(string key in trackimages.Keys)
 		{
 			_looper++;
 			// Marks entries near the end of the enumeration as pending once their count plus the
 			// number of requests exceeds 20.
-			trackimages [ i ].SetPending((_looper+_rest > maxImages));
+			trackimages [ key ].SetPending((_looper+_rest > maxImages));
 		}
  		
 		for(int i=0;i<requested.Count;i++){
@@ -98,8 +98,8 @@ public class TrackImageCache : MonoBehaviour {
 		List<string> _remove	= new List<string>();
 		
 		
-		foreach(string i in trackimages.Keys){
-			TrackImage _to		= trackimages [ i ];
+		foreach(string key in trackimages.Keys){
+			TrackImage _to		= trackimages [ key ];
 			if(_to.pending){
 				_remove.Add(_to.id);
 			}
