@@ -214,11 +214,11 @@ public class CarDriveControl : MonoBehaviour {
 			lightRef.parent = carBody;
 
 
-        Engine.OnEngineKilledEvent += resetPos2;
+        Engine.OnEngineKilledEvent += onEngineKilled;
 
     }
 
-	public void resetPos2(){
+	public void onEngineKilled(){
 		soundControl.stopLoop();
 		// The car is moved far below the track and out of view.
 		transform.position = Vector3.up * -2000f;
@@ -276,7 +276,7 @@ public class CarDriveControl : MonoBehaviour {
         // Boosts within ±1 km/h show as an empty string.
         if (CarDriveControl.me.boostSpeed < -1f)
 		{
-			return string.Empty + CarDriveControl.me.boostSpeed.ToString("0.0") + " KM/H";
+			return CarDriveControl.me.boostSpeed.ToString("0.0") + " KM/H";
 		}
 		else if (CarDriveControl.me.boostSpeed > 1f)
 		{
@@ -372,8 +372,8 @@ public class CarDriveControl : MonoBehaviour {
         return val;
     }
 
-    public UnityEngine.Vector3 createFirstPos = Vector3.zero;
-    public UnityEngine.Vector3 createLastPos = Vector3.zero;
+    public Vector3 createFirstPos = Vector3.zero;
+    public Vector3 createLastPos = Vector3.zero;
 
     public void init()
     {
@@ -762,19 +762,19 @@ public class CarDriveControl : MonoBehaviour {
 			
 			// Lanes are clamped to ±4 (±3 in demo). With target.x = lane·3 that is ±12 or ±9
 			// units, before the border clamp.
-			int sub = 4;
+			int maxLane = 4;
 			if(Engine.engineMode == Engine.EngineMode.DEMO)
-				sub = 3;
+				maxLane = 3;
 				
-			if( targetLane < -sub)
-				targetLane = -sub;
-			if( targetLane > sub)
-				targetLane = sub;
+			if( targetLane < -maxLane)
+				targetLane = -maxLane;
+			if( targetLane > maxLane)
+				targetLane = maxLane;
 		
-			if( currentLane < -sub)
-				currentLane = -sub;
-			if( currentLane > sub)
-				currentLane = sub;
+			if( currentLane < -maxLane)
+				currentLane = -maxLane;
+			if( currentLane > maxLane)
+				currentLane = maxLane;
             currentLane += (targetLane - currentLane) / (1f - deltaTime*2f);
 
 			target.x = currentLane * 3f;
@@ -858,13 +858,13 @@ public class CarDriveControl : MonoBehaviour {
 		uspeed = speed / speedMax;
 
 
-        Quaternion r = Quaternion.LookRotation(target - pos);
+        Quaternion lookAtTarget = Quaternion.LookRotation(target - pos);
 
         // Quaternion.Angle is always between 0 and 180. The cross product's y tells whether the
         // target lies left or right, and that sets the sign.
         int sign = Vector3.Cross(target - pos, alias2D.forward).y < 0f ? -1 : 1;
-        idealFacingAngle = r.eulerAngles.y;
-        targetSteerAngle = Quaternion.Angle(alias2D.rotation, r) * -sign;
+        idealFacingAngle = lookAtTarget.eulerAngles.y;
+        targetSteerAngle = Quaternion.Angle(alias2D.rotation, lookAtTarget) * -sign;
         currentSteerAngle = alias2D.eulerAngles.y;
 
 
@@ -902,12 +902,12 @@ public class CarDriveControl : MonoBehaviour {
 		float targetRotation = clampedSteerAngle;
 		// This gives 90° minus the steer angle, in radians. Tan of it is large near zero steer,
 		// which is why a tiny steer angle takes the straight branch below instead.
-		float clampedRotation = (90f*Mathf.PI)/180f - (0.017453292f * targetRotation);
+		float clampedRotation = (90f*Mathf.PI)/180f - (Mathf.Deg2Rad * targetRotation);
 
 
-			float wheelTrack =  Vector3.Distance(wheelFR.position, wheelRR.position);
+			float wheelBase =  Vector3.Distance(wheelFR.position, wheelRR.position);
 			
-			float curveRadius = wheelTrack * Mathf.Tan(clampedRotation);
+			float curveRadius = wheelBase * Mathf.Tan(clampedRotation);
 			
 			
 			speedOverGround = PathCreator.GetForwardDistance(pos);
@@ -924,8 +924,8 @@ public class CarDriveControl : MonoBehaviour {
 			{
 		        // The pivot moves one full circle of 2π·curveRadius, so circleAngle turns arc
 		        // length into degrees. With r = 10 and 1 unit of travel that is 360/62.83 ≈ 5.7°.
-		        float minCircleRadius = 6.2831855f * curveRadius;
-		        float circleAngle = 360f / minCircleRadius * (speed + boostSpeed) * worldScale * deltaTime;
+		        float circumference = 6.2831855f * curveRadius;
+		        float circleAngle = 360f / circumference * (speed + boostSpeed) * worldScale * deltaTime;
 		
 		        float speedFactor = 1.0f;
 		        
@@ -1122,17 +1122,17 @@ public class CarDriveControl : MonoBehaviour {
         // as the body's up. The spring terms a–d are multiplied by 0, so they add nothing.
         Vector3 s = wheelFL.position + wheelFL.up*a - (wheelRR.position+wheelRR.up*d);
         Vector3 t = wheelFR.position + wheelFR.up*b - (wheelRL.position+wheelRL.up*c);
-        Vector3 T = Vector3.Cross(s, t);
+        Vector3 bodyUp = Vector3.Cross(s, t);
 
         Vector3 forward = transform.forward;
         // Forward comes from the left wheel pair, so the body pitches with the slope.
         forward = (((wheelFL.position - wheelRL.position).normalized));
 
-        Quaternion q = Quaternion.LookRotation(forward, T);
+        Quaternion bodyRotation = Quaternion.LookRotation(forward, bodyUp);
 
         float tiltStrength = 0.2f;
         // A slerp of 0.2 per fixed step smooths the tilt instead of snapping to it.
-        carBody.rotation = Quaternion.Slerp(carBody.rotation, q, tiltStrength);
+        carBody.rotation = Quaternion.Slerp(carBody.rotation, bodyRotation, tiltStrength);
 
 		wheelFL.rotation = carBody.rotation;
 		wheelFR.rotation = carBody.rotation;
