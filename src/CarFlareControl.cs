@@ -114,21 +114,21 @@ public class CarFlareControl : MonoBehaviour
 
         // The mouse reading is replaced in both branches below, so emission is 1 while braking and
         // 0.5 otherwise.
-        float myMouseX = Input.mousePosition.x / Screen.width;
+        float emissionAmount = Input.mousePosition.x / Screen.width;
 
         if (brake == true)
         {
-            myMouseX = 1f;
+            emissionAmount = 1f;
         }
         else
         {
-            myMouseX = 0.5f;
+            emissionAmount = 0.5f;
         }
 
 
         // This is set on the Material itself, so every renderer using carMaterial shows the same
         // emission.
-        carMaterial.SetFloat("_emission_amount", myMouseX);
+        carMaterial.SetFloat("_emission_amount", emissionAmount);
 
 
         if (carDriveControl == null) return;

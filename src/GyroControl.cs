@@ -14,7 +14,7 @@ public class GyroControl : MonoBehaviour
 	public float lineRecordStartWidth = 10.0f;
 	public float lineRecordEndWidth   = 50.0f;
 	
-	private bool gyroBool;
+	private bool hasGyro;
 	private Gyroscope gyro;
 	private Quaternion rotFix;
 	public  Transform dup1, dup2;
@@ -52,10 +52,10 @@ public class GyroControl : MonoBehaviour
 		transform.parent = parent.transform;
 		parent.transform.parent = oldPar;
 
-		gyroBool = Input.isGyroAvailable;
+		hasGyro = Input.isGyroAvailable;
 		if(Camera.mainCamera != null) cam = Camera.mainCamera.transform;
 		
-		if (gyroBool)
+		if (hasGyro)
 		{
 			gyro 			= Input.gyro;
 			gyro.enabled 	= true;
@@ -186,14 +186,14 @@ public class GyroControl : MonoBehaviour
 			Destroy(dupItem2.gameObject, 15);
 		}
 		
-		if(gyroBool){
+		if(hasGyro){
 			Quaternion q = gyro.attitude * rotFix;
 			transform.localRotation = q;
 		}else{
 			// The screen position maps to 0..2π radians, and each step closes a tenth of the gap.
 			// With the mouse at mid-width the target is π, so mx moves from 0 to 0.314.
-			mx += (Input.mousePosition.x / Screen.width  * 3.1415927f*2 - mx) / 10;
-			my += (Input.mousePosition.y / Screen.height * 3.1415927f*2 - my) / 10;
+			mx += (Input.mousePosition.x / Screen.width  * Mathf.PI*2 - mx) / 10;
+			my += (Input.mousePosition.y / Screen.height * Mathf.PI*2 - my) / 10;
 			// EulerAngles takes radians, unlike Quaternion.Euler.
 			Quaternion q = Quaternion.EulerAngles(0,mx,my);
 			transform.localRotation = q;

@@ -12,9 +12,9 @@ public class lensFlareFadeLaternen : MonoBehaviour {
 
 	private Light light;
 
-	private float coord1 = 1.2f;
+	private float viewportMax = 1.2f;
 
-	private float coord2 = -0.2f;
+	private float viewportMin = -0.2f;
 
 	private float strength = 50.0f;
 
@@ -42,7 +42,7 @@ public class lensFlareFadeLaternen : MonoBehaviour {
 		// Viewport coordinates run 0..1 across the screen; the 0.2 margin on each side keeps the
 		// flare lit slightly past the screen edge, so it fades out off-screen instead of popping
 		// at the border.
-		if(coord.x > coord1 || coord.x < coord2 || coord.y < coord2 || coord.y > coord1) {
+		if(coord.x > viewportMax || coord.x < viewportMin || coord.y < viewportMin || coord.y > viewportMax) {
 			lensFlare.brightness = 0.0f;
 		} else {
 			// Any collider between the lantern and the camera hides the flare. The ray length is
