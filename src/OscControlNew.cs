@@ -196,9 +196,9 @@ public class OscControlNew : MonoBehaviour {
             float time = Time.timeSinceLevelLoad;
             lastPosition = transform.position;
 
-            valx = ((Input.mousePosition.x / (float)Screen.width - 0.5f) * 2f);
-            valy = ((Input.mousePosition.y / (float)Screen.height - 0.5f) * 2f);
-            valz = (perlin.Noise((float)time * 0.9f) + 1f) * 0.5f;
+            valx = ((Input.mousePosition.x / Screen.width - 0.5f) * 2f);
+            valy = ((Input.mousePosition.y / Screen.height - 0.5f) * 2f);
+            valz = (perlin.Noise(time * 0.9f) + 1f) * 0.5f;
 	
             valx += UnityEngine.Random.Range(0.0f,0.02f);
             valy += UnityEngine.Random.Range(0.0f,0.02f);
@@ -209,8 +209,8 @@ public class OscControlNew : MonoBehaviour {
 
             // The 1.5 factor lets the mouse reach beyond the tracked cube, e.g. with 1000 the edge
             // of the screen lands at x = 1500.
-            float s = kinectScale * (float)1.5;
-            Vector3 v = new Vector3((float)(valx * s), (float)(valy * s), (float)(valz * s));
+            float s = kinectScale * 1.5f;
+            Vector3 v = new Vector3(valx * s, valy * s, valz * s);
 
             transform.position = v;
             return;
@@ -228,12 +228,12 @@ public class OscControlNew : MonoBehaviour {
             // Drains every queued packet of every server each step, so the hand position used
             // below is the newest one received.
             while ((packet = item.Value.server.getNextPacket()) != null) {
-                string add = packet.Address;
+                string address = packet.Address;
 
                 int intArg;
-                if (add == "RemoteBtnClick" && TryGetInt(packet, 0, out intArg)) clickedButton = intArg;
-                if (add == "RemoteTrackClick" && TryGetInt(packet, 0, out intArg)) clickedTrack = intArg;
-                if (add == "CreateCommand") {
+                if (address == "RemoteBtnClick" && TryGetInt(packet, 0, out intArg)) clickedButton = intArg;
+                if (address == "RemoteTrackClick" && TryGetInt(packet, 0, out intArg)) clickedTrack = intArg;
+                if (address == "CreateCommand") {
                     int cmdID;
                     if (TryGetInt(packet, 0, out cmdID) && packet.Data.Count > 1 && packet.Data[1] != null) {
                         string cmdStr = packet.Data[1].ToString();
@@ -241,14 +241,14 @@ public class OscControlNew : MonoBehaviour {
                     }
                 }
 
-                if (add == "RaceCommand") {
+                if (address == "RaceCommand") {
                     int raceToId;
                     if (TryGetInt(packet, 0, out raceToId) && packet.Data.Count > 1 && packet.Data[1] != null) {
                         string raceCmdStr = packet.Data[1].ToString();
                     }
                 }
 
-                if (add == "kinectHand") {
+                if (address == "kinectHand") {
                     float hx, hy, hz;
                     // A hand packet is applied only when all three values parse and are finite;
                     // otherwise the previous values stay.
@@ -259,7 +259,7 @@ public class OscControlNew : MonoBehaviour {
                     }
                 }
 
-                if (add == "vsteer") {
+                if (address == "vsteer") {
                     float sx, sy, sz;
                     if (TryGetFloat(packet, 0, out sx) && TryGetFloat(packet, 1, out sy) && TryGetFloat(packet, 2, out sz)) {
                         steerx = sx;
@@ -278,14 +278,14 @@ public class OscControlNew : MonoBehaviour {
         // An all-zero sum is treated as no hand data and falls back to the mouse; a real position
         // whose components cancel out also triggers this.
         if (valx + valy + valz == 0.0) {
-            valx = ((Input.mousePosition.x / (float)Screen.width - 0.5f) * 2f);
-            valy = ((Input.mousePosition.y / (float)Screen.height - 0.5f) * 2f);
-            valz = (perlin.Noise((float)Time.realtimeSinceStartup * 0.2f)) * 2f;
+            valx = ((Input.mousePosition.x / Screen.width - 0.5f) * 2f);
+            valy = ((Input.mousePosition.y / Screen.height - 0.5f) * 2f);
+            valz = (perlin.Noise(Time.realtimeSinceStartup * 0.2f)) * 2f;
         }
 
         int scale = kinectScale;
 
-        Vector3 newPos = new Vector3((float)(valx * scale), (float)(valy * scale), (float)(valz * scale));
+        Vector3 newPos = new Vector3(valx * scale, valy * scale, valz * scale);
 
 
         // Eases toward the target, then snaps once within one unit so the lerp does not creep

@@ -46,13 +46,13 @@ public class OscCursor : MonoBehaviour {
 
         // The arms shrink and close in while tracking or recording; wide margins push them off
         // screen otherwise.
-        float tw = isInKinectRange || isRecording ? 8 : 16;
-        float tm = isInKinectRange || isRecording ? 64 : 2048;
+        float targetWidth = isInKinectRange || isRecording ? 8 : 16;
+        float targetMargin = isInKinectRange || isRecording ? 64 : 2048;
 
         // Each GUI call moves 1/40 of the remaining gap, so the speed depends on how often OnGUI
         // runs.
-        crossWidth += (tw - crossWidth) / 40;
-        crossMargin += (tm - crossMargin) / 40;
+        crossWidth += (targetWidth - crossWidth) / 40;
+        crossMargin += (targetMargin - crossMargin) / 40;
 
         int crossSize = isInKinectRange ? 2 : 1;
         Rect a = new Rect(pos2D.x - crossMargin - crossWidth, pos2D.y, crossWidth, crossSize);    //left

@@ -7,7 +7,7 @@ using UnityEngine;
 public class OscRabbit : MonoBehaviour {
 
     private State state;
-    TrailRenderer trRed;
+    TrailRenderer trail;
 
     private enum State {
         idle,
@@ -31,7 +31,7 @@ public class OscRabbit : MonoBehaviour {
 	void Update () {
         // The trail is moved by hand instead of being parented, so after returning to idle it
         // stays put and fades out.
-        if (state != State.idle && trRed != null) trRed.transform.position = transform.position;
+        if (state != State.idle && trail != null) trail.transform.position = transform.position;
 	}
 
     void onEnterKinectArea() {
@@ -40,10 +40,10 @@ public class OscRabbit : MonoBehaviour {
         if (state == State.record) return;
 
         state = State.white;
-        trRed = Instantiate(OscControlNew.GetTrailWhiteRef()) as TrailRenderer;
-        trRed.startWidth = 4;
-        trRed.autodestruct = true;
-        trRed.time = 3;
+        trail = Instantiate(OscControlNew.GetTrailWhiteRef()) as TrailRenderer;
+        trail.startWidth = 4;
+        trail.autodestruct = true;
+        trail.time = 3;
     }
 
     void onLeaveKinectArea() {
@@ -55,10 +55,10 @@ public class OscRabbit : MonoBehaviour {
 
     void onStartRecording() {
         state = State.record;
-        trRed = Instantiate(OscControlNew.GetTrailRedRef()) as TrailRenderer;
-        trRed.autodestruct = true;
-        trRed.startWidth = 4;
-        trRed.time = 10;
+        trail = Instantiate(OscControlNew.GetTrailRedRef()) as TrailRenderer;
+        trail.autodestruct = true;
+        trail.startWidth = 4;
+        trail.time = 10;
     }
 
     void onStopRecording() {
