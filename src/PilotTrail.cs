@@ -43,25 +43,25 @@ public class PilotTrail : MonoBehaviour {
 		if(w > 24.0f) w = 24.0f;
 		if(w < 4.0f) w = 4.0f;
 		w = 2.0f;
-		var m = w/2.0f;
-		var thh = 0.5f;
-		shapeRect.xMin = -m;
-		shapeRect.xMax = m;
+		var halfWidth = w/2.0f;
+		var height = 0.5f;
+		shapeRect.xMin = -halfWidth;
+		shapeRect.xMax = halfWidth;
 
 		Vector3 p0 = pos;
-		Vector3 p1 = pos + right*m;
-		Vector3 p2 = pos + right*m*0.33f;
-		Vector3 p3 = pos - right*m*0.33f;
-		Vector3 p4 = pos - right*m;
+		Vector3 p1 = pos + right*halfWidth;
+		Vector3 p2 = pos + right*halfWidth*0.33f;
+		Vector3 p3 = pos - right*halfWidth*0.33f;
+		Vector3 p4 = pos - right*halfWidth;
 
-		vertexList.Add (p0-up*thh);
-		vertexList.Add (p1-up*thh);
+		vertexList.Add (p0-up*height);
+		vertexList.Add (p1-up*height);
 		vertexList.Add (p1);
 		vertexList.Add (p2);
 		vertexList.Add (p3);
 		vertexList.Add (p4);
-		vertexList.Add (p4-up*thh);
-		vertexList.Add (p0-up*thh);
+		vertexList.Add (p4-up*height);
+		vertexList.Add (p0-up*height);
 
 		// Beyond 1600 vertices (200 profiles) the oldest profile is dropped, so the list keeps
 		// whole profiles and a bounded length.

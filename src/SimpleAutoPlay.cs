@@ -149,8 +149,8 @@ public class SimpleAutoPlay : MonoBehaviour
         var secondsCount = Mathf.FloorToInt(noiseTimer % 60);
         var minuteCount = Mathf.FloorToInt(noiseTimer / 60);
         // Rounding can give 100, e.g. 1.996 s gives 01:100.
-        var milliseconds = Mathf.RoundToInt((noiseTimer * 100) % 100);
-        return makeTwin(minuteCount) + ":" + makeTwin(secondsCount) + ":"+ makeTwin(milliseconds);
+        var hundredths = Mathf.RoundToInt((noiseTimer * 100) % 100);
+        return makeTwin(minuteCount) + ":" + makeTwin(secondsCount) + ":"+ makeTwin(hundredths);
     }
 
     string makeTwin(int val) {

@@ -48,16 +48,16 @@ public class SteerTan : MonoBehaviour
 		
 		// Basic spherical body rotation
 		float angle = Mathf.PI/2-Mathf.Deg2Rad*wheelAngle;
-		float wheelTrack = Vector3.Distance(wheelFR.position,wheelRR.position);
-		float a = wheelTrack * Mathf.Tan(angle);
-		a+=wheelAngle>0?1:-1; // to the right
+		float wheelBase = Vector3.Distance(wheelFR.position,wheelRR.position);
+		float turnRadius = wheelBase * Mathf.Tan(angle);
+		turnRadius+=wheelAngle>0?1:-1; // to the right
 		// Near-zero steering gives an almost infinite radius, so it drives straight instead.
 		if(Mathf.Abs(wheelAngle)>0.1f)
 		{
-		float stepLength = Mathf.PI*2*a;
+		float circumference = Mathf.PI*2*turnRadius;
 		// Degrees to turn this frame: the distance travelled as a fraction of the circle's
 		// circumference, times 360.
-		float stepMove = 360/stepLength*speed*dt;
+		float stepMove = 360/circumference*speed*dt;
 		
 		float stepScale=1;
 		stepScale=-1;
@@ -67,19 +67,19 @@ public class SteerTan : MonoBehaviour
 		stepScale=(speedScale-0.5f)*4;
 		transform.Translate(Vector3.forward*stepScale);
 		
-		// Moving to the pivot, rotating and moving back makes the body orbit a point a units to
-		// its side.
-		transform.Translate(Vector3.right *a );
+		// Moving to the pivot, rotating and moving back makes the body orbit a point turnRadius
+		// units to its side.
+		transform.Translate(Vector3.right *turnRadius );
 		transform.Rotate(Vector3.up*stepMove);
-		transform.Translate(Vector3.right*-a );
+		transform.Translate(Vector3.right*-turnRadius );
 		transform.Translate(Vector3.forward*-stepScale);
 		}
 		else
 		transform.Translate(Vector3.forward*speed*dt);
 		
 		// Debug rays along the turning radius (cyan) on the right wheels
-		Debug.DrawRay(wheelFR.position, wheelFR.right*-a, Color.cyan);
-		Debug.DrawRay(wheelRR.position, wheelRR.right*-a, Color.cyan);
+		Debug.DrawRay(wheelFR.position, wheelFR.right*-turnRadius, Color.cyan);
+		Debug.DrawRay(wheelRR.position, wheelRR.right*-turnRadius, Color.cyan);
 		
 		float turbo=200;
 		// Spin accumulates across frames, while the reset above clears the steering and spin
@@ -104,7 +104,7 @@ public class SteerTan : MonoBehaviour
 		
 		float wya = wheelFR.eulerAngles.y-180;
 		float angle = Mathf.PI/2-Mathf.Deg2Rad*wya;
-		float wheelTrack = Vector3.Distance(wheelFR.position,wheelRR.position);
-		float a = wheelTrack * Mathf.Tan(angle);		
+		float wheelBase = Vector3.Distance(wheelFR.position,wheelRR.position);
+		float turnRadius = wheelBase * Mathf.Tan(angle);		
 	}
 }
