@@ -55,28 +55,28 @@ public class OscCursor : MonoBehaviour {
         crossMargin += (targetMargin - crossMargin) / 40;
 
         int crossSize = isInKinectRange ? 2 : 1;
-        Rect a = new Rect(pos2D.x - crossMargin - crossWidth, pos2D.y, crossWidth, crossSize);    //left
-        Rect b = new Rect(pos2D.x + crossMargin, pos2D.y, crossWidth, crossSize);    //right
-        Rect d = new Rect(pos2D.x, pos2D.y - crossWidth - crossMargin, crossSize, crossWidth);     //top
-        Rect f = new Rect(pos2D.x, pos2D.y + crossMargin, crossSize, crossWidth);     //bot
+        Rect leftArm = new Rect(pos2D.x - crossMargin - crossWidth, pos2D.y, crossWidth, crossSize);    //left
+        Rect rightArm = new Rect(pos2D.x + crossMargin, pos2D.y, crossWidth, crossSize);    //right
+        Rect topArm = new Rect(pos2D.x, pos2D.y - crossWidth - crossMargin, crossSize, crossWidth);     //top
+        Rect bottomArm = new Rect(pos2D.x, pos2D.y + crossMargin, crossSize, crossWidth);     //bot
         float s = 8;
 
         //CLAMP LINES TO SCREEN
-        a.xMin = Mathf.Max(a.xMin, 0);
+        leftArm.xMin = Mathf.Max(leftArm.xMin, 0);
         // Keeps at least s pixels of each arm visible at the screen edge, so a pointer off screen
         // still shows where it is.
-        a.xMax = Mathf.Max(a.xMax, s);
+        leftArm.xMax = Mathf.Max(leftArm.xMax, s);
 
-        b.xMin = Mathf.Min(b.xMin, w - s);
-        b.xMax = Mathf.Min(b.xMax, w);
+        rightArm.xMin = Mathf.Min(rightArm.xMin, w - s);
+        rightArm.xMax = Mathf.Min(rightArm.xMax, w);
 
-        d.yMin = Mathf.Max(d.yMin, 0);
-        d.yMax = Mathf.Max(d.yMax, s);
+        topArm.yMin = Mathf.Max(topArm.yMin, 0);
+        topArm.yMax = Mathf.Max(topArm.yMax, s);
 
-        f.yMin = Mathf.Min(f.yMin, h - s);
-        f.yMax = Mathf.Min(f.yMax, h);
+        bottomArm.yMin = Mathf.Min(bottomArm.yMin, h - s);
+        bottomArm.yMax = Mathf.Min(bottomArm.yMax, h);
 
-        Rect g = new Rect(pos2D.x, pos2D.y, 1, 1);      //center dot
+        Rect centerDot = new Rect(pos2D.x, pos2D.y, 1, 1);      //center dot
 
         Color oldC = GUI.color;
         GUI.color = isRecording ? rC : c;
@@ -86,12 +86,12 @@ public class OscCursor : MonoBehaviour {
         if (isInKinectRange || isRecording) {
             GUI.TextArea(new Rect(pos2D.x + 16, pos2D.y - 16, 200, 40), pos2D.ToString());
         }
-        GUI.DrawTexture(g, lineTex);
+        GUI.DrawTexture(centerDot, lineTex);
 
-        GUI.DrawTexture(a, lineTex);
-        GUI.DrawTexture(d, lineTex);
-        GUI.DrawTexture(b, lineTex);
-        GUI.DrawTexture(f, lineTex);
+        GUI.DrawTexture(leftArm, lineTex);
+        GUI.DrawTexture(topArm, lineTex);
+        GUI.DrawTexture(rightArm, lineTex);
+        GUI.DrawTexture(bottomArm, lineTex);
 
         GUI.color = oldC;
     }
