@@ -57,22 +57,22 @@ public class SteerTan : MonoBehaviour
 		float circumference = Mathf.PI*2*turnRadius;
 		// Degrees to turn this frame: the distance travelled as a fraction of the circle's
 		// circumference, times 360.
-		float stepMove = 360/circumference*speed*dt;
+		float turnDegrees = 360/circumference*speed*dt;
 		
-		float stepScale=1;
-		stepScale=-1;
+		float pivotOffset=1;
+		pivotOffset=-1;
 
 		float speedScale = (speed/speedMax);
 		// This runs from -2 at rest to +2 at speedMax and shifts the pivot along the forward axis.
-		stepScale=(speedScale-0.5f)*4;
-		transform.Translate(Vector3.forward*stepScale);
+		pivotOffset=(speedScale-0.5f)*4;
+		transform.Translate(Vector3.forward*pivotOffset);
 		
 		// Moving to the pivot, rotating and moving back makes the body orbit a point turnRadius
 		// units to its side.
 		transform.Translate(Vector3.right *turnRadius );
-		transform.Rotate(Vector3.up*stepMove);
+		transform.Rotate(Vector3.up*turnDegrees);
 		transform.Translate(Vector3.right*-turnRadius );
-		transform.Translate(Vector3.forward*-stepScale);
+		transform.Translate(Vector3.forward*-pivotOffset);
 		}
 		else
 		transform.Translate(Vector3.forward*speed*dt);
