@@ -217,14 +217,14 @@ public class DecalDecorator : MonoBehaviour {
 
 
 
-	void printSpeed(int num)
+	void printSpeed(int entry)
 	{
-        // The four lists are parallel, so index num refers to the same stripe in each.
-        bool isSlow = isSlowList[num];
-        int pathPos = pathPosList[num];
+        // The four lists are parallel, so index entry refers to the same stripe in each.
+        bool isSlow = isSlowList[entry];
+        int pathPos = pathPosList[entry];
 
-        Vector3 lane1tr = lane1transList[num];
-        Vector3 lane2tr = lane2transList[num];
+        Vector3 lane1tr = lane1transList[entry];
+        Vector3 lane2tr = lane2transList[entry];
 
         if (isSlow == true)
         {
@@ -233,7 +233,7 @@ public class DecalDecorator : MonoBehaviour {
             
 			// Only even entries print. Slow-down groups of 4 therefore show decals at offsets 0
 			// and 4, while touch detection still uses all four positions.
-			if(num % 2 == 0)
+			if(entry % 2 == 0)
 				DecalControl.PrintSpeedDown(trans);
 		}
 		else
@@ -243,14 +243,14 @@ public class DecalDecorator : MonoBehaviour {
 
 			// Speed-up entries come in lane1/lane2 pairs starting at an even index. The even entry
 			// prints both lanes, and its odd partner is skipped.
-			if(num % 2 == 0)
+			if(entry % 2 == 0)
 				DecalControl.PrintSpeedUp(trans);
 
 
             PathCreator.SetHelperTransform(trans, pathPos);
             trans.Translate(lane2tr);
 
-			if(num % 2 == 0)
+			if(entry % 2 == 0)
 				DecalControl.PrintSpeedUp(trans);
 
 
