@@ -40,7 +40,7 @@ public class CombineChildrenV2
 
         int cnt = 0;
 
-        int fistValidMesh = -1;
+        int firstValidMesh = -1;
 
         for (int i = 0; i < meshFilters.Length; i++)
         {
@@ -56,9 +56,9 @@ public class CombineChildrenV2
             }
 
 
-            if(fistValidMesh == -1)
+            if(firstValidMesh == -1)
             {
-                fistValidMesh = i;
+                firstValidMesh = i;
             }
 
 
@@ -77,8 +77,8 @@ public class CombineChildrenV2
         filter.mesh.CombineMeshes(combine);
 
         // The material comes from the first valid mesh, which may be the parent's own. This needs
-        // at least one valid mesh, since fistValidMesh otherwise stays -1.
-        filter.renderer.material = meshFilters[fistValidMesh].renderer.material;
+        // at least one valid mesh, since firstValidMesh otherwise stays -1.
+        filter.renderer.material = meshFilters[firstValidMesh].renderer.material;
 
     }
 
