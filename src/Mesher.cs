@@ -18,16 +18,16 @@ public class Mesher : MonoBehaviour {
 	/// Each row holds segmentsX points, and the list is read row by row. Rows are removed in place,
 	/// so the input array is copied into a list first.
 	/// </summary>
-	public static Mesh CreateOptimizedMesh(List<Vector3> vertexList, int segmentsX, float angleTreshold, float minVertexDist, float maxVertexDist) {
+	public static Mesh CreateOptimizedMesh(List<Vector3> vertexList, int segmentsX, float angleThreshold, float minVertexDist, float maxVertexDist) {
 		Vector3[] vlist=new Vector3[vertexList.Count];
 		vertexList.CopyTo(vlist);
 	
 		
-		return CreateOptimizedMesh(vlist, segmentsX,angleTreshold,minVertexDist, maxVertexDist);
+		return CreateOptimizedMesh(vlist, segmentsX,angleThreshold,minVertexDist, maxVertexDist);
 		
 	}
 	
-	public static Mesh CreateOptimizedMesh(Vector3[] _vertexList, int segmentsX, float angleTreshold, float minVertexDist, float maxVertexDist) {
+	public static Mesh CreateOptimizedMesh(Vector3[] _vertexList, int segmentsX, float angleThreshold, float minVertexDist, float maxVertexDist) {
 		List<Vector3> vertexList=new List<Vector3>(_vertexList.Length);
 		
 		vertexList.AddRange(_vertexList);
@@ -51,7 +51,7 @@ public class Mesher : MonoBehaviour {
 			// under the max distance, or when the span is too short, or when the middle point is
 			// zero. The index steps back so the next row, now shifted into slot i, gets tested
 			// against the same previous row.
-			if(Mathf.Abs(dotDiff)<angleTreshold && dist<maxVertexDist || dist<minVertexDist || v2==Vector3.zero) {
+			if(Mathf.Abs(dotDiff)<angleThreshold && dist<maxVertexDist || dist<minVertexDist || v2==Vector3.zero) {
 				vertexList.RemoveRange(i,segmentsX);
 				i-=segmentsX;
 			} else  {
@@ -62,12 +62,12 @@ public class Mesher : MonoBehaviour {
 		
 		MonoBehaviour.print("vertexList.Count.after: "+vertexList.Count);
 		
-		Vector3[] arr=new Vector3[vertexList.Count];
-		vertexList.CopyTo(arr);
+		Vector3[] vertices=new Vector3[vertexList.Count];
+		vertexList.CopyTo(vertices);
 		
 		
 		// endY is one less than the row count, so the last row is left out of the mesh.
-		return CreateMesh(arr, 0, arr.Length/segmentsX-1, segmentsX);
+		return CreateMesh(vertices, 0, vertices.Length/segmentsX-1, segmentsX);
 	}
 		
 	
@@ -133,7 +133,6 @@ public class Mesher : MonoBehaviour {
 		
 		
 		// then triangles
-		int v=0;
 		int t=0;
 		
 		float percentY=0;
@@ -211,7 +210,6 @@ public class Mesher : MonoBehaviour {
 					tris[t++]=i;					
 				}
 				
-				v++;
 				
 				
 			}
@@ -248,13 +246,11 @@ public class Mesher : MonoBehaviour {
 		
 		// first vertices
 		for(int i=0; i<vertexCount; i++) {
-			int k=i;
-			vertices[i]=vertexList[k];
+			vertices[i]=vertexList[i];
 		}
 		
 		
 		// then triangles
-		int v=0;
 		int t=0;
 		for(int j=0; j<segmentsY; j++) {
 			for(int i=0; i<segmentsX; i++) {
@@ -283,7 +279,6 @@ public class Mesher : MonoBehaviour {
 				
 				
 				
-				v++;
 				
 				
 			}
@@ -398,8 +393,8 @@ public class Mesher : MonoBehaviour {
 			tangents[i].x = t.x*0f;
 			tangents[i].y = t.y*0f;
 			tangents[i].z = t.z*0f;
-			int dot = (Vector3.Dot(Vector3.Cross(n, t), tan2[i]) < 0f) ? -1 : 1;
-			tangents[i].w = dot; 
+			int handedness = (Vector3.Dot(Vector3.Cross(n, t), tan2[i]) < 0f) ? -1 : 1;
+			tangents[i].w = handedness; 
 		}
 		theMesh.tangents = tangents;
 	}
