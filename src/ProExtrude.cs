@@ -175,9 +175,6 @@ public class ProExtrude : MonoBehaviour {
 	}
 
 	private void build () {
-		// Rome is never treated as low graphics, whatever the performance setting.
-		bool isLoGraphics = !isRome ? Settings.isLoPerformance : false;
-
 		repsCreated = true;
 
 		int start = segmentStart;
@@ -204,7 +201,6 @@ public class ProExtrude : MonoBehaviour {
 		Mesher.closeBottom = closeSpline;
 		meshFilter.mesh.Clear();
 
-		float tt = Time.realtimeSinceStartup;
 		// numSegmentsX is the ring size, so vertexList.Count must be a whole multiple of it.
 		meshFilter.mesh = Mesher.CreateMesh(vertexList, numSegmentsX);
 		Mesher.closeBottom = true;
@@ -222,33 +218,23 @@ public class ProExtrude : MonoBehaviour {
 	}
 
 	public void addVertexSet(Transform htrans) {
-		Quaternion rot = htrans.rotation;
-		Vector3 pos = htrans.position;
-		Vector3 up = htrans.up;
-		Vector3 right = htrans.right;
-
 		// Each profile point is applied in htrans's local space and then undone, so htrans returns
 		// to the path pose for the next point.
 		for(int i=0; i<proVertexList.Length; i++) {
-			Vector3 no = proVertexList[i];
-			htrans.Translate(no);
+			Vector3 profilePoint = proVertexList[i];
+			htrans.Translate(profilePoint);
 			vertexList.Add(htrans.position);
-			htrans.Translate(-no);
+			htrans.Translate(-profilePoint);
 		}
 	}
 
 	public void addColliderVertexSet(Transform htrans) {
-		Quaternion rot = htrans.rotation;
-		Vector3 pos = htrans.position;
-		Vector3 up = htrans.up;
-		Vector3 right = htrans.right;
-		
 		for(int i=0; i<proVertexList.Length; i++) {
-			Vector3 no = proVertexList[i];
+			Vector3 profilePoint = proVertexList[i];
 
-			htrans.Translate(no);
+			htrans.Translate(profilePoint);
 			vercolList.Add(htrans.position);
-			htrans.Translate(-no);
+			htrans.Translate(-profilePoint);
 			
 		}
 	}
