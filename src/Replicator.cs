@@ -114,8 +114,6 @@ public class Replicator : MonoBehaviour {
 
 	public void build () {
 
-		float tt = Time.realtimeSinceStartup;
-
 		// Finish and start replicants place a single copy at their line and return without
 		// combining or setting repsCreated.
 		if (isFinishReplicant) {

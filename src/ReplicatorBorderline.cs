@@ -97,7 +97,6 @@ public class ReplicatorBorderline : MonoBehaviour {
 			Destroy(gameObject);
 			return;
 		}
-		float tt = Time.realtimeSinceStartup;
 
 		numSegmentsY = PathCreator.GetNumSegmentsY();
 		
