@@ -57,7 +57,7 @@ public class Rome : MonoBehaviour {
 		Vector3 p0 = pos;
 		Vector3 p1 = pos + right*hw;
 		// borders
-		Vector3 p22 = pos + right*hw*0.33f;
+		Vector3 p2 = pos + right*hw*0.33f;
         Vector3 p3 = pos - right * hw * 0.33f;
 		Vector3 p4 = pos - right*hw;
 		
@@ -68,7 +68,7 @@ public class Rome : MonoBehaviour {
 		vertexList.Add(p1 + up*hh*-1.0f);
 		
 		vertexList.Add(p1);
-		vertexList.Add(p22);
+		vertexList.Add(p2);
 		vertexList.Add(p3);
 		vertexList.Add(p4);
 		
@@ -164,8 +164,7 @@ public class Rome : MonoBehaviour {
         // Taken once before the loop, this position is the origin that every later cross-section
         // is shifted against.
         PathCreator.SetHelperTransform(htrans, numSegmentsY - 2);
-        var prevPos = htrans.position;
-        var prevRot = htrans.rotation;
+        var origin = htrans.position;
         
 
             for (int i = numSegmentsY-1; i > 0; i--) {
@@ -178,7 +177,7 @@ public class Rome : MonoBehaviour {
                 if (i > numSegmentsY - 9 / PathCreator.pathPrecision)
                     continue;
                 
-                htrans.position -= prevPos;
+                htrans.position -= origin;
 
                 htrans.position += Vector3.left*10;
 
@@ -277,10 +276,10 @@ public class Rome : MonoBehaviour {
 	/// Marks every MeshRenderer object below the given transform as static; this has no effect on
 	/// objects that lack a MeshRenderer.
 	/// </summary>
-	void forceStatic(Transform newPillar) {
-		Component[] arr = newPillar.GetComponentsInChildren(typeof(MeshRenderer));
-		for (int i = 0; i < arr.Length; i++) {
-			MeshRenderer mr = arr[i] as MeshRenderer;
+	void forceStatic(Transform root) {
+		Component[] renderers = root.GetComponentsInChildren(typeof(MeshRenderer));
+		for (int i = 0; i < renderers.Length; i++) {
+			MeshRenderer mr = renderers[i] as MeshRenderer;
 			mr.gameObject.isStatic = true;
 		}
 	}
@@ -319,7 +318,6 @@ public class Rome : MonoBehaviour {
 			verts[i] = vertexList[i];
 		}
 		
-		int cnt2 = 0;
 		int indicesIndex = 0;
 		for (int row = 0; row < numSegmentsAdjusted; row++) {
 			for (int col = 0; col < numSegmentsX; col++) {
@@ -338,7 +336,6 @@ public class Rome : MonoBehaviour {
 					indices[indicesIndex++] = idx+numSegmentsX;
 				}
 				
-				cnt2++;
 			}
 		}
 		
