@@ -220,10 +220,10 @@ public class Parser {
 		track.trackName = N["name"];
 		track.creatorName = N["creatorName"];
 		track.numRaces = N["numRaces"].AsInt;
-		track.createrFBID = N["fbid"];
+		track.creatorFBID = N["fbid"];
 		
 		
-		Debug.Log("Parser.ParseTrack: Name: "+track.trackName+" ID: "+track.trackID+" numRaces: "+track.numRaces+"creatorFBID: "+track.createrFBID);
+		Debug.Log("Parser.ParseTrack: Name: "+track.trackName+" ID: "+track.trackID+" numRaces: "+track.numRaces+"creatorFBID: "+track.creatorFBID);
 		
 		track.setGyroList(N["gyro"]);
 		track.setAcceList(N["acce"]);

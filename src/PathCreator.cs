@@ -649,7 +649,7 @@ public class PathCreator : MonoBehaviour
 		buildArraysFromKinectData();
 	}
 
-	public void printTrackAssJSON(Track track)
+	public void printTrackAsJSON(Track track)
 	{
 		string output = "{\"trackID\":\"152\",\"name\":\"\",\"desc\":null,\"gyro\":\"\",\"acce\":\"\",\"atti\":\"\",\"grav\":\"\",\"kinect_raw\":\"";
 		for (int i = 0; i < track.kinectRawList.Count; i++) {

@@ -22,7 +22,7 @@ public class Track
     public int trackID = -99;
     public string trackName = string.Empty;
     public string creatorName = "Sam T.";
-    public string createrFBID = "-1";
+    public string creatorFBID = "-1";
     public string deviceID = string.Empty;
 
     public int bestScore = 0;
@@ -66,7 +66,7 @@ public class Track
     /// Debug helper. Prints a JSON-like string whose fixed fields are hard-coded and only
     /// kinect_raw comes from the track.
     /// </summary>
-    public static void printTrackAssJSON(Track track){
+    public static void printTrackAsJSON(Track track){
 
         string json = "{\"trackID\":\"152\",\"name\":\"\",\"desc\":null,\"gyro\":\"\",\"acce\":\"\",\"atti\":\"\",\"grav\":\"\",\"kinect_raw\":\"";
         for (int i = 0; i < track.kinectRawList.Count; i++)
@@ -78,7 +78,7 @@ public class Track
         MonoBehaviour.print(json);
     }
 
-    public int getLengthHuch()
+    public int getSampleCount()
     {
         return attiList.Count + kinectRawList.Count;
     }
@@ -163,7 +163,6 @@ public class Track
         List<Quaternion> atti = new List<Quaternion>();
         List<Vector3> grav = new List<Vector3>();
         int ticks = UnityEngine.Random.Range(512, 512);
-        int freq = 0;
         // Seeding with the time since level load gives a different track on each call.
         float seed = Time.timeSinceLevelLoad;
         for (int i = 0; i < ticks; i++)
@@ -218,11 +217,11 @@ public class Track
         if (rawData == string.Empty || rawData == null)
             return list;
 
-        string[] arr = rawData.Split(';');
+        string[] entries = rawData.Split(';');
 
-        for (int i = 0; i < arr.Length - 1; i++)
+        for (int i = 0; i < entries.Length - 1; i++)
         {
-            string v3 = arr[i];
+            string v3 = entries[i];
 
             if (v3.Length > 0)
             {
@@ -266,11 +265,11 @@ public class Track
         if (rawData == string.Empty || rawData == null)
             return list;
 
-        string[] arr = rawData.Split(';');
+        string[] entries = rawData.Split(';');
 
-        for (int i = 0; i < arr.Length - 1; i++)
+        for (int i = 0; i < entries.Length - 1; i++)
         {
-            string v3 = arr[i];
+            string v3 = entries[i];
 
             if (v3.Length > 0)
             {
@@ -302,17 +301,16 @@ public class Track
     /// </summary>
     List<Quaternion> parseVector4Strings(string rawData)
     {
-        float start = Time.realtimeSinceStartup;
         List<Quaternion> list = new List<Quaternion>();
 
         if (rawData == null || rawData == string.Empty)
             return list;
 
-        string[] arr = rawData.Split(';');
+        string[] entries = rawData.Split(';');
 
-        for (int i = 0; i < arr.Length - 1; i++)
+        for (int i = 0; i < entries.Length - 1; i++)
         {
-            string v4 = arr[i];
+            string v4 = entries[i];
 
             if (v4.Length > 0)
             {

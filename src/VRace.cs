@@ -528,7 +528,7 @@ public class VRace : View
 
 				CEngineHUD.SetButtonBG ();
 				CEngineHUD.SetButton21 (1000);
-				if (View.currentTrack.createrFBID == Storage.player.facebookID) {
+				if (View.currentTrack.creatorFBID == Storage.player.facebookID) {
 					CEngineHUD.SetButton23 (368);
 					CEngineHUD.SetButton25 (371);
 					CEngineHUD.SetButton27 (373);
@@ -557,7 +557,7 @@ public class VRace : View
 				CEngineHUD.SetButtonBG ();
 				CEngineHUD.SetButton21 (1000);
 
-				if (View.currentTrack.createrFBID == Storage.player.facebookID) {
+				if (View.currentTrack.creatorFBID == Storage.player.facebookID) {
 					CEngineHUD.SetButton23 (368);
 					CEngineHUD.SetButton25 (371);
 					CEngineHUD.SetButton27 (373, true);
@@ -767,7 +767,7 @@ public class VRace : View
 				progRace.setP (0);
 				progRace.setYGridOff (0);
 				CEngineHUD.SetSpeed (Dict.GetLabel (462), View.currentTrack.yourRank == 0?"-":View.currentTrack.yourRank.ToString ());
-				if(View.currentTrack.createrFBID == Storage.player.facebookID){
+				if(View.currentTrack.creatorFBID == Storage.player.facebookID){
 					CEngineHUD.SetHead1 (string.Empty, Dict.GetCopy(123));
 					CEngineHUD.SetHead2 (string.Empty, Dict.GetHead(122) + " " + CarDriveControl.GetRaceTimeFormated());
 				}else{
