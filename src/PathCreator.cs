@@ -244,7 +244,7 @@ public class PathCreator : MonoBehaviour
 		if(fpathPos > 10)
 		{
 			SetHelperTransform(m0, (fpathPos-2));
-			SetHelperTransform( m2.transform, (fpathPos+2));
+			SetHelperTransform( m2, (fpathPos+2));
 			// The angle in radians between the headings 2 segments behind and ahead.
 			rad = Vector3.Angle(m0.forward, m2.forward) * Mathf.Deg2Rad;//z = turn
 		}
@@ -257,10 +257,9 @@ public class PathCreator : MonoBehaviour
 	
 	public static float GetForwardDistance(Vector3 pos2D)
 	{
-		float fpathPos = 0;
-		SetHelperTransform(PathCreator.m0, pos2D);
-		SetHelperTransform(PathCreator.m2.transform, pos2D + Vector3.forward*0.5f);
-		return Vector3.Distance(PathCreator.m0.position, PathCreator.m2.position);
+		SetHelperTransform(m0, pos2D);
+		SetHelperTransform(m2, pos2D + Vector3.forward*0.5f);
+		return Vector3.Distance(m0.position, m2.position);
 	}
 
 	public static void SetToTrackCenter(Transform htrans)
@@ -280,7 +279,7 @@ public class PathCreator : MonoBehaviour
 	
 	public static Vector3 GetPos2DPos(float fpathPos)
 	{
-		return new Vector3(0,0, fpathPos*pathPrecision*trackLengthScale);;
+		return new Vector3(0,0, fpathPos*pathPrecision*trackLengthScale);
 	}
 	
 	public static void SetHelperTransform(Transform htrans, Vector3 pos2D)
@@ -490,7 +489,6 @@ public class PathCreator : MonoBehaviour
 		Vector3 pForScen1 = path[pathPos+1];
 		
 		
-		Vector3 velo = (pForScen1-pForScen);
 		
 		return Vector3.Lerp(pForScen, pForScen1, subPathPos);
 	}
@@ -561,9 +559,8 @@ public class PathCreator : MonoBehaviour
 	
 	private List<Vector3> smoothList (List<Vector3> _list)
 	{
-		var rightPathResult = new List<Vector3>();
 		
-		return rightPathResult;
+		return new List<Vector3>();
 		
 	}
 	
@@ -621,7 +618,6 @@ public class PathCreator : MonoBehaviour
 		me.mRight_rail = new Vector3[pathLen];
 		me.mDown_rail = new Vector3[pathLen];
 
-		Vector3 last_up = Vector3.zero;
 
 		for (int i = 0; i < pathLen; i++) 
 		{
@@ -713,7 +709,6 @@ public class PathCreator : MonoBehaviour
 			Vector3 next = temp[i+1];
 			
 			
-			float dot = Vector3.Dot(next - previous, current);
 			
 			forwardDirection[i-1] = current;
 			// Crossing the chord through both neighbours with the fixed depth axis gives axes that
@@ -733,7 +728,6 @@ public class PathCreator : MonoBehaviour
 		me.mRight_rail = new Vector3[pathLen];
 		me.mDown_rail = new Vector3[pathLen];
 		
-		Vector3 last_up = Vector3.zero;
 		
 		for (int i = 0; i < pathLen; i++) 
 		{
@@ -822,7 +816,6 @@ public class PathCreator : MonoBehaviour
 		
 		
 		//KILL SHARP EDGES
-		Quaternion att0 = attiList[0];
 		for(int i = 0; i < attiList.Count-2; i++)
 		{
 			
