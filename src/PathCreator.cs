@@ -32,7 +32,7 @@ public class PathCreator : MonoBehaviour
 	public Vector3 CyanOffset;
 	static Perlin perlin;
 	public static Track track;
-	public static float t;
+	public static float initTime;
 
 	public float minX;
 	public float maxX;
@@ -61,7 +61,7 @@ public class PathCreator : MonoBehaviour
 	public static event Action OnRomeCreatedEvent;
 	public static event Action OnPathDestroyedEvent;
 	
-	Quaternion redFirst;
+	Quaternion firstAtti;
 	float pathComplexity;
 	float pathBounds;
 	float pathLength;
@@ -128,7 +128,7 @@ public class PathCreator : MonoBehaviour
 
 	public static void InitTrack(Track _track)
 	{
-		t = Time.realtimeSinceStartup;
+		initTime = Time.realtimeSinceStartup;
 		me.pathComplexity = 0;
 		
 		track = _track;
@@ -462,15 +462,15 @@ public class PathCreator : MonoBehaviour
 	public static float getTotalLength(Vector3[] path)
 	{
         Vector3 prePos = path[0];
-        float compare = 0.0f;
+        float length = 0.0f;
 		for( int i = 1; i < path.Length; i++ )
 		{
 			Vector3 pos = path[i];
-			compare += (pos-prePos).magnitude;
+			length += (pos-prePos).magnitude;
 			prePos = path[i];
 			
 		}
-		return compare;
+		return length;
 	}
 
 	private Vector3 getInterpolatedPathPos( Vector3[] path, float fpathPos)
@@ -502,20 +502,20 @@ public class PathCreator : MonoBehaviour
 		Vector3 pos;
 
 		float lastI = -1;
-		float compare = 0;
+		float travelled = 0;
 		float lastDist = 0;
 		int i = 1;
 		float step = 0.01f;
-		bool b = false;
+		bool found = false;
 		// Walks the segments until the accumulated length reaches distance. Within the crossing
 		// segment it scans in steps of 1% and returns the fractional index, such as 3.42.
-		while(compare < distance && i < path.Length && !b)
+		while(travelled < distance && i < path.Length && !found)
 		{
 			pos = path[i];
 			float dist = (pos-prePos).magnitude;
 			lastI = i;
 
-			if(compare + dist < distance)
+			if(travelled + dist < distance)
 			{
 
 			}
@@ -526,18 +526,18 @@ public class PathCreator : MonoBehaviour
 				{
 					lastDist = dist*j;
 					lastI = i+j;				
-					if(compare + lastDist >= distance && !b)
+					if(travelled + lastDist >= distance && !found)
 					{
 						lastI = i+j;
-						b = true;
+						found = true;
 						return lastI;
 					}
 					j+=step;
 				}
 			}
 
-			if(!b)lastDist = dist;
-			compare += lastDist;
+			if(!found)lastDist = dist;
+			travelled += lastDist;
 			prePos = path[i];
 			i++;
 
@@ -578,15 +578,15 @@ public class PathCreator : MonoBehaviour
 		track.rabbitTwoList.CopyTo(rabbit2);
 
 		List<Vector3> path = new List<Vector3>();
-		List<Vector3> up = new List<Vector3>();
+		List<Vector3> across = new List<Vector3>();
 
-		float multis = 20;
-		float compare = 0;
+		float spacing = 20;
+		float travelled = 0;
 		Vector3 next = (iTween.PointOnPath(rabbit1, 0) + iTween.PointOnPath(rabbit2, 0))/2;
 		Vector3 dir = iTween.PointOnPath(rabbit2, 0) - iTween.PointOnPath(rabbit1, 0);
 		Vector3 last = next; 
 		path.Add(next);
-		up.Add(dir);
+		across.Add(dir);
 		
 		float tStep = 0.00005f;
 		float t1 = 0;
@@ -595,12 +595,12 @@ public class PathCreator : MonoBehaviour
 		{
 			next = (iTween.PointOnPath(rabbit1, t1) + iTween.PointOnPath(rabbit2, t1))/2;
 			dir = iTween.PointOnPath(rabbit2, t1) - iTween.PointOnPath(rabbit1, t1);
-			compare += Vector3.Distance(next,last);
+			travelled += Vector3.Distance(next,last);
 
-			if(compare > (path.Count)*multis)
+			if(travelled > (path.Count)*spacing)
 			{
 				path.Add(next);
-				up.Add(dir);
+				across.Add(dir);
 			}
 
 			last = next;
@@ -623,7 +623,7 @@ public class PathCreator : MonoBehaviour
 		{
 			Vector3 pos = path[i];
 			Vector3 fwd = (path[i+1]-path[i]).normalized;
-			Vector3 u = up[i];
+			Vector3 u = across[i];
 			// The cross product of the direction and the vector between the two traces gives the
 			// up offset r. Crossing the direction with r then gives the lateral axis l, so the
 			// edges lie trackWidth/2 either side of centre, in the plane of the two traces.
@@ -666,11 +666,11 @@ public class PathCreator : MonoBehaviour
 		Vector3[] raw = new Vector3[track.kinectRawList.Count];
 		track.kinectRawList.CopyTo(raw);
 
-		Vector3[] temp;
+		Vector3[] points;
 		List<Vector3> path = new List<Vector3>();
 
-		float multis = 20;
-		float compare = 0;
+		float spacing = 20;
+		float travelled = 0;
 		Vector3 n = iTween.PointOnPath(raw, 0);
 		Vector3 last = iTween.PointOnPath(raw, 0); 
 		path.Add(n);
@@ -683,9 +683,9 @@ public class PathCreator : MonoBehaviour
 		while(t  <= 1.0f)
 		{
 			n = iTween.PointOnPath(raw, t);
-			compare += Vector3.Distance(n,last);
+			travelled += Vector3.Distance(n,last);
 
-			if(compare > path.Count * multis)
+			if(travelled > path.Count * spacing)
 			{
 				path.Add(n);
 			}
@@ -695,22 +695,22 @@ public class PathCreator : MonoBehaviour
 			t += tStep;
 		}
 
-		temp = new Vector3[path.Count];
-		path.CopyTo(temp);
+		points = new Vector3[path.Count];
+		path.CopyTo(points);
 
-		Vector3[] forwardDirection = new Vector3[temp.Length - 2];
-		Vector3[] outWardDirection = new Vector3[temp.Length - 2];
-		Vector3[] upDirection = new Vector3[temp.Length - 2];
+		Vector3[] centre = new Vector3[points.Length - 2];
+		Vector3[] outWardDirection = new Vector3[points.Length - 2];
+		Vector3[] upDirection = new Vector3[points.Length - 2];
 		
-		for (int i = 1; i < temp.Length-1; i++)
+		for (int i = 1; i < points.Length-1; i++)
 		{
-			Vector3 current = temp[i];
-			Vector3 previous = temp[i-1];
-			Vector3 next = temp[i+1];
+			Vector3 current = points[i];
+			Vector3 previous = points[i-1];
+			Vector3 next = points[i+1];
 			
 			
 			
-			forwardDirection[i-1] = current;
+			centre[i-1] = current;
 			// Crossing the chord through both neighbours with the fixed depth axis gives axes that
 			// depend on the track's direction alone, not on where it sits.
 			outWardDirection[i-1] = Vector3.Cross(next-previous, Vector3.back).normalized;
@@ -731,7 +731,7 @@ public class PathCreator : MonoBehaviour
 		
 		for (int i = 0; i < pathLen; i++) 
 		{
-			Vector3 pos = forwardDirection[i];
+			Vector3 pos = centre[i];
 			Vector3 out_w = outWardDirection[i];
 			Vector3 u = upDirection[i];
 			
@@ -846,7 +846,7 @@ public class PathCreator : MonoBehaviour
 		{
 			float angleCor;
 			float sinCurv1;
-			Quaternion qTmp;
+			Quaternion blended;
 			
 			// Each prepend sample is inserted at index 0, so the last one built, the blend fully
 			// toward a 180 degree roll, ends up first. When prependCurveLen is 1 the division by
@@ -855,10 +855,10 @@ public class PathCreator : MonoBehaviour
 			{
 				angleCor = (float)(i) / (prependCurveLen - 1);
 				sinCurv1 = Mathf.Sin(angleCor*Mathf.PI);
-				qTmp = Quaternion.Slerp(start_attiList, Quaternion.Euler(Vector3.forward*180), angleCor);
-				qTmp *=  Quaternion.Euler(Vector3.up*45*sinCurv1);
+				blended = Quaternion.Slerp(start_attiList, Quaternion.Euler(Vector3.forward*180), angleCor);
+				blended *=  Quaternion.Euler(Vector3.up*45*sinCurv1);
 				
-				attiList.Insert(0, qTmp);
+				attiList.Insert(0, blended);
 			}
 
 			// Repeats the current first orientation, which is the fully rolled one, to make a
@@ -877,10 +877,10 @@ public class PathCreator : MonoBehaviour
 				angleCor = (float)(i) / (appendStraightLen - 1);
 				sinCurv1 = Mathf.Sin(angleCor*Mathf.PI);
 
-				qTmp = Quaternion.Slerp(end_attiList, Quaternion.Euler(Vector3.forward*180), angleCor);
-				qTmp *=  Quaternion.Euler(Vector3.up*(-45)*sinCurv1);
+				blended = Quaternion.Slerp(end_attiList, Quaternion.Euler(Vector3.forward*180), angleCor);
+				blended *=  Quaternion.Euler(Vector3.up*(-45)*sinCurv1);
 
-				attiList.Add(qTmp);
+				attiList.Add(blended);
 			}
 
 			
@@ -896,9 +896,9 @@ public class PathCreator : MonoBehaviour
 				angleCorNormal *= angleCorNormal;
 				float sinCurv = Mathf.Sin(angleCorNormal*Mathf.PI);
 
-				Quaternion attiTMP = attiCurveDown;
-				attiTMP *= Quaternion.Euler(angleDist * sinCurv);
-				attiList.Add(attiTMP);
+				Quaternion atti = attiCurveDown;
+				atti *= Quaternion.Euler(angleDist * sinCurv);
+				attiList.Add(atti);
 				
 				
 			}
@@ -906,8 +906,8 @@ public class PathCreator : MonoBehaviour
 			attiCurveDown = attiList[attiList.Count-1];
 			for(int i = 0; i < appendStraightFinishLen;i++)
 			{
-				Quaternion attiTMP = attiCurveDown;
-				attiList.Add(attiTMP);
+				Quaternion atti = attiCurveDown;
+				attiList.Add(atti);
 				
 			}
 			
@@ -923,15 +923,15 @@ public class PathCreator : MonoBehaviour
 
 				float secondSinCurv = Mathf.Sin(angleCorNormal*Mathf.PI);
 				
-				Quaternion attiTMP = attiCurveDown;
+				Quaternion atti = attiCurveDown;
 				
 				Vector3 vec = doForwardBackLook;
 				// The z roll rises from 0 to 180 degrees over the section. The x tilt peaks at
 				// 10.5 degrees in the middle, and the y term comes from append90CurveStyleheit.
 				vec.z = 180*sinCurv;
 				vec.x = 10.5f*secondSinCurv;
-				attiTMP *= Quaternion.Euler(vec);
-				attiList.Add(attiTMP);
+				atti *= Quaternion.Euler(vec);
+				attiList.Add(atti);
 				
 			}
 			
@@ -1036,7 +1036,7 @@ public class PathCreator : MonoBehaviour
 				
 				if(i == 0)
 				{
-					me.redFirst = attiList[i];
+					me.firstAtti = attiList[i];
 				}
 				
 			}
@@ -1426,7 +1426,7 @@ public class PathCreator : MonoBehaviour
 		return roundPath;
 	}
 	
-	public Vector3[] savePathCatmullRom(List<Vector3> path, float precision, bool doRecudePath, bool _swapAxis)
+	public Vector3[] savePathCatmullRom(List<Vector3> path, float precision, bool doReducePath, bool _swapAxis)
 	{
 		
 		Vector3[] roundPath = new Vector3[Mathf.RoundToInt(path.Count * (1f / precision))];
