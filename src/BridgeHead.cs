@@ -78,94 +78,94 @@ public class BridgeHead : MonoBehaviour {
 		PathCreator.SetHelperTransform(connectA, Mathf.Min(startPos+spread, numSegmentsY-1));
 		PathCreator.SetHelperTransform(connectB, Mathf.Max(startPos-spread, 0));		
 		
-		Transform _sA = connectA.FindChild(prefix+"AlSeildock_srt");
-		Transform _sA2 = connectA.FindChild(prefix+"ArSeildock_srt");
+		Transform dockAL = connectA.FindChild(prefix+"AlSeildock_srt");
+		Transform dockAR = connectA.FindChild(prefix+"ArSeildock_srt");
 		
-		Transform _sB = connectB.FindChild(prefix+"BlSeildock_srt");
-		Transform _sB2 = connectB.FindChild(prefix+"BrSeildock_srt");
+		Transform dockBL = connectB.FindChild(prefix+"BlSeildock_srt");
+		Transform dockBR = connectB.FindChild(prefix+"BrSeildock_srt");
 		
-		Transform _srt = transform.FindChild(prefix+"pylon_srt").FindChild(prefix+"pylonStele_srt");
+		Transform stele = transform.FindChild(prefix+"pylon_srt").FindChild(prefix+"pylonStele_srt");
 		// Scaling to zero hides the pillar part of the pylon.
-		Transform _srt2 = _srt.FindChild(prefix+"pylonPfeiler_scale");
+		Transform pillar = stele.FindChild(prefix+"pylonPfeiler_scale");
 		
-		_srt2.localScale = Vector3.zero;
+		pillar.localScale = Vector3.zero;
 		// Entries alternate track point and pylon point, so each LineRenderer zig-zags between
 		// deck and pylon to draw the cables.
-		connectionsA.Add(_sA.FindChild(prefix+"A_l1_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_l1_pylon"));
+		connectionsA.Add(dockAL.FindChild(prefix+"A_l1_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_l1_pylon"));
 		
-		connectionsA.Add(_sA.FindChild(prefix+"A_l2_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_l2_pylon"));
+		connectionsA.Add(dockAL.FindChild(prefix+"A_l2_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_l2_pylon"));
 		
-		connectionsA.Add(_sA.FindChild(prefix+"A_l3_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_l3_pylon"));
+		connectionsA.Add(dockAL.FindChild(prefix+"A_l3_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_l3_pylon"));
 		
-		connectionsA.Add(_sA.FindChild(prefix+"A_l4_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_l4_pylon"));
+		connectionsA.Add(dockAL.FindChild(prefix+"A_l4_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_l4_pylon"));
 		
-		connectionsA.Add(_sA.FindChild(prefix+"A_l5_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_l5_pylon"));
-		
-		
-		connectionsA.Add(_sA2.FindChild(prefix+"A_r1_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_r1_pylon"));
-		
-		connectionsA.Add(_sA2.FindChild(prefix+"A_r2_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_r2_pylon"));
-		
-		connectionsA.Add(_sA2.FindChild(prefix+"A_r3_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_r3_pylon"));
-		
-		connectionsA.Add(_sA2.FindChild(prefix+"A_r4_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_r4_pylon"));
-		
-		connectionsA.Add(_sA2.FindChild(prefix+"A_r5_track"));
-		connectionsA.Add(_srt.FindChild(prefix+"A_r5_pylon"));
+		connectionsA.Add(dockAL.FindChild(prefix+"A_l5_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_l5_pylon"));
 		
 		
-		connectionsB.Add(_sB.FindChild(prefix+"B_l1_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_l1_pylon"));
+		connectionsA.Add(dockAR.FindChild(prefix+"A_r1_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_r1_pylon"));
 		
-		connectionsB.Add(_sB.FindChild(prefix+"B_l2_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_l2_pylon"));
+		connectionsA.Add(dockAR.FindChild(prefix+"A_r2_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_r2_pylon"));
 		
-		connectionsB.Add(_sB.FindChild(prefix+"B_l3_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_l3_pylon"));
+		connectionsA.Add(dockAR.FindChild(prefix+"A_r3_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_r3_pylon"));
 		
-		connectionsB.Add(_sB.FindChild(prefix+"B_l4_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_l4_pylon"));
+		connectionsA.Add(dockAR.FindChild(prefix+"A_r4_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_r4_pylon"));
 		
-		connectionsB.Add(_sB.FindChild(prefix+"B_l5_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_l5_pylon"));
+		connectionsA.Add(dockAR.FindChild(prefix+"A_r5_track"));
+		connectionsA.Add(stele.FindChild(prefix+"A_r5_pylon"));
 		
-		connectionsB.Add(_sB2.FindChild(prefix+"B_r1_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_r1_pylon"));
 		
-		connectionsB.Add(_sB2.FindChild(prefix+"B_r2_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_r2_pylon"));
+		connectionsB.Add(dockBL.FindChild(prefix+"B_l1_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_l1_pylon"));
 		
-		connectionsB.Add(_sB2.FindChild(prefix+"B_r3_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_r3_pylon"));
+		connectionsB.Add(dockBL.FindChild(prefix+"B_l2_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_l2_pylon"));
 		
-		connectionsB.Add(_sB2.FindChild(prefix+"B_r4_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_r4_pylon"));
+		connectionsB.Add(dockBL.FindChild(prefix+"B_l3_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_l3_pylon"));
 		
-		connectionsB.Add(_sB2.FindChild(prefix+"B_r5_track"));
-		connectionsB.Add(_srt.FindChild(prefix+"B_r5_pylon"));
+		connectionsB.Add(dockBL.FindChild(prefix+"B_l4_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_l4_pylon"));
+		
+		connectionsB.Add(dockBL.FindChild(prefix+"B_l5_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_l5_pylon"));
+		
+		connectionsB.Add(dockBR.FindChild(prefix+"B_r1_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_r1_pylon"));
+		
+		connectionsB.Add(dockBR.FindChild(prefix+"B_r2_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_r2_pylon"));
+		
+		connectionsB.Add(dockBR.FindChild(prefix+"B_r3_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_r3_pylon"));
+		
+		connectionsB.Add(dockBR.FindChild(prefix+"B_r4_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_r4_pylon"));
+		
+		connectionsB.Add(dockBR.FindChild(prefix+"B_r5_track"));
+		connectionsB.Add(stele.FindChild(prefix+"B_r5_pylon"));
 		
 		// Aims each dock at the middle cable point of its side, then turns it round by 180 degrees
 		// so it faces the right way.
-		_sA.LookAt(_srt.FindChild(prefix+"A_l3_pylon"), _sA.up);
-		_sA2.LookAt(_srt.FindChild(prefix+"A_r3_pylon"), _sA2.up);
+		dockAL.LookAt(stele.FindChild(prefix+"A_l3_pylon"), dockAL.up);
+		dockAR.LookAt(stele.FindChild(prefix+"A_r3_pylon"), dockAR.up);
 		
-		_sB.LookAt(_srt.FindChild(prefix+"B_l3_pylon"), _sB.up);
-		_sB2.LookAt(_srt.FindChild(prefix+"B_r3_pylon"), _sB2.up);
+		dockBL.LookAt(stele.FindChild(prefix+"B_l3_pylon"), dockBL.up);
+		dockBR.LookAt(stele.FindChild(prefix+"B_r3_pylon"), dockBR.up);
 		
-		_sA.Rotate(Vector3.up*180);
-		_sA2.Rotate(Vector3.up*180);
+		dockAL.Rotate(Vector3.up*180);
+		dockAR.Rotate(Vector3.up*180);
 		
-		_sB.Rotate(Vector3.up*180);
-		_sB2.Rotate(Vector3.up*180);
+		dockBL.Rotate(Vector3.up*180);
+		dockBR.Rotate(Vector3.up*180);
 		
 		
 		LineRenderer lrA = new GameObject().AddComponent(typeof(LineRenderer)) as LineRenderer;
