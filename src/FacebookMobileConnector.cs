@@ -57,7 +57,7 @@ public class FacebookMobileConnector : MonoBehaviour
     
     private static int postTrackToFeedTrackID = -1;
     private static bool runningReauthProcess = false;
-    private static int loginTrysUrrghs = 0;
+    private static int missingPermissionsRetries = 0;
 
     public void Awake()
     {
@@ -167,8 +167,8 @@ public class FacebookMobileConnector : MonoBehaviour
 
         Dictionary<string, string> pars = new Dictionary<string, string>()
             {
-                { "title", Dict.GetHeadUnCap(42100) },
-                { "message", Dict.GetAny(42101) }
+                { "title", Dict.GetHeadUnCap(Def.FB_INVITE_PARAM_TITLE) },
+                { "message", Dict.GetAny(Def.FB_INVITE_PARAM_MESSAGE) }
             };
 
         pars = replacePlaceholderInFBpars(pars);
@@ -192,8 +192,8 @@ public class FacebookMobileConnector : MonoBehaviour
 
         Dictionary<string, string> pars = new Dictionary<string, string>()
             {
-                { "title", Dict.GetHeadUnCap(42110) },
-                { "message", Dict.GetAny(42111) }
+                { "title", Dict.GetHeadUnCap(Def.FB_INVITE_CHALLENGE_PARAM_TITLE) },
+                { "message", Dict.GetAny(Def.FB_INVITE_CHALLENGE_PARAM_MESSAGE) }
             };
 
         pars = replacePlaceholderInFBpars(pars);
@@ -224,9 +224,9 @@ public class FacebookMobileConnector : MonoBehaviour
 
         Dictionary<string, string> pars = new Dictionary<string, string>()
             {
-                { "name", Dict.GetHeadUnCap(42004) },
+                { "name", Dict.GetHeadUnCap(Def.FB_TRACK_POST_FEED_PARAM_NAME) },
                 { "caption", Dict.GetAny(42012) },
-                { "description", Dict.GetAny(42003) }
+                { "description", Dict.GetAny(Def.FB_TRACK_POST_FEED_PARAM_DESCRIPTION) }
             };
 
         pars.Add("picture", Storage.GetTrackImagePath(trackID));
@@ -255,9 +255,9 @@ public class FacebookMobileConnector : MonoBehaviour
         log("FacebookMobileConnector.postTrackSilent: " + trackID);
         Dictionary<string, object> pars = new Dictionary<string, object>()
         {
-            { "name", Dict.GetHeadUnCap(42014) },
-            { "caption", Dict.GetAny(42012) },
-            { "description", Dict.GetAny(42013) }
+            { "name", Dict.GetHeadUnCap(Def.FB_SILENT_TRACK_POST_FEED_PARAM_NAME) },
+            { "caption", Dict.GetAny(Def.FB_SILENT_TRACK_POST_FEED_PARAM_CAPTION) },
+            { "description", Dict.GetAny(Def.FB_SILENT_TRACK_POST_FEED_PARAM_DESCRIPTION) }
         };
 
         pars.Add("picture", Storage.GetTrackImagePath(trackID));
@@ -276,9 +276,9 @@ public class FacebookMobileConnector : MonoBehaviour
 
         Dictionary<string, string> pars = new Dictionary<string, string>()
         {
-            { "name", Dict.GetHeadUnCap(42024) },
+            { "name", Dict.GetHeadUnCap(Def.FB_RACE_POST_FEED_PARAM_NAME) },
             { "caption", Dict.GetAny(42012) },
-            { "description", Dict.GetAny(42023) }
+            { "description", Dict.GetAny(Def.FB_RACE_POST_FEED_PARAM_DESCRIPTION) }
         };
 
         pars.Add("picture", Storage.GetTrackImagePath(trackID));
@@ -300,9 +300,9 @@ public class FacebookMobileConnector : MonoBehaviour
     {
         Dictionary<string, string> pars = new Dictionary<string, string>()
             {
-                { "name", Dict.GetHeadUnCap(42034) },
+                { "name", Dict.GetHeadUnCap(Def.FB_CHALLENGE_POST_FEED_PARAM_NAME) },
                 { "caption", Dict.GetAny(42012) },
-                { "description", Dict.GetAny(42033) }
+                { "description", Dict.GetAny(Def.FB_CHALLENGE_POST_FEED_PARAM_DESCRIPTION) }
             };
 
         pars.Add("picture", Storage.GetTrackImagePath(trackID));
@@ -335,8 +335,8 @@ public class FacebookMobileConnector : MonoBehaviour
             log("FacebookMobileConnector.loginSuccess(): permissions==null!");
             // Up to two re-logins when the permission list is missing; on the third, flow falls
             // through to requesting publish permission.
-            loginTrysUrrghs += 1;
-            if (loginTrysUrrghs < 3)
+            missingPermissionsRetries += 1;
+            if (missingPermissionsRetries < 3)
             {
                 log("FacebookMobileConnector.loginSuccess(): permissions==null! trying to relogin with email perms...");
                 string[] readPermissions = { "email" };
@@ -365,8 +365,8 @@ public class FacebookMobileConnector : MonoBehaviour
             log("FacebookMobileConnector.loginSuccess(): requesting publish permissions...");
             // Set before the reauth call so the session event it triggers is ignored above.
             runningReauthProcess = true;
-            string[] readPermissions = { "publish_stream" }; // because ios does not support publish_actions right now
-            FacebookCombo.reauthorizeWithPublishPermissions(readPermissions, FacebookSessionDefaultAudience.Friends);
+            string[] publishPermissions = { "publish_stream" }; // because ios does not support publish_actions right now
+            FacebookCombo.reauthorizeWithPublishPermissions(publishPermissions, FacebookSessionDefaultAudience.Friends);
         }
     }
 
@@ -389,14 +389,14 @@ public class FacebookMobileConnector : MonoBehaviour
         getPlayerFromServerByJSON_TOKEN_ONLY();
     }
 
-    private static float graphMerunning = 0;
+    private static float lastGraphMeTime = 0;
     public static void graphMe()
     {
         // Calls within 0.5 seconds of the previous one are dropped to avoid duplicate Graph
         // requests.
-        if (Time.realtimeSinceStartup - graphMerunning < 0.5)
+        if (Time.realtimeSinceStartup - lastGraphMeTime < 0.5)
             return;
-        graphMerunning = Time.realtimeSinceStartup;
+        lastGraphMeTime = Time.realtimeSinceStartup;
 
         log("FacebookMobileConnector.graphMe()");
 
@@ -550,7 +550,7 @@ public class FacebookMobileConnector : MonoBehaviour
     /// <summary>
     /// Case variants are first folded to lower case so each placeholder has one replacement below.
     /// </summary>
-    private static string replaceDaShit(string input)
+    private static string replacePlaceholders(string input)
     {
         input = input.Replace ("[USERNAME]", "[username]");
         input = input.Replace ("[Username]", "[username]");
@@ -604,7 +604,7 @@ public class FacebookMobileConnector : MonoBehaviour
 
         foreach (KeyValuePair<string, object> pair in pars)
         {
-            string val = replaceDaShit((string)pair.Value);
+            string val = replacePlaceholders((string)pair.Value);
 
             logstring += "<" + pair.Key + "><" + val + ">\n";
 
@@ -624,7 +624,7 @@ public class FacebookMobileConnector : MonoBehaviour
 
         foreach (KeyValuePair<string, string> pair in pars)
         {
-            string val = replaceDaShit(pair.Value);
+            string val = replacePlaceholders(pair.Value);
 
             logstring += "<" + pair.Key + "><" + val + ">\n";
 
@@ -661,14 +661,14 @@ public class FacebookMobileConnector : MonoBehaviour
 
     public void js_pause_player(string status)
     {
-        // "true" pauses via navigation code 111111, anything else resumes via 1000.
+        // "true" pauses via the idle button, anything else resumes via home.
         if (status == "true")
         {
-            NaviControl.OnNaviClick(111111);
+            NaviControl.OnNaviClick(Def.BTN_11_IDLE);
         }
         else
         {
-            NaviControl.OnNaviClick(1000);
+            NaviControl.OnNaviClick(Def.BTN_0_HOME);
         }
     }
 
