@@ -5,7 +5,7 @@ public class FBInviteButton : PushComponent {
 	private PushImage icon;
 	
 	public Vector2 center = new Vector2();
-	public int btnID = 368;
+	public int btnID = Def.BTN_FB_INVITE;
 	
 	void Awake() {
 		this.enabled = true;
@@ -17,7 +17,7 @@ public class FBInviteButton : PushComponent {
 		GUI.depth = -1;
 		this.performOffsets(Equations.QuartEaseOut);
 		
-		string text = Dict.GetButton(this.btnID); // 368 inviteFriends
+		string text = Dict.GetButton(this.btnID);
 		
 		text = text.ToUpper();
 		

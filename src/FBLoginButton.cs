@@ -18,7 +18,7 @@ public class FBLoginButton : PushComponent {
 		GUI.depth = -1;
 		this.performOffsets(Equations.QuartEaseOut);
 		
-		string text = Dict.GetButton(366); // login
+		string text = Dict.GetButton(Def.BTN_FB_LOGIN);
 		
 		text = text.ToUpper();
 		
@@ -88,7 +88,7 @@ public class FBLoginButton : PushComponent {
 	}
 	
 	public override void click() {
-		NaviControl.OnNaviClick(366);
+		NaviControl.OnNaviClick(Def.BTN_FB_LOGIN);
 		
 	}
 }

@@ -56,15 +56,15 @@ public class Settings : MonoBehaviour {
 
 
     public static bool HasSweepStake() {
-        return Dict.GetCheckbox(800);
+        return Dict.GetCheckbox(Def.CHECK_PRICES);
     }
 
     public static bool HasFirstPricePage() {
-        return Dict.GetCheckbox(801);
+        return Dict.GetCheckbox(Def.CHECK_PRICES_PAGE_1);
     }
 
     public static bool HasSecondPrizePage() {
-        return Dict.GetCheckbox(802);
+        return Dict.GetCheckbox(Def.CHECK_PRICES_PAGE_2);
     }
 
     void Start() {
