@@ -83,21 +83,21 @@ public class IO : MonoBehaviour
 		
 		yield return new WaitForEndOfFrame();
 		
-		string mypath = "gtride.png";
+		string fileName = "gtride.png";
 		
 		// Deleting the old file first lets the wait loop below detect the new capture.
-		if( File.Exists(Application.persistentDataPath+"/"+mypath)) {
-			File.Delete(Application.persistentDataPath+"/"+mypath);
+		if( File.Exists(Application.persistentDataPath+"/"+fileName)) {
+			File.Delete(Application.persistentDataPath+"/"+fileName);
 		}
 		
 		trace("3");
 		
-		Application.CaptureScreenshot(mypath);
+		Application.CaptureScreenshot(fileName);
 		
 		trace("3b");
 		
 		// CaptureScreenshot writes the file later, so poll once per frame until it exists.
-		while( ! File.Exists(Application.persistentDataPath + "/" + mypath) ) {
+		while( ! File.Exists(Application.persistentDataPath + "/" + fileName) ) {
 			yield return null;
 		}
 		
@@ -105,7 +105,7 @@ public class IO : MonoBehaviour
 		
 		yield return new WaitForSeconds(0.2f); // me fuerzo a esperar y funca
 		
-		FileStream fs = new FileStream(Application.persistentDataPath+"/"+mypath, FileMode.Open, FileAccess.Read);
+		FileStream fs = new FileStream(Application.persistentDataPath+"/"+fileName, FileMode.Open, FileAccess.Read);
 		trace("5");
 		byte[] imageData = new byte[fs.Length];
 		fs.Read(imageData, 0, (int)fs.Length);
@@ -126,7 +126,7 @@ public class IO : MonoBehaviour
 		texCopy.Apply();
 		
 		
-		sendImageC(trackID, texCopy.EncodeToPNG());
+		sendTrackImage(trackID, texCopy.EncodeToPNG());
 		
 		// Textures are not garbage collected, so both are destroyed once encoded.
 		Destroy(tex);
@@ -134,7 +134,7 @@ public class IO : MonoBehaviour
 		
 	}
 	
-	private IEnumerator WaitForFixedUpdateRoutine(int trackID)
+	private IEnumerator ReadPixelsScreenShot(int trackID)
 	{
 		trace("1");
 		isTakingScreenshot = true;
@@ -180,27 +180,27 @@ public class IO : MonoBehaviour
 		
 		trace("9");
 		
-		sendImageC(trackID, texCopy.EncodeToPNG());
+		sendTrackImage(trackID, texCopy.EncodeToPNG());
 		
 		Destroy(tex);
 		Destroy(texCopy);
 	}
 
-    private void sendImageC(int trackID, byte[] bytes) {
+    private void sendTrackImage(int trackID, byte[] bytes) {
         // The checksum is this seed plus every byte. For example, bytes {1,2,3} give 786129. Int
         // addition wraps silently on overflow.
-        int ck = 786123;
+        int checksum = 786123;
 		int i;
 		
 		for(i=0; i<bytes.Length; i++) {
-			ck += bytes[i];
+			checksum += bytes[i];
 		}
 
 		WWWForm form = new WWWForm();
-		// For trackID 5 and ck 786129 this gives
+		// For trackID 5 and checksum 786129 this gives
 		// {"cmd":"saveTrackImage","trackID":"5","ck":"786129"}.
 		string cmd = string.Concat("{\"cmd\":\"saveTrackImage\",\"trackID\":\"", trackID, "\","
-		                                     ,"\"ck\":\"", ck, "\"}");
+		                                     ,"\"ck\":\"", checksum, "\"}");
 		form.AddField("c", IOc.doStuff(cmd));
 		form.AddBinaryData("fileUpload", bytes, "screenShot.png", "image/png");
 
