@@ -33,8 +33,7 @@ public class IOc : MonoBehaviour
 
 	public static string GetStoragePath()
 	{
-		string s = getProtocollForIO() + storagePath;
-		return s;
+		return getProtocollForIO() + storagePath;
 	}
 
 	public static string  GetIOPath() {
@@ -56,7 +55,7 @@ public class IOc : MonoBehaviour
 	void Awake() {
 
 		me = this;
-		session = char.ConvertFromUtf32((int)Random.Range((int)'A', (int)'Z' + 1)) + char.ConvertFromUtf32((int)Random.Range((int)'A', (int)'Z' + 1)) + char.ConvertFromUtf32((int)Random.Range((int)'A', (int)'Z' + 1)) + char.ConvertFromUtf32((int)Random.Range((int)'A', (int)'Z' + 1));
+		session = char.ConvertFromUtf32(Random.Range('A', 'Z' + 1)) + char.ConvertFromUtf32(Random.Range('A', 'Z' + 1)) + char.ConvertFromUtf32(Random.Range('A', 'Z' + 1)) + char.ConvertFromUtf32(Random.Range('A', 'Z' + 1));
 		log("IOc.session = "+session);
 	}
 
@@ -166,7 +165,7 @@ public class IOc : MonoBehaviour
 				if(call.www.error != null){
 					call.www = new WWW(GetIOPath(), call.wwwForm);
 					state = State.connect;
-					me.fuckDaResend(wwwcalls.ElementAt(0));
+					me.startResend(wwwcalls.ElementAt(0));
 				}else{
 					log("IOc.resendLastErrorousWWWcall: last call had no error!!!");
 				}
@@ -176,7 +175,7 @@ public class IOc : MonoBehaviour
 		}
 	}
 
-	void fuckDaResend(WWWcall resendCall){
+	void startResend(WWWcall resendCall){
 		StartCoroutine(WaitForIORequest(resendCall));
 	}
 
