@@ -79,13 +79,13 @@ public class MainControl : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		StartCoroutine(WaitOneSecond());
+		StartCoroutine(WaitThenInit());
 	}
 	
 	/// <summary>
-	/// Waits two seconds, not one, before starting the language load.
+	/// Waits two seconds before starting the language load.
 	/// </summary>
-	IEnumerator WaitOneSecond() {
+	IEnumerator WaitThenInit() {
 		yield return new WaitForSeconds(2);
 		init();
 	}
