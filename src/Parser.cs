@@ -17,8 +17,8 @@ public class Parser {
 			Storage.player.lang = (string) N["player"]["market"];
 			Storage.player.email =  (string) N["player"]["email"];
 			
-			Storage.player.isRegistered = N["player"]["tandc"].AsInt > 0 ? true : false;
-			Storage.player.wantsNewsletter = N["player"]["newsletter"].AsInt > 0 ? true : false;
+			Storage.player.isRegistered = N["player"]["tandc"].AsInt > 0;
+			Storage.player.wantsNewsletter = N["player"]["newsletter"].AsInt > 0;
 			
 			
 			Storage.player.publishedTracks = N["player"]["tr"].AsInt;
@@ -133,7 +133,6 @@ public class Parser {
 				challenge.challengerName = "Unnamed";
 			}
 			
-			challenge.trackName = challenge.trackName;
 			challenges.AddChallenge(challenge);
 			
 		}
