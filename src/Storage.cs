@@ -96,13 +96,13 @@ public class Storage : MonoBehaviour
 
 		Track t = new Track();
 		t.isKinectData = true;
-		int num = cloner.GetChildCount();
+		int childCount = cloner.GetChildCount();
 		// Samples every nth child, so nth must be at least 1; zero would loop forever and a
 		// negative value would index below zero.
-		for (int i=0; i<num; i+=nth){
-			Transform tt = cloner.GetChild(i);
-            t.kinectRawList.Add(tt.position*scale);
-            print(i+" : "+tt.position);
+		for (int i=0; i<childCount; i+=nth){
+			Transform child = cloner.GetChild(i);
+            t.kinectRawList.Add(child.position*scale);
+            print(i+" : "+child.position);
 		}
 			
 		
@@ -129,7 +129,7 @@ public class Storage : MonoBehaviour
 		// Plain assignment replaces any callback still waiting, so with two saves in flight both
 		// replies reach the later caller.
 		OnScoreSavedEvent = callback;
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "saveScore");
 		m.Add("fbid", player.facebookID);
 		m.Add("accesstoken", FacebookMobileConnector.getAccessToken());
@@ -175,7 +175,7 @@ public class Storage : MonoBehaviour
 			type = "international";
 		}
 		
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "loadScore");
 		m.Add("start", _start+"");
 		m.Add("count", _range+"");
@@ -208,7 +208,7 @@ public class Storage : MonoBehaviour
 		
 		StatusControl.SetText("Storage.loadChallenges");
 		
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "loadChallenges");
 		m.Add("fbid", "" + player.facebookID);
 		m.Add("start", _start+"");
@@ -240,7 +240,7 @@ public class Storage : MonoBehaviour
 		{
 			StatusControl.SetText("Storage.loadTrackListByUser");
 			
-			System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+			Dictionary<string, string> m = new Dictionary<string, string>();
 			m.Add("cmd", "loadTrackListByUser");
 			m.Add("start", _start+"");
 			m.Add("count", _range+"");		
@@ -252,7 +252,7 @@ public class Storage : MonoBehaviour
 		{
 			StatusControl.SetText("Storage.loadTrackList");
 			
-			System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+			Dictionary<string, string> m = new Dictionary<string, string>();
 			m.Add("cmd", "loadTrackList");
 			m.Add("start", _start+"");
 			m.Add("count", _range+"");		
@@ -270,7 +270,7 @@ public class Storage : MonoBehaviour
 		
 		StatusControl.SetText("Storage.loadTrackListPaged");
 		
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "loadTrackList");
 		m.Add("start", index.ToString());
 		m.Add("count", lines.ToString());
@@ -297,7 +297,7 @@ public class Storage : MonoBehaviour
 	{
 		StatusControl.SetText("Storage.LoadTrackScores");
 	
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "loadTrackScore");
 		m.Add("start", _start+"");
 		m.Add("count", _range+"");
@@ -328,7 +328,7 @@ public class Storage : MonoBehaviour
 		}
 		
 		me.trace("LoadTrack."+trackID);
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "loadTrack");
 		m.Add("trackID", trackID.ToString());
 		m.Add("fbid", fbid);
@@ -408,28 +408,28 @@ public class Storage : MonoBehaviour
 		
 		int i;
 
-		string vec3Str;
+		string attiStr;
 		for(i=0; i<t.attiList.Count; i++)
 		{						
 			Quaternion v = t.attiList[i];
 			// G5 keeps five significant digits per component, so the saved rotations are rounded.
-			vec3Str = v.ToString("G5");
-			attiSList.Add( vec3Str );			
+			attiStr = v.ToString("G5");
+			attiSList.Add( attiStr );			
 		}			
 
 		
 		print ("Storage.SaveTrack.Step2");
 
 		
-		string vec3Str2;
+		string kinectRawStr;
 		for(i=0; i<t.kinectRawList.Count; i++)
 		{
 			Vector3 v = t.kinectRawList[i];
-			vec3Str2 = v.ToString("G5");
-			kinectRawSList.Add( vec3Str2 );			
+			kinectRawStr = v.ToString("G5");
+			kinectRawSList.Add( kinectRawStr );			
 		}			
 	
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "saveTrack");
 		m.Add("fbid", player.facebookID);
 		m.Add("name", t.trackName);
@@ -497,7 +497,7 @@ public class Storage : MonoBehaviour
 
 	public static void saveTermsAndConditionsAndNewsletter(bool termsAndConditions, bool newsletter)
 	{
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "saveTCandN");
 		
 		// Sends both the Facebook profile fields and the fields the user typed in, so the server
@@ -521,7 +521,7 @@ public class Storage : MonoBehaviour
 	
 	public static void debugDeleteTandCandNewsletter(bool termsAndConditions, bool newsletter)
 	{
-		System.Collections.Generic.Dictionary<string, string> m = new System.Collections.Generic.Dictionary<string, string>();
+		Dictionary<string, string> m = new Dictionary<string, string>();
 		m.Add("cmd", "delTCandN");
 		m.Add("fbid", player.facebookID);
 		
@@ -743,7 +743,7 @@ public class Storage : MonoBehaviour
 		{
 			// Every entry, including the last, gets a trailing semicolon; an empty list gives an
 			// empty string.
-			str+= list[i].ToString() + ";";
+			str+= list[i] + ";";
 		}
 		
 		return str;
