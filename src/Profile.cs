@@ -23,11 +23,11 @@ public class Profile : MonoBehaviour {
 	/// calling it inside the loop copies it every time.
 	/// </summary>
 	public Vector3[] GetVertexList(Mesh mesh) {
-		Vector3[] outputMesh = new Vector3[mesh.vertices.Length];
+		Vector3[] vertices = new Vector3[mesh.vertices.Length];
 		List<Vector3> line = new List<Vector3>();
 		for (int i = 0; i < mesh.vertices.Length; i++) {
-			outputMesh[i] = mesh.vertices[i];
+			vertices[i] = mesh.vertices[i];
 		}
-		return outputMesh;
+		return vertices;
 	}
 }

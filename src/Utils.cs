@@ -51,16 +51,16 @@ public static class Utils
 	/// <summary>
 	/// Scores below 1000 skip the separator format. Non-international builds swap commas for dots.
 	/// </summary>
-	public static string formatScore (int num)
+	public static string formatScore (int score)
 	{
-		if (num < 1000) {
-			return num.ToString ();
+		if (score < 1000) {
+			return score.ToString ();
 		} else {
 
 			if (Storage.isInternationalVersion ()) {
-				return num.ToString (Dict.NumberSep);
+				return score.ToString (Dict.NumberSep);
 			} else {
-				return num.ToString (Dict.NumberSep).Replace (',', '.');
+				return score.ToString (Dict.NumberSep).Replace (',', '.');
 			}
 		}
 	}
