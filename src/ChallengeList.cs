@@ -38,16 +38,16 @@ public class ChallengeList : MonoBehaviour {
         isLoading = true;
         // Clearing first means old entries are never shown while the new ones load.
         challengeList.Clear();
-        Storage.OnChallengeListLoadedEvent += this.onLoadOpenChallengesComplete;
+        Storage.OnChallengeListLoadedEvent += this.onChallengeListLoaded;
         Storage.LoadChallenges(_start, _range, openChallenge);
     }
 
     /// <summary>
     /// Takes the loaded instance's list by reference rather than copying it.
     /// </summary>
-    void onLoadOpenChallengesComplete(ChallengeList _challengeList){
+    void onChallengeListLoaded(ChallengeList _challengeList){
         isLoading = false;
-        Storage.OnChallengeListLoadedEvent -= this.onLoadOpenChallengesComplete;
+        Storage.OnChallengeListLoadedEvent -= this.onChallengeListLoaded;
         challengeList = _challengeList.challengeList;
     }
     

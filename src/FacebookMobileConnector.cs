@@ -31,7 +31,7 @@ public class FacebookMobileConnector : MonoBehaviour
     public static bool postPending = false;
     public static FacebookMobileConnector me = null;
     public DebugUser debugUser = DebugUser.fbdemo_user_wolfgang;
-    private static System.Action<bool> onLoginSuccess;
+    private static System.Action<bool> loginCallback;
     private static bool isInitialized = false;
     private static int loginFailedCounter = 0;
     private static float starttimeFBLoginProcess;
@@ -110,10 +110,10 @@ public class FacebookMobileConnector : MonoBehaviour
         if (loginFailedCounter < 2)
         {
             logout();
-            login(onLoginSuccess);
+            login(loginCallback);
         }
-        else if (onLoginSuccess != null)
-            onLoginSuccess(false);
+        else if (loginCallback != null)
+            loginCallback(false);
     }
 
 
@@ -123,7 +123,7 @@ public class FacebookMobileConnector : MonoBehaviour
         // with saveError once the player is saved.
         starttimeFBLoginProcess = Time.timeSinceLevelLoad;
         // Replaced on every call, so only the most recent caller is notified.
-        onLoginSuccess = loginAction;
+        loginCallback = loginAction;
         FacebookMobileConnector.initMobile();
         logTimesFBLoginProcess += "initMobil: " + Mathf.FloorToInt((Time.timeSinceLevelLoad - starttimeFBLoginProcess) * 1000);
         // Only "email" is asked for here; publish permission is requested afterwards in
@@ -407,14 +407,14 @@ public class FacebookMobileConnector : MonoBehaviour
 
             if (error != null)
             {
-                // onLoginSuccess is invoked without a null check, so graphMe needs a login
+                // loginCallback is invoked without a null check, so graphMe needs a login
                 // callback to have been set.
-                onLoginSuccess(false);
+                loginCallback(false);
                 return;
             }
             if (obj == null)
             {
-                onLoginSuccess(false);
+                loginCallback(false);
                 return;
             }
 
@@ -527,7 +527,7 @@ public class FacebookMobileConnector : MonoBehaviour
             log("FacebookMobileConnector.onPlayerSaved(): FBID == -1 --> starting: logout(); login(); again...");
             logout();
 
-            login(onLoginSuccess);
+            login(loginCallback);
             return;
         }
 
@@ -543,8 +543,8 @@ public class FacebookMobileConnector : MonoBehaviour
         IOc.saveError("FBtiming", logTimesFBLoginProcess);
         logTimesFBLoginProcess = string.Empty;
 
-        if (onLoginSuccess != null)
-            onLoginSuccess(true);
+        if (loginCallback != null)
+            loginCallback(true);
     }
 
     /// <summary>
