@@ -24,8 +24,8 @@ public class VCarinfo : View {
 		me = this;
 		viewID = View.VIEWID_ABOUT;
 		uniImage = DesignFactory.CreateUniImage(transform,"views/1x1white");
-		GridControl.OnGridChangeEvent += new System.Action(onGridChange);
-		NaviControl.OnClickEvent += new System.Action<int>(onNaviClick);
+		GridControl.OnGridChangeEvent += onGridChange;
+		NaviControl.OnClickEvent += onNaviClick;
 	}
 	
 	// Use this for initialization

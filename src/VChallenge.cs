@@ -53,8 +53,8 @@ public class VChallenge : View {
 		
 		uniImage = DesignFactory.CreateUniImage(transform,"views/Nebula");
 		
-		GridControl.OnGridChangeEvent += new System.Action(onGridChange);
-		NaviControl.OnClickEvent += new System.Action<int>(onNaviClick);
+		GridControl.OnGridChangeEvent += onGridChange;
+		NaviControl.OnClickEvent += onNaviClick;
 	}
 	
 	// Use this for initialization

@@ -102,7 +102,7 @@ public class VCreate : View
         // View ID 2 is the key ViewControl uses in OnViewOpened and OnViewClosed.
         this.viewID = 2;  
         uniImage = DesignFactory.CreateUniImage(this.transform, "views/Nebula");
-        GridControl.OnGridChangeEvent += new Action(onGridChange);
+        GridControl.OnGridChangeEvent += onGridChange;
 		
 		NaviControl.OnClickEvent += onNaviClick;
 		NaviControl.OnWheelDoubleTabEvent += onWheelDoubleClick;
@@ -1163,7 +1163,7 @@ public class VCreate : View
 		publishScoreComplete
 	}
 
-	public static new View GetInstance()
+	public static View GetInstance()
 	{
 		return me;
 	}

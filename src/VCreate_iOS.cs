@@ -1265,7 +1265,7 @@ public class VCreate_iOS : View {
 		// screen gives the offset (-512, -384).
 		if ( uniImage != null ) uniImage.pixelInset = new Rect(  -(Screen.width/2),-(Screen.height/2),Screen.width,Screen.height );
 		}
-		public static new View GetInstance() {
+		public static View GetInstance() {
 		return me;
 	}
 	#endregion

@@ -11,7 +11,7 @@ public class VPauseModeOld : View{
 	
 	bool isDemoMode;
 	bool camIsBlending;
-	public VPauseModeOld():base() {}
+	public VPauseModeOld() {}
 	void Awake () {
 		me = this;
 		viewID = 6;

@@ -24,7 +24,7 @@ enum State{PageView,Leaving};
 State state;
 int _limit=4;
 
-	public VPrices():base()
+	public VPrices()
 	{
 		
 	}

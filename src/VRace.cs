@@ -166,28 +166,28 @@ public class VRace : View
 		// initialised with the same numRows-8 in OnGUI. The infoBadge below fills rows 3 to 4
 		// above it.
 		this.trackHighscore = base.gameObject.AddComponent(typeof(FlexibleScrollList)) as FlexibleScrollList;
-		this.trackHighscore.SetFrame(GridControl.GetAbsCellRect(0, 5, (float)GridControl.GetNumColumns(), (float)(numRows - 8)));
+		this.trackHighscore.SetFrame(GridControl.GetAbsCellRect(0, 5, GridControl.GetNumColumns(), numRows - 8));
 		this.AddSubComponent (this.trackHighscore);
 		
 		this.infoBadge = base.gameObject.AddComponent(typeof(HighscoreInfoBadge)) as HighscoreInfoBadge;
-		this.infoBadge.SetFrame(GridControl.GetAbsCellRect(0, 3, (float)GridControl.GetNumColumns(), 2f));
+		this.infoBadge.SetFrame(GridControl.GetAbsCellRect(0, 3, GridControl.GetNumColumns(), 2f));
 		this.AddSubComponent (this.infoBadge);
 		
 		// Both track lists share one frame (row 3, numRows-6 rows high). Only the one matching the
 		// gallery state is pushed in OnGUI.
 		this.trackListMyTracks = base.gameObject.AddComponent(typeof(TrackScrollList)) as TrackScrollList;
-		this.trackListMyTracks.SetFrame(GridControl.GetAbsCellRect(0, 3, (float)GridControl.GetNumColumns(), (float)(numRows - 6)));
+		this.trackListMyTracks.SetFrame(GridControl.GetAbsCellRect(0, 3, GridControl.GetNumColumns(), numRows - 6));
 		this.trackListMyTracks.onEntrySelected += this.onTrackSelected;
 		this.trackListMyTracks.mineOnly = true;
 		this.AddSubComponent (this.trackListMyTracks);
 		
 		this.trackListPopularTracks = base.gameObject.AddComponent(typeof(TrackScrollList)) as TrackScrollList;
-		this.trackListPopularTracks.SetFrame(GridControl.GetAbsCellRect(0, 3, (float)GridControl.GetNumColumns(), (float)(numRows - 6)));
+		this.trackListPopularTracks.SetFrame(GridControl.GetAbsCellRect(0, 3, GridControl.GetNumColumns(), numRows - 6));
 		this.trackListPopularTracks.onEntrySelected += this.onTrackSelected;
 		this.AddSubComponent (this.trackListPopularTracks);
 		
 		this.previewHeader = base.gameObject.AddComponent(typeof(PreviewHeader)) as PreviewHeader;
-		this.previewHeader.SetFrame(GridControl.GetAbsCellRect(0, 0, (float)GridControl.GetNumColumns(), 3f));
+		this.previewHeader.SetFrame(GridControl.GetAbsCellRect(0, 0, GridControl.GetNumColumns(), 3f));
 		this.previewHeader.onBack += this.onBack;
 		this.AddSubComponent (this.previewHeader);
 		

@@ -58,10 +58,10 @@ public class VRanking : View
 			// which may happen before Start.
 			uniImage				= DesignFactory.CreateUniImage(transform, "views/Nebula" );								
 		
-		// Delegate.Combine adds these handlers to the shared events. Nothing shown here removes
+		// These handlers are added to the shared events. Nothing shown here removes
 		// them, so they stay attached for the life of the object.
-		GridControl.OnGridChangeEvent = (Action)Delegate.Combine(GridControl.OnGridChangeEvent, new Action(this.onGridChange));	
-		NaviControl.OnClickEvent = (Action<int>)Delegate.Combine(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
+		GridControl.OnGridChangeEvent += onGridChange;	
+		NaviControl.OnClickEvent += onNaviClick;
 	}	
 	
 	//============================================================================

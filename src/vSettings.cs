@@ -49,11 +49,11 @@ public class VSettings : View
 		//VIEW
 		viewID     					= 103;		
 		
-		GridControl.OnGridChangeEvent = (Action)Delegate.Combine(GridControl.OnGridChangeEvent, new Action(this.onGridChange));	
-		NaviControl.OnClickEvent = (Action<int>)Delegate.Combine(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
-		NaviControl.OnWheelDoubleTabEvent = (Action)Delegate.Combine(NaviControl.OnWheelDoubleTabEvent, new Action(this.onWheelBothClick));
-		NaviControl.OnWheelLeftTabEvent = (Action)Delegate.Combine(NaviControl.OnWheelLeftTabEvent, new Action(this.onWheelLeftClick));
-		NaviControl.OnWheelRightTabEvent = (Action)Delegate.Combine(NaviControl.OnWheelRightTabEvent, new Action(this.onWheelRightClick));
+		GridControl.OnGridChangeEvent += onGridChange;	
+		NaviControl.OnClickEvent += onNaviClick;
+		NaviControl.OnWheelDoubleTabEvent += onWheelBothClick;
+		NaviControl.OnWheelLeftTabEvent += onWheelLeftClick;
+		NaviControl.OnWheelRightTabEvent += onWheelRightClick;
 	}	
 	
 	//============================================================================

@@ -103,8 +103,8 @@ public class VTerms : View
 									"views/Nebula"
 									)											;	
 		
-		GridControl.OnGridChangeEvent = (Action)Delegate.Combine(GridControl.OnGridChangeEvent, new Action(this.onGridChange));	
-		NaviControl.OnClickEvent = (Action<int>)Delegate.Combine(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
+		GridControl.OnGridChangeEvent += onGridChange;	
+		NaviControl.OnClickEvent += onNaviClick;
 	}	
 	
 	//============================================================================
@@ -329,8 +329,8 @@ public class VTerms : View
 	// The static events would keep a destroyed view and call it; it leaves them when destroyed.
 	private void OnDestroy()
 	{
-		GridControl.OnGridChangeEvent = (Action)Delegate.Remove(GridControl.OnGridChangeEvent, new Action(this.onGridChange));
-		NaviControl.OnClickEvent = (Action<int>)Delegate.Remove(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
+		GridControl.OnGridChangeEvent -= onGridChange;
+		NaviControl.OnClickEvent -= onNaviClick;
 	}
 	
 	private void onGridChange()
