@@ -528,17 +528,17 @@ public class VCreate : View
         
 		if (state == CreateState.recording)
 		{
-			Quaternion attitute = Input.gyro.attitude;
+			Quaternion attitude = Input.gyro.attitude;
 
             timer			+= Time.deltaTime;
 
 			// An all-zero gyro attitude is taken to mean no gyro; the mouse position then drives
 			// the attitude, for example a mouse at mid-screen gives Euler (180, 180, 0).
-			if (attitute.eulerAngles.magnitude == 0f)
+			if (attitude.eulerAngles.magnitude == 0f)
 			{
                 float mouseValX				= Input.mousePosition.x / Screen.width;
                 float mouseValY				= Input.mousePosition.y / Screen.height;
-                attitute = Quaternion.Euler		(new Vector3(mouseValY*360f, mouseValX * 360f, 0f));
+                attitude = Quaternion.Euler		(new Vector3(mouseValY*360f, mouseValX * 360f, 0f));
             }
    
             Quaternion attitudeKinect	= OscControlNew.GetAttitude();

@@ -581,10 +581,10 @@ public class VCreate_iOS : View {
 					progPublish.setP(0f);
 					break;
 				case State.countdown:
-					float itime = (maxCountdownTime - timer);
-					string itimeStr = Dict.GetHead(207) + " " + itime.ToString("0.0");
-					if(itime<=0) itimeStr = "Go!";
-					CEngineHUD.SetHead1("", itimeStr );
+					float timeLeft = (maxCountdownTime - timer);
+					string timeLeftText = Dict.GetHead(207) + " " + timeLeft.ToString("0.0");
+					if(timeLeft<=0) timeLeftText = "Go!";
+					CEngineHUD.SetHead1("", timeLeftText );
 				 	break;
 				case State.recording:
 				 	CEngineHUD.SetHead1("", (maxRecordingTime - timer).ToString("00.00") );
@@ -801,11 +801,11 @@ public class VCreate_iOS : View {
 			var countDownBlobAbsRect = GridControl.GetAbsCellRect( countDownBlobRect );
 			// The hit area is widened by 20 pixels on every side; the minus sign on the max edges
 			// makes the rectangle grow, not shrink.
-			int bla = -20;
-			countDownBlobAbsRect.xMin += bla;
-			countDownBlobAbsRect.xMax -= bla;
-			countDownBlobAbsRect.yMin += bla;
-			countDownBlobAbsRect.yMax -= bla;
+			int inset = -20;
+			countDownBlobAbsRect.xMin += inset;
+			countDownBlobAbsRect.xMax -= inset;
+			countDownBlobAbsRect.yMin += inset;
+			countDownBlobAbsRect.yMax -= inset;
 			if ( Input.GetMouseButton(0) && countDownBlobAbsRect.Contains(mousePixPos) ) {
 				startCountdown();
 				SoundFactory.EnterKinect();
@@ -813,9 +813,9 @@ public class VCreate_iOS : View {
 		} else if ( state == State.countdown ){
 			// The countdown beeps once per whole second: Floor(timer) changes at 1, 2, 3, so with
 			// maxCountdownTime 3 the sound plays on entry and at each second boundary.
-			int tmpCountdownTime  = Mathf.FloorToInt(timer);
-			if ( tmpCountdownTime != countdownTime ) {
-				countdownTime = tmpCountdownTime;
+			int newCountdownTime  = Mathf.FloorToInt(timer);
+			if ( newCountdownTime != countdownTime ) {
+				countdownTime = newCountdownTime;
 				SoundFactory.EnterKinect();
 				progCreate.setPHard(1f);
 				progCreate.blink();
@@ -832,9 +832,9 @@ public class VCreate_iOS : View {
 			}
 		} else if ( state == State.recording ){
 			
-			int tmpCountdownTime  = Mathf.FloorToInt(timer);
-			if ( tmpCountdownTime != countdownTime ) {
-				countdownTime = tmpCountdownTime;
+			int newCountdownTime  = Mathf.FloorToInt(timer);
+			if ( newCountdownTime != countdownTime ) {
+				countdownTime = newCountdownTime;
 				SoundFactory.LeaveKinect();
 			}
 			
@@ -844,8 +844,8 @@ public class VCreate_iOS : View {
 			if ( ( recordingTrack.attiList.Count < 1 ) ) {
 				recordingTrack.firstPos = GyroControl.GetPosition();
 			}
-				Quaternion tmpAtti = GyroControl.GetAttitude();
-				recordingTrack.attiList.Add( tmpAtti );
+				Quaternion attitude = GyroControl.GetAttitude();
+				recordingTrack.attiList.Add( attitude );
 				recordingTrack.acceList.Add( Input.acceleration );
 				recordingTrack.gravList.Add( Input.gyro.gravity );
 				recordingTrack.gyroList.Add( Input.gyro.rotationRate );

@@ -201,12 +201,12 @@ public class VPauseMode : View {
 		demoMode = DemoMode.engine;
 	}
 	
-	void AShowClip(int num) {
+	void AShowClip(int clipNo) {
 		if (!isActive) return;
-		print("AShowClip01."+num);
+		print("AShowClip01."+clipNo);
 		
 		// Starts only the chosen video and stops the others, so at most one plays.
-		switch (num) {
+		switch (clipNo) {
 			case 0:
 				vid01.startVideo();
 				vid02.stopVideo();
@@ -235,8 +235,8 @@ public class VPauseMode : View {
 
 	}
 	
-	void AStopClip(int num) { 
-		print("AStopClip."+num);
+	void AStopClip(int clipNo) { 
+		print("AStopClip."+clipNo);
 		
 		vid01.stopVideo();
 		vid02.stopVideo();

@@ -127,16 +127,16 @@ int _limit=4;
 		float offset = posX % Screen.width;
 		
 		// A flick is a move of more than 30 px within 1 s, measured from mousedown.
-		bool flick1 = Time.time - initTime < 1.0f && posX - initX > 30.0f;
-		bool flick2 = Time.time - initTime < 1.0f && posX - initX < -30.0f;
+		bool flickBack = Time.time - initTime < 1.0f && posX - initX > 30.0f;
+		bool flickForward = Time.time - initTime < 1.0f && posX - initX < -30.0f;
 		
 		
 		//snap to edges
-		if (lastDelta < -1.0f || flick1)
+		if (lastDelta < -1.0f || flickBack)
 		{
 			currentPage--;
 		}
-		else if (lastDelta > 1.0f || flick2)
+		else if (lastDelta > 1.0f || flickForward)
 		{
 			currentPage++;
 		}

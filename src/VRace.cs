@@ -910,13 +910,13 @@ public class VRace : View
 	/// </summary>
 	private bool checkForm(bool showMissing = false)
 	{
-		bool l = _lastname.validate(showMissing);
-		bool f = _firstname.validate(showMissing);
-		bool e = _email.validate(showMissing);
-		bool t = _radioTerms.validate(showMissing);
-		bool p = _radioPrivacy.validate(showMissing);
+		bool lastname = _lastname.validate(showMissing);
+		bool firstname = _firstname.validate(showMissing);
+		bool email = _email.validate(showMissing);
+		bool terms = _radioTerms.validate(showMissing);
+		bool privacy = _radioPrivacy.validate(showMissing);
 		
-		return l && f && e && t && p;
+		return lastname && firstname && email && terms && privacy;
 	}
 	
 	/// <summary>
@@ -942,9 +942,9 @@ public class VRace : View
 	/// Also tears down any preview or race track, so the gallery is shown without a track behind
 	/// it.
 	/// </summary>
-	private void showGallery(bool mineOnley = false)
+	private void showGallery(bool mineOnly = false)
 	{
-		state = mineOnley ? State.galleryMyTracks : State.galleryPopularTracks;
+		state = mineOnly ? State.galleryMyTracks : State.galleryPopularTracks;
 		iTween.FadeTo(this.uniImage.gameObject, iTween.Hash("time",1f, "alpha", 1 ));
 		Engine.FadeOutAndCleanUp();
 	}
