@@ -100,7 +100,7 @@ public class VCreate : View
         me = this;
 
         // View ID 2 is the key ViewControl uses in OnViewOpened and OnViewClosed.
-        this.viewID = 2;  
+        this.viewID = Def.VIEW_2_CREATE;  
         uniImage = DesignFactory.CreateUniImage(this.transform, "views/Nebula");
         GridControl.OnGridChangeEvent += onGridChange;
 		

@@ -147,7 +147,7 @@ public class VCreate_iOS : View {
 	
 	void Awake () {
 		me = this;
-		viewID = 2;
+		viewID = Def.VIEW_2_CREATE;
 		uniImage = DesignFactory.CreateUniImage( this.transform, "views/Nebula" );
 		GridControl.OnGridChangeEvent 	+= onGridChange;
 		NaviControl.OnClickEvent 		+= onNaviClick;

@@ -48,7 +48,7 @@ public class VDebugEngine : View
 	{
 		uniImage	= DesignFactory.CreateUniImage(this.transform, "views/nebula");
 		me			= this;
-		viewID		= 10;
+		viewID		= Def.VIEW_9_DEBUGENGINE;
 		
 		GridControl.OnGridChangeEvent	+= onGridChange;
 		NaviControl.OnClickEvent		+= onNaviClick;
@@ -105,8 +105,8 @@ public class VDebugEngine : View
 			
 			// These ids come back through onNaviClick: 913 skips the race, 917 opens the pause
 			// menu.
-			CEngineHUD.SetButton23			(913);
-			CEngineHUD.SetButton25			(917);
+			CEngineHUD.SetButton23			(Def.BTN_ENGINE_RACE_SKIP);
+			CEngineHUD.SetButton25			(Def.BTN_ENGINE_RACE_PAUSE);
 			
 			progRace.setP					(CarDriveControl.GetInstance().getRaceProgress());
 			break;
@@ -117,17 +117,17 @@ public class VDebugEngine : View
 			CEngineHUD.SetButtonBG			();
 			// The three buttons map to quality levels 0, 3 and 1; the bool marks the level in use.
 			// The ids must match the cases in onNaviClick.
-			CEngineHUD.SetButton12			(1111131, QualitySettings.GetQualityLevel() == 0);
-			CEngineHUD.SetButton13			(1111132, QualitySettings.GetQualityLevel() == 3);
-			CEngineHUD.SetButton14			(1111133, QualitySettings.GetQualityLevel() == 1);
+			CEngineHUD.SetButton12			(Def.BTN_131_QUALITY_LO, QualitySettings.GetQualityLevel() == 0);
+			CEngineHUD.SetButton13			(Def.BTN_132_QUALITY_ME, QualitySettings.GetQualityLevel() == 3);
+			CEngineHUD.SetButton14			(Def.BTN_133_QUALITY_HI, QualitySettings.GetQualityLevel() == 1);
 			
-			CEngineHUD.SetButton25			(942);
+			CEngineHUD.SetButton25			(Def.ENGINE_PAUSED_BTN_CONTINUE);
 			break;
 		
 		case State.outro :	
 			CEngineHUD.SetButtonBG			();
-			CEngineHUD.SetButton21			(665);
-			CEngineHUD.SetButton43			(914);
+			CEngineHUD.SetButton21			(Def.BTN_Y_SETTINGS);
+			CEngineHUD.SetButton43			(Def.BTN_ENGINE_RACE_AGAIN);
 			CEngineHUD.SetSpeed				("Complexity", PathCreator.getPathComplexityVisualized().ToString());
 			CEngineHUD.SetTime				("Your Time", CarDriveControl.GetRaceTime().ToString("00.00") + " SEC");
 			CEngineHUD.SetHead1				("Your Score", points + " points");
@@ -310,7 +310,7 @@ public class VDebugEngine : View
 	void onWheelRightClick()
 	{
 		if(isActive == false || isOpenComplete == false)	return;
-		NaviControl.OnNaviClick(2);
+		NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 	}
 
 	void onWheelBothClick()
@@ -328,30 +328,30 @@ public class VDebugEngine : View
 		
 		switch (btnID)
 		{
-			case 913	:
+			case Def.BTN_ENGINE_RACE_SKIP	:
 				Engine.SkipRace	();
 				break;
 				
-			case 917	:
+			case Def.BTN_ENGINE_RACE_PAUSE	:
 				state		= State.racePause;
 				break;
 
-			case 942	:
+			case Def.ENGINE_PAUSED_BTN_CONTINUE	:
 				state		= State.race;
 				break;
 
-			case 914	:
+			case Def.BTN_ENGINE_RACE_AGAIN	:
 				// Restarts on the same track without reloading it.
 				Engine.InitEngine	(View.currentTrack);
 				break;
 				
-			case 1111131	:
+			case Def.BTN_131_QUALITY_LO	:
 				QualitySettings.SetQualityLevel(0);
 				break;
-			case 1111132	:
+			case Def.BTN_132_QUALITY_ME	:
 				QualitySettings.SetQualityLevel(3);
 				break;
-			case 1111133	:
+			case Def.BTN_133_QUALITY_HI	:
 				QualitySettings.SetQualityLevel(1);
 				break;
 		}

@@ -25,7 +25,7 @@ public class VEngine : View
 	void Awake()
 	{
 		me							= this;
-		viewID						= 9;
+		viewID						= Def.VIEW_ENGINE;
 		
 		ViewControl.RegisterView	(me);
 		
@@ -166,13 +166,13 @@ public class VEngine : View
 		print(transform.name + ".onNaviClick." + btnID);
 		
 		// Button 0 returns to the list matching the mode the track was opened from.
-		if(btnID == 0)
+		if(btnID == Def.BTN_0_BACK)
 		{
-			if(View.viewMode == View.ViewMode.PREVIEW)	ViewControl.ShowView(1);
-			if(View.viewMode == View.ViewMode.CREATE)	ViewControl.ShowView(2);
-			if(View.viewMode == View.ViewMode.CHALLENGE)ViewControl.ShowView(3);
+			if(View.viewMode == View.ViewMode.PREVIEW)	ViewControl.ShowView(Def.VIEW_1_RACE);
+			if(View.viewMode == View.ViewMode.CREATE)	ViewControl.ShowView(Def.VIEW_2_CREATE);
+			if(View.viewMode == View.ViewMode.CHALLENGE)ViewControl.ShowView(Def.VIEW_3_CHALLENGE);
 		}
-		if(btnID == 911)
+		if(btnID == Def.BTN_ENGINE_PREV_RACE)
 		{
 			// The running preview is cleared before the neighbouring track loads; the handler is
 			// attached once however often this is pressed, and detached again in onTrackDataLoaded.
@@ -183,7 +183,7 @@ public class VEngine : View
 			return;
 		}
 		
-		if(btnID == 912)
+		if(btnID == Def.BTN_ENGINE_NEXT_RACE)
 		{
 			Engine.FadeOutAndCleanUp	();
 			Storage.OnTrackLoadedEvent	-= onTrackDataLoaded;
@@ -192,18 +192,18 @@ public class VEngine : View
 			return;
 		}
 		
-		if(btnID == 913)																	Engine.SkipRace	();
-		if(btnID == 910)																	Engine.StartRace(View.currentTrack);
-		if(btnID == 920)																	Engine.StartTestDrive(View.currentTrack);
+		if(btnID == Def.BTN_ENGINE_RACE_SKIP)												Engine.SkipRace	();
+		if(btnID == Def.BTN_ENGINE_START_RACE)												Engine.StartRace(View.currentTrack);
+		if(btnID == Def.BTN_ENGINE_START_TESTDRIVE)											Engine.StartTestDrive(View.currentTrack);
 		
-		if(btnID == 914)																	Engine.StartRace(View.currentTrack);//restart race	
-		if(btnID == 921)																	Engine.StartTestDrive(View.currentTrack);//restart testdrive
-		if(btnID == 922)
+		if(btnID == Def.BTN_ENGINE_RACE_AGAIN)												Engine.StartRace(View.currentTrack);//restart race	
+		if(btnID == Def.BTN_ENGINE_TEST_AGAIN)												Engine.StartTestDrive(View.currentTrack);//restart testdrive
+		if(btnID == Def.BTN_ENGINE_TEST_PUBLISH)
 		{
 			return;
 		}
 		
-		if(btnID == 933)																	Engine.StartChallenge	(View.currentTrack);
+		if(btnID == Def.BTN_ENGINE_CHALLANGE_AGAIN)											Engine.StartChallenge	(View.currentTrack);
 	}
 
 	//misc events

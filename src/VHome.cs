@@ -34,7 +34,7 @@ public class VHome : View
 	void Awake()
 	{
 		me							= this;
-		viewID						= 0;
+		viewID						= Def.VIEW_0_HOME;
 		
 		GridControl.OnGridChangeEvent		+= onGridChange;
 		

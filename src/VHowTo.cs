@@ -44,7 +44,7 @@ public class VHowTo : View {
 	void Awake() {
 		me = this;
 		
-		viewID = 5;
+		viewID = Def.VIEW_5_HOWTO;
 		
 		uniImage = DesignFactory.CreateUniImage(transform, "views/Nebula");
 		

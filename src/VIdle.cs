@@ -9,7 +9,7 @@ public class VIdle : View {
 	void Awake() {
 		me = this;
 		
-		viewID = 102;
+		viewID = Def.VIEW_11_IDLE;
 		uniImage = DesignFactory.CreateUniImage(transform, "views/1x1white");
 		GridControl.OnGridChangeEvent += onGridChange;
 		NaviControl.OnClickEvent += onNaviClick;
@@ -51,7 +51,7 @@ public class VIdle : View {
 		if (!isActive) return;
 
 		CEngineHUD.SetButtonBG();
-		CEngineHUD.SetButton21(1000);
+		CEngineHUD.SetButton21(Def.BTN_0_HOME);
 	}
 	
 	void onCloseComplete() {
@@ -64,7 +64,7 @@ public class VIdle : View {
 		}
 		
 		switch (btnID) {
-			case 1000: 
+			case Def.BTN_0_HOME: 
 				break;
 		}
 	}

@@ -73,7 +73,7 @@ public class VPauseMode : View {
 
 		me = this;
 		
-		viewID = 6;
+		viewID = Def.VIEW_6_PAUSEMODE;
 		
 		// Registered in Awake rather than Start, unlike the other views.
 		ViewControl.RegisterView(me);
@@ -431,7 +431,7 @@ public class VPauseMode : View {
 	private void onWheelRightClick () {
 		if (!isActive || !isOpenComplete) return;
 		// The right wheel tap acts as a press of the navigation button with id 2.
-		NaviControl.OnNaviClick(2);
+		NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 	}
 	
 	private void onWheelBothClick () {
@@ -446,16 +446,16 @@ public class VPauseMode : View {
 		print (transform.name+".onNaviClick."+btnID);
 		switch (btnID) {
 				
-			case 913: 
+			case Def.BTN_ENGINE_RACE_SKIP: 
 				Engine.SkipRace();
 				break;
 				
-			case 61: //normal demo
+			case Def.BTN_IDLE_FIX: //normal demo
 				// 61 reloads the set demo track and 62 switches to random tracks.
 				isRandomPausemode = false;
 				loadPauseTrack();
 				break;
-			case 62:
+			case Def.BTN_IDLE_RND:
 				isRandomPausemode = true;
 				loadPauseTrack();
 				break;

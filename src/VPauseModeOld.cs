@@ -14,7 +14,7 @@ public class VPauseModeOld : View{
 	public VPauseModeOld() {}
 	void Awake () {
 		me = this;
-		viewID = 6;
+		viewID = Def.VIEW_6_PAUSEMODE;
 		ViewControl.RegisterView(me);
 		GridControl.OnGridChangeEvent += onGridChange;//register to resize event.
 		NaviControl.OnClickEvent += onNaviClick;
@@ -191,7 +191,7 @@ public class VPauseModeOld : View{
 	{
 		if (!isActive)return;
 		print(transform.name+".onNaviClick."+btnID);
-		if (btnID==913)
+		if (btnID==Def.BTN_ENGINE_RACE_SKIP)
 		{
 			Engine.SkipRace();
 		}

@@ -32,7 +32,7 @@ int _limit=4;
 	void Awake()
 	{
 		me=this;
-		viewID = 7;
+		viewID = Def.VIEW_7_PRICES;
 		uniImage=DesignFactory.CreateUniImage(transform,"views/Nebula");
 		GridControl.OnGridChangeEvent += onGridChange;
 		NaviControl.OnClickEvent += onNaviClick;
@@ -65,7 +65,7 @@ int _limit=4;
 		AddSubComponent(rightBtn);
 		
 		
-		SetHeader(80);
+		SetHeader(Def.HEAD_PRICES);
 		frame=GridControl.GetAbsCellRect(0,3,GridControl.GetNumColumns(),numRows-6);
 		enabled=true;
 		
@@ -173,7 +173,7 @@ int _limit=4;
 		uniImage.enabled = true;
 		
 		
-		NaviControl.LAST_ID = 7;
+		NaviControl.LAST_ID = Def.BTN_7_PRIZES;
 		isOut=false;
 		isActive=true;
 		iTween.FadeTo(uniImage.gameObject,iTween.Hash("delay",Settings.ViewBGDelayIn,"time",Settings.ViewBGTimeIn,"alpha",Settings.ViewBGAlphaIn,"oncompletetarget", gameObject,"oncomplete", "onOpenComplete"));
@@ -245,14 +245,14 @@ int _limit=4;
 				
 
 				CEngineHUD.SetButtonBG();
-				CEngineHUD.SetButton21(1000);
-				CEngineHUD.SetButton27(667);
+				CEngineHUD.SetButton21(Def.BTN_0_HOME);
+				CEngineHUD.SetButton27(Def.BTN_TANDC);
 				
 				
-				page1.Draw(Dict.GetHead(80111),Dict.GetHead(80112),Dict.GetCopy(8012),Dict.GetAny(8013));
+				page1.Draw(Dict.GetHead(Def.PRICES_HEADLINE1_PAGE1),Dict.GetHead(Def.PRICES_HEADLINE2_PAGE1),Dict.GetCopy(Def.PRICES_COPY_PAGE1),Dict.GetAny(Def.FILE_PRICES_PAGE1));
 				if(Settings.HasSecondPrizePage())
 				{
-					page2.Draw(Dict.GetHead(80121),Dict.GetHead(80122),Dict.GetCopy(8022),Dict.GetAny(8023));
+					page2.Draw(Dict.GetHead(Def.PRICES_HEADLINE1_PAGE2),Dict.GetHead(Def.PRICES_HEADLINE2_PAGE2),Dict.GetCopy(Def.PRICES_COPY_PAGE2),Dict.GetAny(Def.FILE_PRICES_PAGE2));
 				}
 				if(Settings.HasSecondPrizePage())
 				{
@@ -291,7 +291,7 @@ int _limit=4;
 		switch(btnID)
 		{
 			
-			case 1000 :
+			case Def.BTN_0_HOME :
 				// Leaving stops pushing the pages, but they are still drawn.
 				state = State.Leaving;
 			break;

@@ -53,7 +53,7 @@ public class VRanking : View
 		VRanking.me 							= this;
 
 		//VIEW
-		viewID     					= 4;
+		viewID     					= Def.VIEW_4_RANKING;
 			// The background image is made in Awake so that it already exists when open() runs,
 			// which may happen before Start.
 			uniImage				= DesignFactory.CreateUniImage(transform, "views/Nebula" );								
@@ -101,18 +101,18 @@ public class VRanking : View
 		//============================================================================
 		loginComponent			= gameObject.AddComponent(typeof(PushLoginComponent)) as PushLoginComponent;
 		AddSubComponent(loginComponent);
-        loginComponent.Init(Dict.GetHead(441),
-            Dict.GetCopy(442));
+        loginComponent.Init(Dict.GetHead(Def.HIGHSCORE_HEAD_PLEASE_LOGIN),
+            Dict.GetCopy(Def.HIGHSCORE_COPY_PLEASE_LOGIN));
 		// This second call to Init follows the one above with the same dictionary ids, so it runs
 		// after it.
-		loginComponent.Init(441, 442);
+		loginComponent.Init(Def.HIGHSCORE_HEAD_PLEASE_LOGIN, Def.HIGHSCORE_COPY_PLEASE_LOGIN);
 		
 		
 		//============================================================================
 		enableFillUp(true);
 		
 		//============================================================================
-		SetHeader(40);
+		SetHeader(Def.HEAD_HIGHSCORE);
 		viewHeader.offsetIn = new Vector2(.3f, 0);
 		viewHeader.offsetOut = new Vector2(-.3f, 0);
 	}
@@ -149,11 +149,11 @@ public class VRanking : View
 	//============================================================================
     private void pushConnectFB()
     {
-        CEngineHUD.SetProgress(Dict.GetHead(3018), 0, "##FEHLER##");
+        CEngineHUD.SetProgress(Dict.GetHead(Def.HEAD_FACEBOOK_CONNECT), 0, "##FEHLER##");
     }
     private void pushConnect()
     {
-        CEngineHUD.SetProgress(Dict.GetHead(3017), 0, "##FEHLER##");
+        CEngineHUD.SetProgress(Dict.GetHead(Def.HEAD_SERVER_CONNECT), 0, "##FEHLER##");
     }
     private void pushDefault()
     {
@@ -213,10 +213,10 @@ public class VRanking : View
 		if (state != State.Leaving){
 			CEngineHUD.SetButtonBG();
 			
-			CEngineHUD.SetButton21(1000);
-            CEngineHUD.SetButton23(41, state == State.International);
-            CEngineHUD.SetButton25(42, state == State.National);
-            CEngineHUD.SetButton27(43, state == State.Score);
+			CEngineHUD.SetButton21(Def.BTN_0_HOME);
+            CEngineHUD.SetButton23(Def.BTN_41_OVERALL, state == State.International);
+            CEngineHUD.SetButton25(Def.BTN_42_REGION, state == State.National);
+            CEngineHUD.SetButton27(Def.BTN_43_PERSONAL, state == State.Score);
         }
 		
 		
@@ -332,28 +332,28 @@ public class VRanking : View
 		switch(btnID)
 		{
 			
-			case 1000:
+			case Def.BTN_0_HOME:
 				// This is the number of OnGUI passes to wait before going home, which lets the
 				// other content animate out first.
 				timeout = 50;
 				state = State.Leaving;
 				break;
 				
-			case 41:
+			case Def.BTN_41_OVERALL:
 				state = State.International;
 				scoresInternational.checkRefresh();
 				break;
 				
-			case 42:
+			case Def.BTN_42_REGION:
 				state = State.National;
 				scoresNational.checkRefresh();
 				break;
 				
-			case 43:
+			case Def.BTN_43_PERSONAL:
 				state = State.Score;
 				break;
 				
-			case 366:
+			case Def.BTN_FB_LOGIN:
 				FBLogin();
 			break;
 			

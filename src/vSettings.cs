@@ -47,7 +47,7 @@ public class VSettings : View
 		VSettings.me 							= this;
 
 		//VIEW
-		viewID     					= 103;		
+		viewID     					= Def.VIEW_12_SETTINGS;		
 		
 		GridControl.OnGridChangeEvent += onGridChange;	
 		NaviControl.OnClickEvent += onNaviClick;

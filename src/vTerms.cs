@@ -95,7 +95,7 @@ public class VTerms : View
 		VTerms.me 							= this;
 
 		//VIEW
-		viewID     					= 101;
+		viewID     					= Def.VIEW_10_TERMS;
 			// The background is made in Awake so that open() can fade it even before Start has
 			// run.
 			uniImage				= DesignFactory.CreateUniImage(
