@@ -148,8 +148,8 @@ public class CEngineHUD : MonoBehaviour {
 			SetButtonBG();
 			// Button 3021 is the choice wired to the first slot and 3022 to the second, with their
 			// labels taken from Dict by the same ids.
-			me.btn23.pushData(Dict.GetButton(3021), 3021);
-			me.btn25.pushData(Dict.GetButton(3022), 3022);
+			me.btn23.pushData(Dict.GetButton(Def.SERVER_ERROR_BTN_CANCEL), Def.SERVER_ERROR_BTN_CANCEL);
+			me.btn25.pushData(Dict.GetButton(Def.SERVER_ERROR_BTN_RETRY), Def.SERVER_ERROR_BTN_RETRY);
 		}
 		
 	}
@@ -176,7 +176,7 @@ public class CEngineHUD : MonoBehaviour {
 		// Once failed, the failure copy 3020 replaces the caption, and the spinner is not pushed
 		// until the state leaves failed.
 		if(connectState==ConnectState.failed){
-			me.hudHead3Content.pushData(Dict.GetCopy(3020));
+			me.hudHead3Content.pushData(Dict.GetCopy(Def.SERVER_ERROR_COPY));
 		} else {
 			SetHead3(_caption, string.Empty);
 			me.prog.push();
@@ -228,7 +228,7 @@ public class CEngineHUD : MonoBehaviour {
 		
 		connectState = ConnectState.idle;
 		IOc.clearLastErrorousWWWcall();
-		ViewControl.ShowView(0);
+		ViewControl.ShowView(Def.VIEW_0_HOME);
 		
 	}
 	
@@ -310,11 +310,11 @@ public class CEngineHUD : MonoBehaviour {
 		// The terms label only gets text when a sweepstake runs or in the international version.
 		// Its button id 667 is set in every case.
 		if(Settings.HasSweepStake() || Storage.isInternationalVersion()){
-			me.tandc.pushData(Dict.GetButton(667));
+			me.tandc.pushData(Dict.GetButton(Def.BTN_TANDC));
 		}
-		me.tandc.setBtnID(667);
+		me.tandc.setBtnID(Def.BTN_TANDC);
 		me.logo.push();
-		me.btnCarDetail.pushData(string.Empty, 8);
+		me.btnCarDetail.pushData(string.Empty, Def.BTN_8_CARINFO);
 	}
 	
 	public static void Log(string _caption, string _content){
@@ -360,8 +360,8 @@ public class CEngineHUD : MonoBehaviour {
 	
 	public static void SetGameSteerButtons(){
 		
-		me.btnLeft.pushData(string.Empty, 1001);
-		me.btnRight.pushData(string.Empty, 1002);
+		me.btnLeft.pushData(string.Empty, Def.BTN_GAME_STEER_LEFT);
+		me.btnRight.pushData(string.Empty, Def.BTN_GAME_STEER_RIGHT);
 	}
 	
 	/// <summary>
@@ -426,7 +426,7 @@ public class CEngineHUD : MonoBehaviour {
 	}
 	
 	public static void SetDebugButton(){
-		me.btnDebug.pushData(string.Empty, 665);
+		me.btnDebug.pushData(string.Empty, Def.BTN_Y_SETTINGS);
 	}
 	
 	public static void SetSkipButton(int _btnID){
@@ -753,7 +753,7 @@ public class CEngineHUD : MonoBehaviour {
 		int yOffset = GridControl.isTablet ? 4 : 2;
 		logo = compCluster.addImage( new Rect(2,yOffset, numCols-4,3), "icons/logoAnimation" );
 		logo.mouseEnabled=false;
-		logo.btnID = 665;
+		logo.btnID = Def.BTN_Y_SETTINGS;
 		logo.useSpriteSheet = true;
 		logo.type = ARImage.Type.ImageSpriteSheet;
 		logo.pushMode = true;
@@ -800,7 +800,7 @@ public class CEngineHUD : MonoBehaviour {
 		btnCarDetail.pushMode		= true;
 		btnCarDetail.pulse			= false;
 		btnCarDetail.pulseWidth		= 3;
-		btnCarDetail.btnID=8;
+		btnCarDetail.btnID=Def.BTN_8_CARINFO;
 		btnCarDetail.type = ARButton.Type.Icon;
 		btnCarDetail.drawShadowRect = false;
 		
@@ -976,7 +976,7 @@ public class CEngineHUD : MonoBehaviour {
 		hudArrowRight.setTextAnchor(TextAnchor.UpperRight);
 		
 		// Id 667 matches the button id that SetHomeScreen assigns.
-		tandc = compCluster.addGameHUDContent(new Rect(5,0.3f,3,1), 667);
+		tandc = compCluster.addGameHUDContent(new Rect(5,0.3f,3,1), Def.BTN_TANDC);
 		tandc.type = ARText.Type.SideNav;
 		tandc.baseAlpha = 0.5f;
 		tandc.setTextAnchor(TextAnchor.LowerRight);

@@ -294,7 +294,7 @@ public class VCreate : View
 		if (idleTimer > 120f )
 		{
 			idleTimer = 0f;
-			NaviControl.OnNaviClick(6);
+			NaviControl.OnNaviClick(Def.BTN_6_PAUSEMODE);
 			return;
 		}
 
@@ -313,16 +313,16 @@ public class VCreate : View
 			
 			default: 
 				CEngineHUD.SetButtonBG();
-				CEngineHUD.SetButton21(1000);
+				CEngineHUD.SetButton21(Def.BTN_0_HOME);
 				CEngineHUD.SetButton23(CommandStartTestDrive);			
 				CEngineHUD.SetButton25(CommandSendDataToNexus);			
-				CEngineHUD.SetButton27(24);			
+				CEngineHUD.SetButton27(Def.BTN_24_PUBLISH);			
 				break;
 		}
 
 		if (state == CreateState.idle)
 		{
-            CEngineHUD.SetHead2("Step 1", Dict.GetHead(201));
+            CEngineHUD.SetHead2("Step 1", Dict.GetHead(Def.HEADL_CREATE_101));
 			create01.push();
 
 
@@ -338,7 +338,7 @@ public class VCreate : View
 
 		if (state == CreateState.prepare)
 		{
-            CEngineHUD.SetHead3("Step 2", Dict.GetHead(202));
+            CEngineHUD.SetHead3("Step 2", Dict.GetHead(Def.HEADL_CREATE_102));
 
 
 			progCreate.setYGridOff(0f);
@@ -375,9 +375,9 @@ public class VCreate : View
 		if (state == CreateState.recordingFinished)
 		{
             CEngineHUD.SetHead2("Track complexity: ", PathCreator.getPathComplexityVisualized().ToString());
-            CEngineHUD.SetHead3(Dict.GetCopy(221), Dict.GetHead(220));
+            CEngineHUD.SetHead3(Dict.GetCopy(Def.COPY_RECORDING_FINISHED), Dict.GetHead(Def.HEAD_RECORDING_FINISHED));
 			
-			CEngineHUD.SetArrowLeft(Dict.GetButton(25), 25);
+			CEngineHUD.SetArrowLeft(Dict.GetButton(Def.BTN_25_RECREATE), Def.BTN_25_RECREATE);
 			CEngineHUD.SetArrowRight(Dict.GetButton(CommandSendDataToNexus), CommandSendDataToNexus);
 			progCreate.setP(1f);
 		}
@@ -420,7 +420,7 @@ public class VCreate : View
             CEngineHUD.SetTime("Your Time", CarDriveControl.GetRaceTime().ToString("00.00") + " SEC");
             CEngineHUD.SetHead1("Your Score", points + " points");
 
-            CEngineHUD.SetArrowLeft(Dict.GetButton(25), 25);
+            CEngineHUD.SetArrowLeft(Dict.GetButton(Def.BTN_25_RECREATE), Def.BTN_25_RECREATE);
 			CEngineHUD.SetArrowRight(Dict.GetButton(CommandSendDataToNexus), CommandSendDataToNexus);
 			
 			progRace.setYGridOff(0f);
@@ -986,9 +986,9 @@ public class VCreate : View
 		
 		switch(state)
 		{
-			case CreateState.idle:	NaviControl.OnNaviClick(0); break;
-			case CreateState.recordingFinished:	NaviControl.OnNaviClick(25); break;
-			case CreateState.testdriveComplete:	NaviControl.OnNaviClick(25); break;
+			case CreateState.idle:	NaviControl.OnNaviClick(Def.BTN_0_BACK); break;
+			case CreateState.recordingFinished:	NaviControl.OnNaviClick(Def.BTN_25_RECREATE); break;
+			case CreateState.testdriveComplete:	NaviControl.OnNaviClick(Def.BTN_25_RECREATE); break;
 		}
 	}
 
@@ -998,8 +998,8 @@ public class VCreate : View
 
 		switch(state)
 		{
-			case CreateState.recordingFinished: NaviControl.OnNaviClick(23); break;
-			case CreateState.testdriveComplete: NaviControl.OnNaviClick(23); break;
+			case CreateState.recordingFinished: NaviControl.OnNaviClick(Def.BTN_23_TESTDRIVE); break;
+			case CreateState.testdriveComplete: NaviControl.OnNaviClick(Def.BTN_23_TESTDRIVE); break;
 		}
 	}
 
@@ -1026,25 +1026,25 @@ public class VCreate : View
 		// four-digit IDs come from the dialogs and are checked apart from the switch.
 		switch(btnID)
         {
-			case 21:	NaviControl.ShowHome(); break;
-			case 25:	startIdleMode(); break;
+			case Def.BTN_21_BACK:	NaviControl.ShowHome(); break;
+			case Def.BTN_25_RECREATE:	startIdleMode(); break;
 			
-			case 22:	startIdleMode(); break;
-			case 913:	CarDriveControl.GetInstance().insertPlayerBeforeFinish(); break;
+			case Def.BTN_22_NEW_TRACK:	startIdleMode(); break;
+			case Def.BTN_ENGINE_RACE_SKIP:	CarDriveControl.GetInstance().insertPlayerBeforeFinish(); break;
 			
 			
-			case 23: 
-			case 26: 
-			case 27: initTestDrive(); break;
+			case Def.BTN_23_TESTDRIVE: 
+			case Def.BTN_26_RACETRACK: 
+			case Def.BTN_27_RERACE: initTestDrive(); break;
 			
-			case 24: 
-			case 28: showPublishTrackScreen(); break;
+			case Def.BTN_24_PUBLISH: 
+			case Def.BTN_28_SAVETRACK: showPublishTrackScreen(); break;
 		}
 		
-		if (btnID == 2403) saveUntitledTrack();
-		if (btnID == 2404) saveTrack();
-		if (btnID == 2503) skipHighscore();
-		if (btnID == 2504) saveHighscore();
+		if (btnID == Def.DIALOG_24_PUBLISH_BTN1) saveUntitledTrack();
+		if (btnID == Def.DIALOG_24_PUBLISH_BTN2) saveTrack();
+		if (btnID == Def.DIALOG_25_PUBLISH_BTN1) skipHighscore();
+		if (btnID == Def.DIALOG_25_PUBLISH_BTN2) saveHighscore();
 	}
 	
 	private void skipHighscore()

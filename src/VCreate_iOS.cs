@@ -1009,13 +1009,13 @@ public class VCreate_iOS : View {
 		if ( isActive == false ) return;
 		switch ( state ) {
 			case State.idle:
-				NaviControl.OnNaviClick(0);
+				NaviControl.OnNaviClick(Def.BTN_0_BACK);
 				break;
 			case State.recordingFinished:
-				NaviControl.OnNaviClick(25);
+				NaviControl.OnNaviClick(Def.BTN_25_RECREATE);
 				break;	
 			case State.testdriveComplete:
-				NaviControl.OnNaviClick(25);
+				NaviControl.OnNaviClick(Def.BTN_25_RECREATE);
 				break;			
 			default:
 				break;
@@ -1025,10 +1025,10 @@ public class VCreate_iOS : View {
 		if ( isActive == false ) return;
 		switch ( state ) {
 			case State.recordingFinished:
-				NaviControl.OnNaviClick(23);
+				NaviControl.OnNaviClick(Def.BTN_23_TESTDRIVE);
 				break;	
 			case State.testdriveComplete:
-				NaviControl.OnNaviClick(23);
+				NaviControl.OnNaviClick(Def.BTN_23_TESTDRIVE);
 				break;	
 			default:
 				break;
@@ -1054,19 +1054,19 @@ public class VCreate_iOS : View {
 		if ( isActive == false || state == State.close ) return;
 		print(transform.name+".onNaviClick."+btnID);
 		switch( btnID ) {
-			case 21:
+			case Def.BTN_21_BACK:
 				NaviControl.ShowHome();
 				break;
 	
-			case 25:
+			case Def.BTN_25_RECREATE:
 					startIdleMode();
 				break;
 							
-			case 20:
+			case Def.BTN_20_CREATE:
 				startCountdown();
 				break;
 			
-			case 22:
+			case Def.BTN_22_NEW_TRACK:
 				if ( state == State.idle ) {
 					startCountdown();
 				} else {
@@ -1074,65 +1074,65 @@ public class VCreate_iOS : View {
 				}
 				break;
 			
-			case 23:
-			case 26:
-			case 27:
-			case 910:
+			case Def.BTN_23_TESTDRIVE:
+			case Def.BTN_26_RACETRACK:
+			case Def.BTN_27_RERACE:
+			case Def.BTN_ENGINE_START_RACE:
 				initTestDrive();
 				break;
 			
-			case 917:
+			case Def.BTN_ENGINE_RACE_PAUSE:
 				state = State.RacePause;
 				break;
 				
-			case 913:
+			case Def.BTN_ENGINE_RACE_SKIP:
 				startIdleMode();
 				break;
 			
-			case 941:
+			case Def.ENGINE_PAUSED_BTN_QUIT:
 				state = State.RacePauseRequest;
 				break;
 				
-			case 942:
+			case Def.ENGINE_PAUSED_BTN_CONTINUE:
 				state = State.testdrive;
 				break;
 				
 			// Confirming the quit leaves the test drive and resets to idle. The brief switch to
 			// testdrive is overwritten by startIdleMode.
-			case 945:
+			case Def.ENGINE_CONFIRM_BTN_YES:
 				state = State.testdrive;
 				startIdleMode();
 				break;
 				
-			case 944:
+			case Def.ENGINE_CONFIRM_BTN_NO:
 				state = State.testdrive;
 				break;
 	
 				
-			case 24:
-			case 28:
+			case Def.BTN_24_PUBLISH:
+			case Def.BTN_28_SAVETRACK:
 				saveTrack();
 				break;
 				
-				case 366:
+				case Def.BTN_FB_LOGIN:
 					FBLogin();
 					break;
-				case 368:
+				case Def.BTN_FB_INVITE:
 					FBInvite();
 					break;
-				case 367:
+				case Def.BTN_FB_LOGOUT:
 					FacebookMobileConnector.logout();
 					break;
 					
 				// Skipping registration marks the player registered, so saveTrack takes the upload
 				// branch and does not send the player back to the form.
-				case 61: // Without
+				case Def.BTN_61_CANCEL: // Without
 					Storage.player.isRegistered = true;
 					state = State.savingTrackData;
 					saveTrack();
 					break;
 				
-				case 62: // Send Data
+				case Def.BTN_62_TAKE_PART: // Send Data
 					// With showMissing set to true, every field is validated, including after the
 					// first failure, so all missing fields are flagged at once. The newsletter
 					// toggle is not required.
@@ -1140,18 +1140,18 @@ public class VCreate_iOS : View {
 					registerTNC();
 					break;
 				
-				case 63:
+				case Def.BTN_63_TERMSOFUSE:
 					termsHeader.delay = 1f;
 					state = State.pleaseRegisterTerms;
 					break;
 				
-				case 29:
-					NaviControl.OnNaviClick(2);
+				case Def.BTN_29_CREATEMORE:
+					NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 					break;
 					
-				case 30:
+				case Def.BTN_30_VIEWMYTRACKS:
 					VRace.startWithMyGallery = true;
-					NaviControl.OnNaviClick(1);
+					NaviControl.OnNaviClick(Def.BTN_1_RACE);
 					break;
 		}
 	}
@@ -1168,10 +1168,10 @@ public class VCreate_iOS : View {
 	}
 	
 	void onCreateMoreClick(){
-		NaviControl.OnNaviClick(2);
+		NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 	}
 	void onMyTracksClick(){
-		NaviControl.OnNaviClick(1);
+		NaviControl.OnNaviClick(Def.BTN_1_RACE);
 	}
 	
 	/// <summary>

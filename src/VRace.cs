@@ -1050,7 +1050,7 @@ public class VRace : View
 
 		switch (state) {
 			case State.preview:
-				NaviControl.OnNaviClick(911);
+				NaviControl.OnNaviClick(Def.BTN_ENGINE_PREV_RACE);
 				break;
 		}
 	}
@@ -1062,7 +1062,7 @@ public class VRace : View
 		
 		switch (state) {
 			case State.preview:
-				NaviControl.OnNaviClick(912);
+				NaviControl.OnNaviClick(Def.BTN_ENGINE_NEXT_RACE);
 				break;
 		}
 	}
@@ -1085,52 +1085,52 @@ public class VRace : View
 		}
 		
 		switch (btnID) {
-			case 0: 	
+			case Def.BTN_0_BACK: 	
 				NaviControl.ShowHome();
 				break;
-			case 366: 			FBLogin();									break;
-			case 368: 			FBInvite();									break;
-			case 372: 			FBPostRaceToFeed();							break;
-			case 371: 			FBPostTrackToFeed();						break;
-			case 665: 			saveTrackImage(); 							break;
+			case Def.BTN_FB_LOGIN:	FBLogin();									break;
+			case Def.BTN_FB_INVITE:	FBInvite();									break;
+			case Def.BTN_POST_RESULT:	FBPostRaceToFeed();							break;
+			case Def.BTN_POST_TRACK:	FBPostTrackToFeed();						break;
+			case Def.BTN_Y_SETTINGS:	saveTrackImage(); 							break;
 			// lastState lets onBack return from the highscore list to the screen it was opened
 			// from.
-			case 373: 			lastState = state; state = State.Highscore; 
+			case Def.BTN_TRACK_HIGHSCORE:	lastState = state; state = State.Highscore; 
 									iTween.FadeTo (uniImage.gameObject, iTween.Hash ("time", 1, "alpha", 1)); break;
-			case 909: 			showGallery(lastType);	
+			case Def.BTN_ENGINE_GALLERY:	showGallery(lastType);	
 									if(lastType) this.trackListMyTracks.forceRefresh();
 									else this.trackListPopularTracks.forceRefresh();
 									break;
-			case 9091: 			this.trackListPopularTracks.forceRefresh(); showGallery(false);		break;
-			case 9092: 			this.trackListMyTracks.forceRefresh(); showGallery(true);			break;
-			case 911: 			onPrevTrackClick(View.currentTrack.trackID); break;
-			case 912: 			onNextTrackClick(View.currentTrack.trackID); break;
-			case 910: 			initRace(); break;
+			case Def.BTN_ENGINE_GALLERY_POPULAR_TRACKS:	this.trackListPopularTracks.forceRefresh(); showGallery(false);		break;
+			case Def.BTN_ENGINE_GALLERY_MY_TRACKS:	this.trackListMyTracks.forceRefresh(); showGallery(true);			break;
+			case Def.BTN_ENGINE_PREV_RACE:	onPrevTrackClick(View.currentTrack.trackID); break;
+			case Def.BTN_ENGINE_NEXT_RACE:	onNextTrackClick(View.currentTrack.trackID); break;
+			case Def.BTN_ENGINE_START_RACE:	initRace(); break;
 			// Every start-race label id starts a new race the same way.
-			case 914:
-			case 620: 
-			case 621: 
-			case 622:
-			case 623:
+			case Def.BTN_ENGINE_RACE_AGAIN:
+			case Def.BTN_RACE_THIS_TRACK: 
+			case Def.BTN_RACE_YOUR_TRACK: 
+			case Def.BTN_CHALLENGE_THIS_TRACK:
+			case Def.BTN_CHALLENGE_AGAIN:
 			initRace(); break;
-			case 917: 			state = State.RacePause;					break;
-			case 941: 			state = State.RacePauseRequest;				break;
-			case 942: 			state = State.race;							break;
-			case 945: 			showGallery();								break;
-			case 944: 			state = State.race;							break;
+			case Def.BTN_ENGINE_RACE_PAUSE:	state = State.RacePause;					break;
+			case Def.ENGINE_PAUSED_BTN_QUIT:	state = State.RacePauseRequest;				break;
+			case Def.ENGINE_PAUSED_BTN_CONTINUE:	state = State.race;							break;
+			case Def.ENGINE_CONFIRM_BTN_YES:	showGallery();								break;
+			case Def.ENGINE_CONFIRM_BTN_NO:	state = State.race;							break;
 			
 			// Button 61 marks the player registered without running the form check.
-			case 61: 			Storage.player.isRegistered = true; state = State.raceComplete; saveHighscore(); break;
+			case Def.BTN_61_CANCEL:	Storage.player.isRegistered = true; state = State.raceComplete; saveHighscore(); break;
 			// Registration starts only when the whole form is valid. Otherwise the missing fields
 			// are flagged and the state stays.
-			case 62:			if(!checkForm(true)) return;	registerTNC();	break;
-			case 63:			state = State.pleaseRegisterTerms;			break;
+			case Def.BTN_62_TAKE_PART:	if(!checkForm(true)) return;	registerTNC();	break;
+			case Def.BTN_63_TERMSOFUSE:	state = State.pleaseRegisterTerms;			break;
 			
-			case 913: 			CarDriveControl.GetInstance().insertPlayerBeforeFinish();	break;
+			case Def.BTN_ENGINE_RACE_SKIP:	CarDriveControl.GetInstance().insertPlayerBeforeFinish();	break;
 			
-			case 916: 			showPublishScoreScreen (); break;
-			case 2503: 			skipHighscore(); break;
-			case 2504: 			saveHighscore(); break;
+			case Def.BTN_ENGINE_RACE_SAVE:	showPublishScoreScreen (); break;
+			case Def.DIALOG_25_PUBLISH_BTN1:	skipHighscore(); break;
+			case Def.DIALOG_25_PUBLISH_BTN2:	saveHighscore(); break;
 		}
 	}
 	

@@ -320,7 +320,7 @@ public class VTerms : View
 		print(transform.name + ".onNaviClick." + btnID);
 		
 		switch(btnID){
-        case 21:
+        case Def.BTN_21_BACK:
 				NaviControl.ShowHome();
 				break;
 		}
