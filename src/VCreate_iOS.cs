@@ -235,7 +235,7 @@ public class VCreate_iOS : View {
 		
 		publishButton = gameObject.AddComponent<PushButton>();
 		publishButton.center = new Vector2( GridControl.GetCenter().x, copyPublish.frame.y + copyPublish.frame.height + GridControl.GetPatternColumnHeight() );
-		publishButton.btnID = 28;
+		publishButton.btnID = Def.BTN_28_SAVETRACK;
 		AddSubComponent( publishButton );
 		
 		headPublishComplete = gameObject.AddComponent<PushLabel>();
@@ -247,13 +247,13 @@ public class VCreate_iOS : View {
 		AddSubComponent( copyPublishComplete );
 		
 		createMoreButton = gameObject.AddComponent<PushButton>();
-		createMoreButton.btnID = 29;
+		createMoreButton.btnID = Def.BTN_29_CREATEMORE;
 		createMoreButton.center = new Vector2( GridControl.GetCenter().x, copyPublishComplete.frame.y + copyPublishComplete.frame.height + GridControl.GetPatternColumnHeight() );
 		AddSubComponent( createMoreButton );
 		
 		myTracksButton = gameObject.AddComponent<PushButton>();
 		myTracksButton.center = new Vector2( GridControl.GetCenter().x, copyPublishComplete.frame.y + copyPublishComplete.frame.height * 2f + GridControl.GetPatternColumnHeight() );
-		myTracksButton.btnID = 30;
+		myTracksButton.btnID = Def.BTN_30_VIEWMYTRACKS;
 		AddSubComponent( myTracksButton );
 		
 		int numRows = GridControl.GetNumRows();
@@ -461,8 +461,8 @@ public class VCreate_iOS : View {
 			case State.pleaseRegister:
 				
 				CEngineHUD.SetButtonBG(); 
-				CEngineHUD.SetButton23(61);
-				CEngineHUD.SetButton25(62,true);
+				CEngineHUD.SetButton23(Def.BTN_61_CANCEL);
+				CEngineHUD.SetButton25(Def.BTN_62_TAKE_PART,true);
 				break;	
 				
 			case State.pleaseRegisterTerms:
@@ -476,10 +476,10 @@ public class VCreate_iOS : View {
 			case State.savingTrackImageDataComplete:
 				
 				CEngineHUD.SetButtonBG(); 
-				CEngineHUD.SetButton21(1000);
-				CEngineHUD.SetButton23(368);
-				CEngineHUD.SetButton25(29);
-				CEngineHUD.SetButton27(30);
+				CEngineHUD.SetButton21(Def.BTN_0_HOME);
+				CEngineHUD.SetButton23(Def.BTN_FB_INVITE);
+				CEngineHUD.SetButton25(Def.BTN_29_CREATEMORE);
+				CEngineHUD.SetButton27(Def.BTN_30_VIEWMYTRACKS);
 				break;
 				
 			case State.RacePause:
@@ -488,15 +488,15 @@ public class VCreate_iOS : View {
 			default:
 				if ( state == State.testdriveComplete && CameraControl.isTweening() ) return;
 				CEngineHUD.SetButtonBG(); 
-				CEngineHUD.SetButton21(1000);
-				CEngineHUD.SetButton23(22,state==State.idle);
+				CEngineHUD.SetButton21(Def.BTN_0_HOME);
+				CEngineHUD.SetButton23(Def.BTN_22_NEW_TRACK,state==State.idle);
 				// The enum is ordered, so ">=" compares positions in the declaration. Every state
 				// declared from recordingFinished onward shows the test-drive button; moving enum
 				// members changes which buttons appear.
-				if ( state >= State.recordingFinished ) CEngineHUD.SetButton25(23,state==State.recordingFinished,false,state==State.recordingFinished);
+				if ( state >= State.recordingFinished ) CEngineHUD.SetButton25(Def.BTN_23_TESTDRIVE,state==State.recordingFinished,false,state==State.recordingFinished);
 				// The publish button is greyed out while either connection is busy or the camera
 				// is still moving.
-				if ( state >= State.testdriveComplete  && !CameraControl.isTweening()) CEngineHUD.SetButton27(24, state==State.testdriveComplete && !CameraControl.isTweening(),
+				if ( state >= State.testdriveComplete  && !CameraControl.isTweening()) CEngineHUD.SetButton27(Def.BTN_24_PUBLISH, state==State.testdriveComplete && !CameraControl.isTweening(),
 																				IOc.getState() == IOc.State.connect || IO.state == IO.State.connect || CameraControl.isTweening(),
 																				state==State.testdriveComplete);
     			break;
@@ -622,7 +622,7 @@ public class VCreate_iOS : View {
 					CarDriveControl.GetInstance().isPaused = false;
 					CEngineHUD.SetTrackName( Dict.GetLabel(319) + " " + CarDriveControl.GetBoostSpeedString(), CarDriveControl.GetSpeed().ToString("0.0")+" KM/H" );
 					CEngineHUD.SetYourTime( Dict.GetLabel(312), CarDriveControl.GetRaceTimeFormated() );
-					CEngineHUD.SetPauseButton(917);
+					CEngineHUD.SetPauseButton(Def.BTN_ENGINE_RACE_PAUSE);
 					progCreate.setP(1f);
 					progRace.setP(Engine.GetRaceProgress());
 					progPublish.setP(0f);
@@ -635,8 +635,8 @@ public class VCreate_iOS : View {
 					CarDriveControl.GetInstance().isPaused = true;
 					CEngineHUD.SetButtonBG();
 					CEngineHUD.SetHead3("", Dict.GetHead(940));
-					CEngineHUD.SetButton23(941);
-					CEngineHUD.SetButton25(942);
+					CEngineHUD.SetButton23(Def.ENGINE_PAUSED_BTN_QUIT);
+					CEngineHUD.SetButton25(Def.ENGINE_PAUSED_BTN_CONTINUE);
 
 					progRace.setYGridOff(5f);
 					progCreate.setYGridOff(5f);
@@ -647,8 +647,8 @@ public class VCreate_iOS : View {
 					CarDriveControl.GetInstance().isPaused = true;
 					CEngineHUD.SetButtonBG();
 					CEngineHUD.SetHead3("", Dict.GetHead(943));
-					CEngineHUD.SetButton23(945);
-					CEngineHUD.SetButton25(944);
+					CEngineHUD.SetButton23(Def.ENGINE_CONFIRM_BTN_YES);
+					CEngineHUD.SetButton25(Def.ENGINE_CONFIRM_BTN_NO);
 
 					progRace.setYGridOff(5f);
 					progCreate.setYGridOff(5f);

@@ -95,7 +95,7 @@ public class VHome : View
 
 			case State.debug	:	
 				CEngineHUD.SetButtonBG		();
-				CEngineHUD.SetBtnHome01			(1000);
+				CEngineHUD.SetBtnHome01			(Def.BTN_0_HOME);
 				CEngineHUD.SetBtnHome02			(10001);
 				CEngineHUD.SetBtnHome03			(10005);
 				CEngineHUD.SetBtnHome04			(10003);
@@ -114,19 +114,19 @@ public class VHome : View
 				// moves into the second slot.
 				if(Settings.HasSweepStake())
 				{
-					CEngineHUD.SetBtnHome01			(5);
-					CEngineHUD.SetBtnHome02			(7);
+					CEngineHUD.SetBtnHome01			(Def.BTN_5_HOWTO);
+					CEngineHUD.SetBtnHome02			(Def.BTN_7_PRIZES);
 				}
 				else
 				{
-					CEngineHUD.SetBtnHome02			(5);
+					CEngineHUD.SetBtnHome02			(Def.BTN_5_HOWTO);
 				}
 				
-				CEngineHUD.SetBtnHome03			(2);
-				CEngineHUD.SetBtnHome04			(1);
+				CEngineHUD.SetBtnHome03			(Def.BTN_2_CREATE);
+				CEngineHUD.SetBtnHome04			(Def.BTN_1_RACE);
 
-				CEngineHUD.SetBtnHome05			(3);
-				CEngineHUD.SetBtnHome06			(4);
+				CEngineHUD.SetBtnHome05			(Def.BTN_3_CHALLENGE);
+				CEngineHUD.SetBtnHome06			(Def.BTN_4_RANKING);
 				
 				// Copied every GUI pass, so the badge shows the count as soon as the challenge
 				// load returns.
@@ -147,7 +147,7 @@ public class VHome : View
 
 		// Marks 1000 as the last navi id on open; 1000 is the same id that returns the debug state
 		// to idle.
-		NaviControl.LAST_ID = 1000;
+		NaviControl.LAST_ID = Def.BTN_0_HOME;
 		
 		state					= State.open;
 		
@@ -249,14 +249,14 @@ public class VHome : View
 	{
 		if(isActive == false || isOpenComplete == false)	return;
 		
-		NaviControl.OnNaviClick(6);
+		NaviControl.OnNaviClick(Def.BTN_6_PAUSEMODE);
 	}
 	
 	void onWheelRightClick()
 	{
 		if(isActive == false || isOpenComplete == false)	return;
 		
-		NaviControl.OnNaviClick(2);
+		NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 	}
 
 	void onWheelBothClick()
@@ -268,7 +268,7 @@ public class VHome : View
 	{
 		if(isActive == false)	return;
 		
-		if(btnID == 1000)
+		if(btnID == Def.BTN_0_HOME)
 		{
 			state = State.idle;
 		}
