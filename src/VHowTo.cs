@@ -94,7 +94,7 @@ public class VHowTo : View {
 		rightBtn.enabled = true;
 		AddSubComponent(rightBtn);
 		
-		SetHeader(50);
+		SetHeader(Def.HEAD_HOWTO_MOB);
 		viewHeader.lightShadow = true;
 		
 		enabled = true;
@@ -250,7 +250,7 @@ public class VHowTo : View {
 		push ();
 				
 		CEngineHUD.ForceButtonBG();
-		CEngineHUD.SetButton21(1000);
+		CEngineHUD.SetButton21(Def.BTN_0_HOME);
 			
 		//Draw the Content:
 				if (!isWebplayer) {
@@ -338,7 +338,7 @@ public class VHowTo : View {
 		
 				
 		CEngineHUD.ForceButtonBG();
-		CEngineHUD.ForceButton21(1000);
+		CEngineHUD.ForceButton21(Def.BTN_0_HOME);
 		viewHeader.push();
 	}
 	
@@ -367,7 +367,7 @@ public class VHowTo : View {
 		}
 		
 		switch (btnID) {
-			case 1000: 
+			case Def.BTN_0_HOME: 
 				state = State.Leaving;
 				break;
 		}
