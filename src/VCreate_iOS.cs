@@ -147,7 +147,7 @@ public class VCreate_iOS : View {
 	
 	void Awake () {
 		me = this;
-		viewID = 2;
+		viewID = Def.VIEW_2_CREATE;
 		uniImage = DesignFactory.CreateUniImage( this.transform, "views/Nebula" );
 		GridControl.OnGridChangeEvent 	+= onGridChange;
 		NaviControl.OnClickEvent 		+= onNaviClick;
@@ -235,7 +235,7 @@ public class VCreate_iOS : View {
 		
 		publishButton = gameObject.AddComponent<PushButton>();
 		publishButton.center = new Vector2( GridControl.GetCenter().x, copyPublish.frame.y + copyPublish.frame.height + GridControl.GetPatternColumnHeight() );
-		publishButton.btnID = 28;
+		publishButton.btnID = Def.BTN_28_SAVETRACK;
 		AddSubComponent( publishButton );
 		
 		headPublishComplete = gameObject.AddComponent<PushLabel>();
@@ -247,13 +247,13 @@ public class VCreate_iOS : View {
 		AddSubComponent( copyPublishComplete );
 		
 		createMoreButton = gameObject.AddComponent<PushButton>();
-		createMoreButton.btnID = 29;
+		createMoreButton.btnID = Def.BTN_29_CREATEMORE;
 		createMoreButton.center = new Vector2( GridControl.GetCenter().x, copyPublishComplete.frame.y + copyPublishComplete.frame.height + GridControl.GetPatternColumnHeight() );
 		AddSubComponent( createMoreButton );
 		
 		myTracksButton = gameObject.AddComponent<PushButton>();
 		myTracksButton.center = new Vector2( GridControl.GetCenter().x, copyPublishComplete.frame.y + copyPublishComplete.frame.height * 2f + GridControl.GetPatternColumnHeight() );
-		myTracksButton.btnID = 30;
+		myTracksButton.btnID = Def.BTN_30_VIEWMYTRACKS;
 		AddSubComponent( myTracksButton );
 		
 		int numRows = GridControl.GetNumRows();
@@ -461,8 +461,8 @@ public class VCreate_iOS : View {
 			case State.pleaseRegister:
 				
 				CEngineHUD.SetButtonBG(); 
-				CEngineHUD.SetButton23(61);
-				CEngineHUD.SetButton25(62,true);
+				CEngineHUD.SetButton23(Def.BTN_61_CANCEL);
+				CEngineHUD.SetButton25(Def.BTN_62_TAKE_PART,true);
 				break;	
 				
 			case State.pleaseRegisterTerms:
@@ -476,10 +476,10 @@ public class VCreate_iOS : View {
 			case State.savingTrackImageDataComplete:
 				
 				CEngineHUD.SetButtonBG(); 
-				CEngineHUD.SetButton21(1000);
-				CEngineHUD.SetButton23(368);
-				CEngineHUD.SetButton25(29);
-				CEngineHUD.SetButton27(30);
+				CEngineHUD.SetButton21(Def.BTN_0_HOME);
+				CEngineHUD.SetButton23(Def.BTN_FB_INVITE);
+				CEngineHUD.SetButton25(Def.BTN_29_CREATEMORE);
+				CEngineHUD.SetButton27(Def.BTN_30_VIEWMYTRACKS);
 				break;
 				
 			case State.RacePause:
@@ -488,15 +488,15 @@ public class VCreate_iOS : View {
 			default:
 				if ( state == State.testdriveComplete && CameraControl.isTweening() ) return;
 				CEngineHUD.SetButtonBG(); 
-				CEngineHUD.SetButton21(1000);
-				CEngineHUD.SetButton23(22,state==State.idle);
+				CEngineHUD.SetButton21(Def.BTN_0_HOME);
+				CEngineHUD.SetButton23(Def.BTN_22_NEW_TRACK,state==State.idle);
 				// The enum is ordered, so ">=" compares positions in the declaration. Every state
 				// declared from recordingFinished onward shows the test-drive button; moving enum
 				// members changes which buttons appear.
-				if ( state >= State.recordingFinished ) CEngineHUD.SetButton25(23,state==State.recordingFinished,false,state==State.recordingFinished);
+				if ( state >= State.recordingFinished ) CEngineHUD.SetButton25(Def.BTN_23_TESTDRIVE,state==State.recordingFinished,false,state==State.recordingFinished);
 				// The publish button is greyed out while either connection is busy or the camera
 				// is still moving.
-				if ( state >= State.testdriveComplete  && !CameraControl.isTweening()) CEngineHUD.SetButton27(24, state==State.testdriveComplete && !CameraControl.isTweening(),
+				if ( state >= State.testdriveComplete  && !CameraControl.isTweening()) CEngineHUD.SetButton27(Def.BTN_24_PUBLISH, state==State.testdriveComplete && !CameraControl.isTweening(),
 																				IOc.getState() == IOc.State.connect || IO.state == IO.State.connect || CameraControl.isTweening(),
 																				state==State.testdriveComplete);
     			break;
@@ -581,10 +581,10 @@ public class VCreate_iOS : View {
 					progPublish.setP(0f);
 					break;
 				case State.countdown:
-					float itime = (maxCountdownTime - timer);
-					string itimeStr = Dict.GetHead(207) + " " + itime.ToString("0.0");
-					if(itime<=0) itimeStr = "Go!";
-					CEngineHUD.SetHead1("", itimeStr );
+					float timeLeft = (maxCountdownTime - timer);
+					string timeLeftText = Dict.GetHead(207) + " " + timeLeft.ToString("0.0");
+					if(timeLeft<=0) timeLeftText = "Go!";
+					CEngineHUD.SetHead1("", timeLeftText );
 				 	break;
 				case State.recording:
 				 	CEngineHUD.SetHead1("", (maxRecordingTime - timer).ToString("00.00") );
@@ -622,7 +622,7 @@ public class VCreate_iOS : View {
 					CarDriveControl.GetInstance().isPaused = false;
 					CEngineHUD.SetTrackName( Dict.GetLabel(319) + " " + CarDriveControl.GetBoostSpeedString(), CarDriveControl.GetSpeed().ToString("0.0")+" KM/H" );
 					CEngineHUD.SetYourTime( Dict.GetLabel(312), CarDriveControl.GetRaceTimeFormated() );
-					CEngineHUD.SetPauseButton(917);
+					CEngineHUD.SetPauseButton(Def.BTN_ENGINE_RACE_PAUSE);
 					progCreate.setP(1f);
 					progRace.setP(Engine.GetRaceProgress());
 					progPublish.setP(0f);
@@ -635,8 +635,8 @@ public class VCreate_iOS : View {
 					CarDriveControl.GetInstance().isPaused = true;
 					CEngineHUD.SetButtonBG();
 					CEngineHUD.SetHead3("", Dict.GetHead(940));
-					CEngineHUD.SetButton23(941);
-					CEngineHUD.SetButton25(942);
+					CEngineHUD.SetButton23(Def.ENGINE_PAUSED_BTN_QUIT);
+					CEngineHUD.SetButton25(Def.ENGINE_PAUSED_BTN_CONTINUE);
 
 					progRace.setYGridOff(5f);
 					progCreate.setYGridOff(5f);
@@ -647,8 +647,8 @@ public class VCreate_iOS : View {
 					CarDriveControl.GetInstance().isPaused = true;
 					CEngineHUD.SetButtonBG();
 					CEngineHUD.SetHead3("", Dict.GetHead(943));
-					CEngineHUD.SetButton23(945);
-					CEngineHUD.SetButton25(944);
+					CEngineHUD.SetButton23(Def.ENGINE_CONFIRM_BTN_YES);
+					CEngineHUD.SetButton25(Def.ENGINE_CONFIRM_BTN_NO);
 
 					progRace.setYGridOff(5f);
 					progCreate.setYGridOff(5f);
@@ -801,11 +801,11 @@ public class VCreate_iOS : View {
 			var countDownBlobAbsRect = GridControl.GetAbsCellRect( countDownBlobRect );
 			// The hit area is widened by 20 pixels on every side; the minus sign on the max edges
 			// makes the rectangle grow, not shrink.
-			int bla = -20;
-			countDownBlobAbsRect.xMin += bla;
-			countDownBlobAbsRect.xMax -= bla;
-			countDownBlobAbsRect.yMin += bla;
-			countDownBlobAbsRect.yMax -= bla;
+			int inset = -20;
+			countDownBlobAbsRect.xMin += inset;
+			countDownBlobAbsRect.xMax -= inset;
+			countDownBlobAbsRect.yMin += inset;
+			countDownBlobAbsRect.yMax -= inset;
 			if ( Input.GetMouseButton(0) && countDownBlobAbsRect.Contains(mousePixPos) ) {
 				startCountdown();
 				SoundFactory.EnterKinect();
@@ -813,9 +813,9 @@ public class VCreate_iOS : View {
 		} else if ( state == State.countdown ){
 			// The countdown beeps once per whole second: Floor(timer) changes at 1, 2, 3, so with
 			// maxCountdownTime 3 the sound plays on entry and at each second boundary.
-			int tmpCountdownTime  = Mathf.FloorToInt(timer);
-			if ( tmpCountdownTime != countdownTime ) {
-				countdownTime = tmpCountdownTime;
+			int newCountdownTime  = Mathf.FloorToInt(timer);
+			if ( newCountdownTime != countdownTime ) {
+				countdownTime = newCountdownTime;
 				SoundFactory.EnterKinect();
 				progCreate.setPHard(1f);
 				progCreate.blink();
@@ -832,9 +832,9 @@ public class VCreate_iOS : View {
 			}
 		} else if ( state == State.recording ){
 			
-			int tmpCountdownTime  = Mathf.FloorToInt(timer);
-			if ( tmpCountdownTime != countdownTime ) {
-				countdownTime = tmpCountdownTime;
+			int newCountdownTime  = Mathf.FloorToInt(timer);
+			if ( newCountdownTime != countdownTime ) {
+				countdownTime = newCountdownTime;
 				SoundFactory.LeaveKinect();
 			}
 			
@@ -844,8 +844,8 @@ public class VCreate_iOS : View {
 			if ( ( recordingTrack.attiList.Count < 1 ) ) {
 				recordingTrack.firstPos = GyroControl.GetPosition();
 			}
-				Quaternion tmpAtti = GyroControl.GetAttitude();
-				recordingTrack.attiList.Add( tmpAtti );
+				Quaternion attitude = GyroControl.GetAttitude();
+				recordingTrack.attiList.Add( attitude );
 				recordingTrack.acceList.Add( Input.acceleration );
 				recordingTrack.gravList.Add( Input.gyro.gravity );
 				recordingTrack.gyroList.Add( Input.gyro.rotationRate );
@@ -1009,13 +1009,13 @@ public class VCreate_iOS : View {
 		if ( isActive == false ) return;
 		switch ( state ) {
 			case State.idle:
-				NaviControl.OnNaviClick(0);
+				NaviControl.OnNaviClick(Def.BTN_0_BACK);
 				break;
 			case State.recordingFinished:
-				NaviControl.OnNaviClick(25);
+				NaviControl.OnNaviClick(Def.BTN_25_RECREATE);
 				break;	
 			case State.testdriveComplete:
-				NaviControl.OnNaviClick(25);
+				NaviControl.OnNaviClick(Def.BTN_25_RECREATE);
 				break;			
 			default:
 				break;
@@ -1025,10 +1025,10 @@ public class VCreate_iOS : View {
 		if ( isActive == false ) return;
 		switch ( state ) {
 			case State.recordingFinished:
-				NaviControl.OnNaviClick(23);
+				NaviControl.OnNaviClick(Def.BTN_23_TESTDRIVE);
 				break;	
 			case State.testdriveComplete:
-				NaviControl.OnNaviClick(23);
+				NaviControl.OnNaviClick(Def.BTN_23_TESTDRIVE);
 				break;	
 			default:
 				break;
@@ -1054,19 +1054,19 @@ public class VCreate_iOS : View {
 		if ( isActive == false || state == State.close ) return;
 		print(transform.name+".onNaviClick."+btnID);
 		switch( btnID ) {
-			case 21:
+			case Def.BTN_21_BACK:
 				NaviControl.ShowHome();
 				break;
 	
-			case 25:
+			case Def.BTN_25_RECREATE:
 					startIdleMode();
 				break;
 							
-			case 20:
+			case Def.BTN_20_CREATE:
 				startCountdown();
 				break;
 			
-			case 22:
+			case Def.BTN_22_NEW_TRACK:
 				if ( state == State.idle ) {
 					startCountdown();
 				} else {
@@ -1074,65 +1074,65 @@ public class VCreate_iOS : View {
 				}
 				break;
 			
-			case 23:
-			case 26:
-			case 27:
-			case 910:
+			case Def.BTN_23_TESTDRIVE:
+			case Def.BTN_26_RACETRACK:
+			case Def.BTN_27_RERACE:
+			case Def.BTN_ENGINE_START_RACE:
 				initTestDrive();
 				break;
 			
-			case 917:
+			case Def.BTN_ENGINE_RACE_PAUSE:
 				state = State.RacePause;
 				break;
 				
-			case 913:
+			case Def.BTN_ENGINE_RACE_SKIP:
 				startIdleMode();
 				break;
 			
-			case 941:
+			case Def.ENGINE_PAUSED_BTN_QUIT:
 				state = State.RacePauseRequest;
 				break;
 				
-			case 942:
+			case Def.ENGINE_PAUSED_BTN_CONTINUE:
 				state = State.testdrive;
 				break;
 				
 			// Confirming the quit leaves the test drive and resets to idle. The brief switch to
 			// testdrive is overwritten by startIdleMode.
-			case 945:
+			case Def.ENGINE_CONFIRM_BTN_YES:
 				state = State.testdrive;
 				startIdleMode();
 				break;
 				
-			case 944:
+			case Def.ENGINE_CONFIRM_BTN_NO:
 				state = State.testdrive;
 				break;
 	
 				
-			case 24:
-			case 28:
+			case Def.BTN_24_PUBLISH:
+			case Def.BTN_28_SAVETRACK:
 				saveTrack();
 				break;
 				
-				case 366:
+				case Def.BTN_FB_LOGIN:
 					FBLogin();
 					break;
-				case 368:
+				case Def.BTN_FB_INVITE:
 					FBInvite();
 					break;
-				case 367:
+				case Def.BTN_FB_LOGOUT:
 					FacebookMobileConnector.logout();
 					break;
 					
 				// Skipping registration marks the player registered, so saveTrack takes the upload
 				// branch and does not send the player back to the form.
-				case 61: // Without
+				case Def.BTN_61_CANCEL: // Without
 					Storage.player.isRegistered = true;
 					state = State.savingTrackData;
 					saveTrack();
 					break;
 				
-				case 62: // Send Data
+				case Def.BTN_62_TAKE_PART: // Send Data
 					// With showMissing set to true, every field is validated, including after the
 					// first failure, so all missing fields are flagged at once. The newsletter
 					// toggle is not required.
@@ -1140,18 +1140,18 @@ public class VCreate_iOS : View {
 					registerTNC();
 					break;
 				
-				case 63:
+				case Def.BTN_63_TERMSOFUSE:
 					termsHeader.delay = 1f;
 					state = State.pleaseRegisterTerms;
 					break;
 				
-				case 29:
-					NaviControl.OnNaviClick(2);
+				case Def.BTN_29_CREATEMORE:
+					NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 					break;
 					
-				case 30:
+				case Def.BTN_30_VIEWMYTRACKS:
 					VRace.startWithMyGallery = true;
-					NaviControl.OnNaviClick(1);
+					NaviControl.OnNaviClick(Def.BTN_1_RACE);
 					break;
 		}
 	}
@@ -1168,10 +1168,10 @@ public class VCreate_iOS : View {
 	}
 	
 	void onCreateMoreClick(){
-		NaviControl.OnNaviClick(2);
+		NaviControl.OnNaviClick(Def.BTN_2_CREATE);
 	}
 	void onMyTracksClick(){
-		NaviControl.OnNaviClick(1);
+		NaviControl.OnNaviClick(Def.BTN_1_RACE);
 	}
 	
 	/// <summary>
@@ -1265,7 +1265,7 @@ public class VCreate_iOS : View {
 		// screen gives the offset (-512, -384).
 		if ( uniImage != null ) uniImage.pixelInset = new Rect(  -(Screen.width/2),-(Screen.height/2),Screen.width,Screen.height );
 		}
-		public static new View GetInstance() {
+		public static View GetInstance() {
 		return me;
 	}
 	#endregion

@@ -95,7 +95,7 @@ public class VTerms : View
 		VTerms.me 							= this;
 
 		//VIEW
-		viewID     					= 101;
+		viewID     					= Def.VIEW_10_TERMS;
 			// The background is made in Awake so that open() can fade it even before Start has
 			// run.
 			uniImage				= DesignFactory.CreateUniImage(
@@ -103,8 +103,8 @@ public class VTerms : View
 									"views/Nebula"
 									)											;	
 		
-		GridControl.OnGridChangeEvent = (Action)Delegate.Combine(GridControl.OnGridChangeEvent, new Action(this.onGridChange));	
-		NaviControl.OnClickEvent = (Action<int>)Delegate.Combine(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
+		GridControl.OnGridChangeEvent += onGridChange;	
+		NaviControl.OnClickEvent += onNaviClick;
 	}	
 	
 	//============================================================================
@@ -320,7 +320,7 @@ public class VTerms : View
 		print(transform.name + ".onNaviClick." + btnID);
 		
 		switch(btnID){
-        case 21:
+        case Def.BTN_21_BACK:
 				NaviControl.ShowHome();
 				break;
 		}
@@ -329,8 +329,8 @@ public class VTerms : View
 	// The static events would keep a destroyed view and call it; it leaves them when destroyed.
 	private void OnDestroy()
 	{
-		GridControl.OnGridChangeEvent = (Action)Delegate.Remove(GridControl.OnGridChangeEvent, new Action(this.onGridChange));
-		NaviControl.OnClickEvent = (Action<int>)Delegate.Remove(NaviControl.OnClickEvent, new Action<int>(this.onNaviClick));
+		GridControl.OnGridChangeEvent -= onGridChange;
+		NaviControl.OnClickEvent -= onNaviClick;
 	}
 	
 	private void onGridChange()
