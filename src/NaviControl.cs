@@ -36,7 +36,7 @@ public class NaviControl : MonoBehaviour {
 	public const int	BTN_RACE_COMPLETE_INVITE					= Def.BTN_FB_INVITE;
 	public const int	BTN_RACE_COMPLETE_SHARE_CHALLENGE_WON		= Def.BTN_POST_RESULT;
 
-	// Fields, not events: views add to them with Delegate.Combine.
+	// Fields, not events: the wheel device raises its tab events from outside this class.
 	public static Action<int>	OnClickEvent;
 	public static Action<int>	OnClickTrackEvent;
 	public static Action		OnWheelLeftTabEvent;
