@@ -938,7 +938,7 @@ public class CEngineHUD : MonoBehaviour {
 		hudHead2Content		= compCluster.addGameHUDContent(new Rect(2,4,4,2), -99);
 		
 		// The arrows sit vertically at the middle. For example, numRows 13 gives row 4.
-		int _arraowY = numRows/2-2;
+		int _arrowY = numRows/2-2;
 		
 		// Both tutorials share the same rects, so only one of them should carry text at a time.
 		hudTutorial01Content			= compCluster.addGameHUDContent(new Rect(2,1,4,3), -99);
@@ -952,11 +952,11 @@ public class CEngineHUD : MonoBehaviour {
 		
 		// Head3's caption and content share one rect two rows below the arrows, and they carry the
 		// connection message from SetProgress.
-		hudHead3Caption		= compCluster.addGameHUDCaption(new Rect(2,_arraowY+2,4,2), -99);
-		hudHead3Content		= compCluster.addGameHUDContent(new Rect(2,_arraowY+2,4,2), -99);
+		hudHead3Caption		= compCluster.addGameHUDCaption(new Rect(2,_arrowY+2,4,2), -99);
+		hudHead3Content		= compCluster.addGameHUDContent(new Rect(2,_arrowY+2,4,2), -99);
 		
-		hudArrowLeftBtn 	= compCluster.addGameHUDButton(new Rect(0,_arraowY,1,3),-99);
-		hudArrowRightBtn 	= compCluster.addGameHUDButton(new Rect(7,_arraowY,1,3),-99);
+		hudArrowLeftBtn 	= compCluster.addGameHUDButton(new Rect(0,_arrowY,1,3),-99);
+		hudArrowRightBtn 	= compCluster.addGameHUDButton(new Rect(7,_arrowY,1,3),-99);
 		
 		// Each arrow slides out two columns off its own side.
 		hudArrowLeftBtn.outPos = Vector3.left * GridControl.GetColumnWidth() * 2;
@@ -968,8 +968,8 @@ public class CEngineHUD : MonoBehaviour {
 		hudArrowLeftBtn.type =  ARButton.Type.SideLeft;
 		hudArrowRightBtn.type = ARButton.Type.SideRight;
 		
-		hudArrowLeft = compCluster.addGameHUDContent(new Rect(0,_arraowY,3,2),-99);
-		hudArrowRight = compCluster.addGameHUDContent(new Rect(5,_arraowY,3,2),-99);
+		hudArrowLeft = compCluster.addGameHUDContent(new Rect(0,_arrowY,3,2),-99);
+		hudArrowRight = compCluster.addGameHUDContent(new Rect(5,_arrowY,3,2),-99);
 		
 		hudArrowRight.type = ARText.Type.SideNav;
 		hudArrowLeft.setTextAnchor(TextAnchor.UpperLeft);

@@ -264,7 +264,7 @@ public class DecalDecorator : MonoBehaviour {
     /// Records stripe entries without printing them. World positions go to the touch lists now, and
     /// printing later rebuilds them from path position and lane.
     /// </summary>
-    void addSpeedAbstract(int pathPos, bool isSlow, Vector3 laneTramslation1, Vector3 laneTramslation2)
+    void addSpeedAbstract(int pathPos, bool isSlow, Vector3 laneTranslation1, Vector3 laneTranslation2)
     {
         if(isSlow == true)
         {
@@ -273,12 +273,12 @@ public class DecalDecorator : MonoBehaviour {
             for (int i = 0; i < 4; i++)
             {
                 PathCreator.SetHelperTransform(trans, pathPos + i*2 );
-                trans.Translate(laneTramslation1);
+                trans.Translate(laneTranslation1);
 
                 isSlowList.Add(isSlow);
                 pathPosList.Add(pathPos + i * 2);
-                lane1transList.Add(laneTramslation1);
-                lane2transList.Add(laneTramslation2);
+                lane1transList.Add(laneTranslation1);
+                lane2transList.Add(laneTranslation2);
                 speedDownList.Add(trans.position);
 
 
@@ -291,22 +291,22 @@ public class DecalDecorator : MonoBehaviour {
                 
 
                 PathCreator.SetHelperTransform(trans, pathPos + i*2);
-                trans.Translate(laneTramslation1);
+                trans.Translate(laneTranslation1);
                 isSlowList.Add(isSlow);
                 pathPosList.Add(pathPos + i * 2);
-                lane1transList.Add(laneTramslation1);
-                lane2transList.Add(laneTramslation2);
+                lane1transList.Add(laneTranslation1);
+                lane2transList.Add(laneTranslation2);
                 speedUpList.Add(trans.position);
 
                 
                 
 
                 PathCreator.SetHelperTransform(trans, pathPos + i*2);
-                trans.Translate(laneTramslation2);
+                trans.Translate(laneTranslation2);
                 isSlowList.Add(isSlow);
                 pathPosList.Add(pathPos + i * 2);
-                lane1transList.Add(laneTramslation1);
-                lane2transList.Add(laneTramslation2);
+                lane1transList.Add(laneTranslation1);
+                lane2transList.Add(laneTranslation2);
                 speedUpList.Add(trans.position);
 
             }
