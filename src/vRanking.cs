@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 /**
  * this class implements the ranking view

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using System.Globalization;
-using System;
 
 /**
  * this class implements a debugging switchboard
